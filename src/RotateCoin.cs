@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RotateCoin : MonoBehaviour 
+{
+	/// <summary>
+	/// Transform assigned in the Inspector.
+	/// </summary>
+	public Transform SharedTransform;
+}
