@@ -1,0 +1,120 @@
+// Stand-in for the maker's cloud save (MelriLor.Cloud and MelriLor.Core.CloudSaveManager): the cloud is a folder under
+// Application.persistentDataPath; a save there is a JSON copy of the game's files kept in persistentDataPath.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using MelriLor.Cloud;
+using UnityEngine;
+
+namespace MelriLor.Cloud
+{
+	public enum CloudSaveDataSource
+	{
+		Client,
+		PCubed,
+		Cloud
+	}
+
+	// One copy of the save: where it is kept, when it was made, and the saved files (name → text).
+	public class ConflictedCloudSave
+	{
+		public CloudSaveDataSource Source { get; set; }
+		public DateTime SaveTime { get; set; }
+		public Dictionary<string, string> Files { get; set; }
+	}
+
+	public static class CloudSaveHelper
+	{
+		// The save as this device holds it now.
+		public static ConflictedCloudSave GenerateClientConflictInfo()
+		{
+			ConflictedCloudSave save = new ConflictedCloudSave();
+			save.Source = CloudSaveDataSource.Client;
+			save.SaveTime = DateTime.UtcNow;
+			save.Files = new Dictionary<string, string>();
+			foreach (string path in Directory.GetFiles(Application.persistentDataPath))
+			{
+				save.Files[Path.GetFileName(path)] = File.ReadAllText(path);
+			}
+			return save;
+		}
+	}
+}
+
+namespace MelriLor.Core
+{
+	public class CloudSaveManager : Singleton<CloudSaveManager>
+	{
+		bool m_initialised;
+
+		// Stand-in only: the folder that plays the cloud.
+		public static string CloudFolder
+		{
+			get { return Path.Combine(Application.persistentDataPath, "Cloud"); }
+		}
+
+		static string CloudFile
+		{
+			get { return Path.Combine(CloudFolder, "save.json"); }
+		}
+
+		public void Initialise()
+		{
+			Directory.CreateDirectory(CloudFolder);
+			m_initialised = true;
+		}
+
+		// Before Initialise there is no cloud to save to: the save is skipped unless forced.
+		public void Save(bool force)
+		{
+			if (!m_initialised && !force)
+			{
+				return;
+			}
+			ConflictedCloudSave save = CloudSaveHelper.GenerateClientConflictInfo();
+			save.Source = CloudSaveDataSource.Cloud;
+			Directory.CreateDirectory(CloudFolder);
+			File.WriteAllText(CloudFile, JsonSerializer.Serialize(save));
+		}
+
+		// The save held in the cloud, or null.
+		static ConflictedCloudSave LoadCloudSave()
+		{
+			if (!File.Exists(CloudFile))
+			{
+				return null;
+			}
+			return JsonSerializer.Deserialize<ConflictedCloudSave>(File.ReadAllText(CloudFile));
+		}
+
+		// Client: the device's save replaces the cloud's. Cloud: the cloud's files replace the device's.
+		// PCubed: the server stand-in holds no saves, so nothing changes.
+		public void ResolveConflictWith(CloudSaveDataSource source)
+		{
+			switch (source)
+			{
+			case CloudSaveDataSource.Client:
+				Save(true);
+				break;
+			case CloudSaveDataSource.Cloud:
+				ConflictedCloudSave save = LoadCloudSave();
+				if (save == null)
+				{
+					Log.Warning("Cloud save: nothing in the cloud to restore");
+					return;
+				}
+				foreach (KeyValuePair<string, string> file in save.Files)
+				{
+					File.WriteAllText(Path.Combine(Application.persistentDataPath, file.Key), file.Value);
+				}
+				// Setting the path again makes PlayerPrefs read its restored file.
+				Application.persistentDataPath = Application.persistentDataPath;
+				break;
+			default:
+				Log.Warning("Cloud save: no save held for " + source);
+				break;
+			}
+		}
+	}
+}

@@ -1,0 +1,186 @@
+// Stand-in for the maker's server client services (MelriLor.PCubed.Services): users, server time, remote config, rewards, leaderboard scores.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace MelriLor.PCubed.Services
+{
+	public class UserService
+	{
+		public event Action<User> LoginChanged;
+		public event Action<User> UserModified;
+
+		public User CurrentUser { get; private set; }
+
+		internal void SetLoggedInUser(User user, bool modified)
+		{
+			CurrentUser = user;
+			if (LoginChanged != null)
+			{
+				LoginChanged(user);
+			}
+			if (modified && UserModified != null)
+			{
+				UserModified(user);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The stand-in server's clock is this machine's UTC clock, so there is no offset to learn.
+	/// </summary>
+	public class TimeService
+	{
+		public DateTime ComputedCurrentServerTime
+		{
+			get { return DateTime.UtcNow; }
+		}
+
+		public void Synchronise(bool force)
+		{
+		}
+	}
+
+	/// <summary>
+	/// A named set of settings served by the server, each a string.
+	/// </summary>
+	public class RemoteConfigResource
+	{
+		public string Name { get; private set; }
+		public Dictionary<string, string> ResourceData { get; private set; }
+
+		public RemoteConfigResource(string name, Dictionary<string, string> data)
+		{
+			Name = name;
+			ResourceData = data;
+		}
+
+		public override string ToString()
+		{
+			var text = new StringBuilder(Name).Append(" {");
+			bool first = true;
+			foreach (var pair in ResourceData)
+			{
+				text.Append(first ? " " : ", ").Append(pair.Key).Append('=').Append(pair.Value);
+				first = false;
+			}
+			return text.Append(" }").ToString();
+		}
+	}
+
+	public class RemoteConfigService
+	{
+		public int AppVersionForConfigs { get; set; }
+
+		private Dictionary<string, RemoteConfigResource> m_resources = new Dictionary<string, RemoteConfigResource>();
+
+		public IEnumerable<KeyValuePair<string, RemoteConfigResource>> Resources
+		{
+			get { return m_resources; }
+		}
+
+		public RemoteConfigResource GetResource(string name)
+		{
+			RemoteConfigResource resource;
+			return name != null && m_resources.TryGetValue(name, out resource) ? resource : null;
+		}
+
+		/// <summary>
+		/// Fetches the server's current resources; answered on the next frame. On failure the
+		/// resources received before stay.
+		/// </summary>
+		public AsyncPCubedOperation<bool> RequestLatestConfig(bool force, Action<bool> done)
+		{
+			var operation = new AsyncPCubedOperation<bool>();
+			CoreObjectManager.ServerConnection.Send(() =>
+			{
+				Dictionary<string, RemoteConfigResource> resources = StandInServer.FetchRemoteConfig();
+				bool success = resources != null;
+				if (success)
+				{
+					m_resources = resources;
+				}
+				operation.Complete(success);
+				if (done != null)
+				{
+					done(success);
+				}
+			});
+			return operation;
+		}
+	}
+
+	public class Reward
+	{
+		public class Item
+		{
+			/// <summary>The item's content as JSON text.</summary>
+			public string Data { get; private set; }
+
+			public Item(string data)
+			{
+				Data = data;
+			}
+		}
+
+		public List<Item> Items { get; private set; }
+
+		public Reward(List<Item> items)
+		{
+			Items = items;
+		}
+	}
+
+	public class RewardService
+	{
+		public class RewardClaimedData
+		{
+			public RequestStatus Status { get; private set; }
+			public Reward Reward { get; private set; }
+
+			public RewardClaimedData(RequestStatus status, Reward reward)
+			{
+				Status = status;
+				Reward = reward;
+			}
+		}
+
+		/// <summary>
+		/// Claims the reward the server holds under the guid; answered on the next frame with
+		/// NoError and the reward, or an error and no reward.
+		/// </summary>
+		public AsyncPCubedOperation<RewardClaimedData> ClaimReward(string guid, Action<RequestStatus, Reward> done)
+		{
+			var operation = new AsyncPCubedOperation<RewardClaimedData>();
+			CoreObjectManager.ServerConnection.Send(() =>
+			{
+				Reward reward;
+				var status = new RequestStatus(StandInServer.ClaimReward(guid, out reward));
+				operation.Complete(new RewardClaimedData(status, reward));
+				if (done != null)
+				{
+					done(status, reward);
+				}
+			});
+			return operation;
+		}
+	}
+
+	/// <summary>
+	/// One row of a leaderboard: the user, the score (a distance in metres) and its rank.
+	/// </summary>
+	public class LeaderboardScore
+	{
+		public long UserID { get; set; }
+		public string Alias { get; set; }
+		public long Score { get; set; }
+		public int Rank { get; set; }
+	}
+
+	/// <summary>
+	/// Describes a downloadable payload attached to server data (a sale's extra content).
+	/// </summary>
+	public class PayloadDescription
+	{
+	}
+}

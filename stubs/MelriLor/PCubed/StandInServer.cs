@@ -1,0 +1,219 @@
+// Stand-in for the game's server (not rebuilt): an in-memory server the PCubed client talks to, with stand-in-only controls for tests.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using MelriLor.Core;
+using MelriLor.PCubed.Services;
+
+namespace MelriLor.PCubed
+{
+	/// <summary>
+	/// Holds users, rewards to claim and the remote config file. The server is unreachable while
+	/// NetworkState is Offline. Public members are stand-in-only controls.
+	/// </summary>
+	public static class StandInServer
+	{
+		private class UserRecord
+		{
+			public long ID;
+			public string Alias;
+			// The first one is the primary service.
+			public readonly List<UserAuthService> Auths = new List<UserAuthService>();
+
+			public UserAuthService Find(string type)
+			{
+				return Auths.Find((a) => a.Type == type);
+			}
+
+			public User ToUser()
+			{
+				var user = new User(Auths[0].Type, Auths[0].ID, Auths[0].Token);
+				for (int i = 1; i < Auths.Count; i++)
+				{
+					user.AddAuthService(Auths[i].Type, Auths[i].ID, Auths[i].Token);
+				}
+				user.PCubedID = ID;
+				user.Alias = Alias;
+				user.IsAuthenticated = true;
+				return user;
+			}
+		}
+
+		private static readonly List<UserRecord> s_users = new List<UserRecord>();
+		private static long s_lastUserID;
+		private static readonly Dictionary<string, List<string>> s_rewards = new Dictionary<string, List<string>>();
+		private static string s_remoteConfigFile;
+
+		/// <summary>
+		/// JSON file of remote config resources, { "Settings": { "Key": "Value", ... } }, read on
+		/// each request. Defaults to the PCUBED_REMOTE_CONFIG environment variable; none means no resources.
+		/// </summary>
+		public static string RemoteConfigFile
+		{
+			get { return s_remoteConfigFile ?? Environment.GetEnvironmentVariable("PCUBED_REMOTE_CONFIG"); }
+			set { s_remoteConfigFile = value; }
+		}
+
+		/// <summary>Puts a reward (items as JSON texts) on the server, to be claimed once under the guid.</summary>
+		public static void AddReward(string guid, params string[] itemData)
+		{
+			s_rewards[guid] = new List<string>(itemData);
+		}
+
+		/// <summary>
+		/// Answers as if a request failed with the error: the connected PCubedManager's handlers for it
+		/// are called at once. False when no handler is registered.
+		/// </summary>
+		public static bool RaiseError(Error error)
+		{
+			PCubedManager manager = CoreObjectManager.ServerConnection.Manager;
+			return manager && manager.HandleError(error);
+		}
+
+		/// <summary>A fresh server and a fresh client: no users, rewards or pending answers.</summary>
+		public static void Reset()
+		{
+			s_users.Clear();
+			s_lastUserID = 0;
+			s_rewards.Clear();
+			s_remoteConfigFile = null;
+			CoreObjectManager.Reset();
+		}
+
+		private static bool Reachable
+		{
+			get { return NetworkState.CurrentState != NetworkState.Status.Offline; }
+		}
+
+		private static UserRecord NewUser()
+		{
+			var record = new UserRecord { ID = ++s_lastUserID };
+			s_users.Add(record);
+			return record;
+		}
+
+		/// <summary>
+		/// Null user: a new anonymous user. Otherwise the user with that primary service, if the token
+		/// matches; a user this server has not seen (it keeps nothing between runs) is taken in as given.
+		/// </summary>
+		internal static User LogIn(User stored)
+		{
+			if (!Reachable)
+			{
+				return null;
+			}
+			UserRecord record;
+			if (stored == null)
+			{
+				string guid = Guid.NewGuid().ToString("N");
+				record = NewUser();
+				record.Auths.Add(new UserAuthService(User.AnonymousService, guid, guid));
+				return record.ToUser();
+			}
+			UserAuthService primary = stored.PrimaryAuthService;
+			record = s_users.Find((u) => u.Auths.Exists((a) => a.Type == primary.Type && a.ID == primary.ID));
+			if (record == null)
+			{
+				record = NewUser();
+				record.Alias = stored.Alias;
+				foreach (UserAuthService auth in stored.AllAuthServices)
+				{
+					record.Auths.Add(new UserAuthService(auth.Type, auth.ID, auth.Token));
+				}
+			}
+			else if (record.Find(primary.Type).Token != primary.Token)
+			{
+				return null;
+			}
+			return record.ToUser();
+		}
+
+		/// <summary>
+		/// Adds the service (with an ID and token the service issues) to the current user, or to a new
+		/// user when there is none, and makes it the primary one.
+		/// </summary>
+		internal static User SignInWith(string service, User current)
+		{
+			if (!Reachable || string.IsNullOrEmpty(service))
+			{
+				return null;
+			}
+			UserRecord record = current != null ? s_users.Find((u) => u.ID == current.PCubedID) : null;
+			if (record == null)
+			{
+				record = NewUser();
+			}
+			UserAuthService auth = record.Find(service);
+			if (auth == null)
+			{
+				auth = new UserAuthService(service, Guid.NewGuid().ToString("N"), Guid.NewGuid().ToString("N"));
+			}
+			else
+			{
+				record.Auths.Remove(auth);
+			}
+			record.Auths.Insert(0, auth);
+			return record.ToUser();
+		}
+
+		internal static PCubedErrorType ClaimReward(string guid, out Reward reward)
+		{
+			reward = null;
+			if (!Reachable)
+			{
+				return PCubedErrorType.CannotConnectTimeout;
+			}
+			List<string> items;
+			if (guid == null || !s_rewards.TryGetValue(guid, out items))
+			{
+				return PCubedErrorType.RewardClaimFailed;
+			}
+			s_rewards.Remove(guid);
+			reward = new Reward(items.ConvertAll((data) => new Reward.Item(data)));
+			return PCubedErrorType.NoError;
+		}
+
+		/// <summary>
+		/// The resources in the config file; null (a failed request) when offline or when the given
+		/// file is missing or not a JSON object.
+		/// </summary>
+		internal static Dictionary<string, RemoteConfigResource> FetchRemoteConfig()
+		{
+			if (!Reachable)
+			{
+				return null;
+			}
+			var resources = new Dictionary<string, RemoteConfigResource>();
+			string path = RemoteConfigFile;
+			if (string.IsNullOrEmpty(path))
+			{
+				return resources;
+			}
+			try
+			{
+				using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
+				{
+					foreach (JsonProperty resource in document.RootElement.EnumerateObject())
+					{
+						if (resource.Value.ValueKind != JsonValueKind.Object)
+						{
+							continue;
+						}
+						var data = new Dictionary<string, string>();
+						foreach (JsonProperty setting in resource.Value.EnumerateObject())
+						{
+							data[setting.Name] = setting.Value.ValueKind == JsonValueKind.String ? setting.Value.GetString() : setting.Value.GetRawText();
+						}
+						resources[resource.Name] = new RemoteConfigResource(resource.Name, data);
+					}
+				}
+			}
+			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is JsonException || e is InvalidOperationException)
+			{
+				return null;
+			}
+			return resources;
+		}
+	}
+}
