@@ -87,7 +87,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 	/// <summary>
 	/// Instance of the one time offer based purchase popup.
 	/// </summary>
-	private OneTimeOfferUpsellPopup m_oneTimeOfferUpsell = null;
+	private AcceleratorPackUpsellPopup m_oneTimeOfferUpsell = null;
 
 	/// <summary>
 	/// Instance of the accelerator pack based purchase popup.
@@ -109,6 +109,9 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 	/// </summary>
 	public void Awake()
 	{
+		MelriLor.Advertising.Advertising.InterstitialReady += OnInterstitialReady;
+		MelriLor.Advertising.Advertising.VideoReady += OnVideoReady;
+
 		// Don't register for Kiip events if docker is a TV
 		if (TVDetector.IsTV)
 			return;
@@ -258,7 +261,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 		{
 			// The popup is looked up lazily and kept. If it is not found, the check fails now and
 			// the lookup is retried on the next call.
-			m_oneTimeOfferUpsell = PopupManager.Instance.GetPopup<OneTimeOfferUpsellPopup>();
+			m_oneTimeOfferUpsell = PopupManager.Instance.GetPopup<AcceleratorPackUpsellPopup>();
 			if(m_oneTimeOfferUpsell == null)
 			{
 				return false;

@@ -167,13 +167,12 @@ public class AudioManager : Singleton<AudioManager>
 
 	 
 	/// <summary>
-	/// Volumes start from fixed defaults on each start and only the mute flags are read back from
-	/// storage.
+	/// Volumes and mute flags are read back from storage; the volumes default to 0.95 and 0.9.
 	/// </summary>
 	void Start()
 	{
-		m_sfxVolume = 0.95f;
-		m_musicVolume = 0.9f;
+		m_sfxVolume = (float)KeyValueStorage.GetValue("Settings_SFXVolume", 0.95f);
+		m_musicVolume = (float)KeyValueStorage.GetValue("Settings_MusicVolume", 0.9f);
 		m_muteSFX = (bool)KeyValueStorage.GetValue("Settings_SFXMute", false);
 		m_muteMusic = (bool)KeyValueStorage.GetValue("Settings_MusicMute", false);
 		

@@ -49,7 +49,7 @@ public class AudioTrigger : MonoBehaviour {
         }
         // Fading follows the FadeMusic field; the WithFade and WithoutFade variants force it
         // either way.
-        LastPlayedEvent = AudioManager.Instance.PlayMusic(AudioEvent, FadeMusic, false);
+        LastPlayedEvent = AudioManager.Instance.PlayMusic(AudioEvent, true, !FadeMusic);
     }
 
     public void PlayMusicWithFade() {
@@ -63,14 +63,14 @@ public class AudioTrigger : MonoBehaviour {
         if (string.IsNullOrEmpty(AudioEvent)) {
             return;
         }
-        LastPlayedEvent = AudioManager.Instance.PlayMusic(AudioEvent, false, false);
+        LastPlayedEvent = AudioManager.Instance.PlayMusic(AudioEvent, true, true);
     }
 
     public void PlayMusic(string audio) {
         if (string.IsNullOrEmpty(audio)) {
             return;
         }
-        LastPlayedEvent = AudioManager.Instance.PlayMusic(audio, FadeMusic, false);
+        LastPlayedEvent = AudioManager.Instance.PlayMusic(audio, true, !FadeMusic);
     }
 
     public void PlayMusicWithFade(string audio) {
@@ -84,7 +84,7 @@ public class AudioTrigger : MonoBehaviour {
         if (string.IsNullOrEmpty(audio)) {
             return;
         }
-        LastPlayedEvent = AudioManager.Instance.PlayMusic(audio, false, false);
+        LastPlayedEvent = AudioManager.Instance.PlayMusic(audio, true, true);
     }
 
     /// <summary>

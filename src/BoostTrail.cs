@@ -25,6 +25,7 @@ public class BoostTrail : MonoBehaviour {
     }
 
     public void Enable() {
+        m_fadeOffTimeElapsed = 0f;
         for (int i = 0; i < m_boostParticles.Length; i++) {
             m_boostParticles[i].enableEmission = true;
             m_boostParticles[i].startColor = new Color(1f, 1f, 1f, 1f);
@@ -41,7 +42,7 @@ public class BoostTrail : MonoBehaviour {
 
     void Update() {
         // Element 0 stands in for the whole array, so the array must hold at least one system.
-        if (m_boostParticles[0].enableEmission) {
+        if (m_boostParticles[0].enableEmission && !Ship.Instance.Booster.IsBoosting) {
             var colorMax = Color.white;
             var colorZero = colorMax;
             colorZero.a = 0f;
@@ -63,7 +64,7 @@ public class BoostTrail : MonoBehaviour {
             }
         }
 
-        if(!m_boostParticles[0].enableEmission && Ship.Instance.Booster.IsBoosting) {
+        if(Ship.Instance.Booster.IsBoosting) {
             Enable();
         }
     }

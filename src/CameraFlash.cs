@@ -54,9 +54,9 @@ public class CameraFlash : MonoBehaviour {
         if (m_lifespan > 0f) {
             enabled = true;
             m_postOverlays = Camera.main.GetComponent<FRPostEffectsOverlays>();
-            // Saved before the blend mode changes so the original overlay can be restored
+            // A copy saved before the blend mode changes so the original overlay can be restored
             // afterwards.
-            m_preSettings = m_postOverlays.m_screenOverlay;
+            m_preSettings = m_postOverlays.m_screenOverlay.Copy();
             m_postOverlays.m_screenOverlay.blendMode = FRScreenOverlaySettings.OverlayBlendMode.Additive;
         }
     }

@@ -67,4 +67,25 @@ public class CurrencyIconModel : MonoBehaviour
         SetState(type);
     }
 
+    /// <summary>
+    /// A currency reward shown as its cost type; other reward types show no icon.
+    /// </summary>
+    public void SetState(RewardType type, int amount)
+    {
+        CostType costType = CostType.None;
+        switch (type)
+        {
+            case RewardType.SoftCurrency:
+                costType = CostType.Coin;
+                break;
+            case RewardType.HardCurrency:
+                costType = CostType.Premium;
+                break;
+            case RewardType.Tokens:
+                costType = CostType.Token;
+                break;
+        }
+        SetState(costType, amount);
+    }
+
 }

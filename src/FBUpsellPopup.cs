@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class FBUpsellPopup : UIPopup
 {
-    public CurrencyIcon Incentive;
+    public CurrencyIconModel Incentive;
 
     private bool m_initialised;
 

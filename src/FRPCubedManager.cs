@@ -201,6 +201,12 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
         {
             this.m_waitForReadyTimeout = null;
         }
+
+        // Each service throttles its own refreshes (see RemoteConfigManager.ShouldRefreshConfigs).
+        if (LoggedIn && PCubedRefreshServicesEvent != null)
+        {
+            PCubedRefreshServicesEvent();
+        }
     }
 
     /// <summary>

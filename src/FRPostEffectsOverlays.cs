@@ -34,9 +34,9 @@ public class FRPostEffectsOverlays : FRPostEffectsBase
 
     public void PushSettings()
     {
-        // Pushes the current settings object itself, not a copy, so later edits to its fields also
-        // change the pushed entry.
-        m_settingsStack.Push(m_screenOverlay);
+        // Pushes a copy of the current settings, so later edits to their fields leave the pushed
+        // entry as it was.
+        m_settingsStack.Push(m_screenOverlay.Copy());
     }
 
     public void PopSettings()

@@ -170,7 +170,7 @@ public class ForceTouchManager : Singleton<ForceTouchManager>
 	private float m_forceTouchSpeedMax = 1.0f;
 	
 	[SerializeField]
-	private AnimationCurve m_forceCurve = new AnimationCurve();
+	private AnimationCurve m_forceCurve = AnimationCurve.Linear(0.15f, 0.15f, 0.7f, 1.0f);
 
 	private bool m_haveCheckedForForceTouchSupport = false;
 	private bool m_deviceHasForceTouchSupport = false;

@@ -4,8 +4,8 @@ using MelriLor;
 
 public class FreeGiftPopup : UIPopup
 {
-    public CurrencyIcon Coin;
-    public CurrencyIcon Shard;
+    public CurrencyIconModel Coin;
+    public CurrencyIconModel Shard;
 
     private GameMessage m_message;
 

@@ -120,7 +120,7 @@ public class InputToAlias : MonoBehaviour
 		if( IsNameValid )
 		{
 			//If valid
-			UserAlias.Instance.ChangeAlias(m_userText.text);
+			UserAlias.Instance.ChangeAlias(InputText);
 		}
 		else if (PrePopulate)
 		{

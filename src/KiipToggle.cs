@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tapjoy;
 using UnityEngine.UI;
 
 public class KiipToggle : MonoBehaviour

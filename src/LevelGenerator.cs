@@ -121,7 +121,7 @@ public class LevelGenerator : MonoBehaviour
 		// The subset history only covers the section that was just built, so a new section can
 		// reuse subsets from earlier sections.
 		m_previousSubsets.Clear();
-		GameEventManager.Instance.EndSection();
+		GameEventManager.Instance.EndSection.Invoke();
 		if( GameEventManager.Instance.EnteredSection != null )
 		{
 			GameEventManager.Instance.EnteredSection( m_levelDef.CurrentRow * TILE_SIZE );

@@ -50,14 +50,12 @@ public class PursuerWeapon : MonoBehaviour
         if (m_chargeTimeElapsed < m_chargeDuration)
         {
             m_chargeTimeElapsed += Time.deltaTime;
-            // Clamped so FiringTimeRatio stays at 1; Shoot runs once because the outer check then
-            // fails.
-            if (m_chargeTimeElapsed > m_chargeDuration)
-            {
-                m_chargeTimeElapsed = m_chargeDuration;
-                Shoot();
-            }
-                
+        }
+        // Clamped so FiringTimeRatio stays at 1; Shoot runs once because it ends the firing.
+        if (m_chargeTimeElapsed >= m_chargeDuration)
+        {
+            m_chargeTimeElapsed = m_chargeDuration;
+            Shoot();
         }
 	}
 
@@ -88,6 +86,7 @@ public class PursuerWeapon : MonoBehaviour
 
     void Shoot()
     {
+        m_isFiring = false;
         Singleton<AudioManager>.Instance.PlaySFX("SFX/LockOn/Explosion");
 
         Game game = Game.Instance;

@@ -199,6 +199,7 @@ public class ResultsScreen : UIScreen
 		
 		// Saving last means the cloud save already holds the awarded currency, the experience, the
 		// high score and the run statistics updated above.
+		PlayerProfile.Save();
 		CloudSaveManager.Instance.Save(false);
     }
 

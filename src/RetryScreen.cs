@@ -19,9 +19,9 @@ public class RetryScreen : UIPopup
     private Text m_previousBestText;
     [SerializeField]
     [HeaderAttribute("Other")]
-    private CurrencyIcon m_currenyIcon;
+    private CurrencyIconModel m_currenyIcon;
     [SerializeField]
-    private CurrencyIcon m_currenyIconTV;
+    private CurrencyIconModel m_currenyIconTV;
     [SerializeField]
     private Button m_retryButton;
     [SerializeField]
@@ -369,7 +369,7 @@ public class RetryScreen : UIPopup
     /// </summary>
     private void OnPurchaseComplete(PurchaseManager.Result result)
     {
-        if (result == PurchaseManager.Result.Success)
+        if (result == PurchaseManager.Result.Complete || result == PurchaseManager.Result.CompleteConversion)
         {
             this.StartRetry(false);
         }

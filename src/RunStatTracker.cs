@@ -316,9 +316,9 @@ public class RunStatTracker : MonoBehaviour
 			Vector3 localPosition;
 			Tile tile = generator.m_tiles.GetCurrentTile(out localPosition);
 			
-			// Death position and tile are recorded only when the tile has a root; DeathSection is
-			// set either way.
-			var root = tile.GetRoot();
+			// Death position and tile are recorded only when there is a tile with a root;
+			// DeathSection is set either way.
+			var root = tile != null ? tile.GetRoot() : null;
 			if (root)
 			{
 				DeathLocalTileOffset = localPosition;

@@ -8,6 +8,7 @@ using MelriLor.Store;
 /// Works out the active sale from the store catalogue every frame and raises SaleEnded when the
 /// sale timer runs out.
 /// </summary>
+[UnityEngine.RequireComponent(typeof(EventTimer))]
 public class SaleManager : Singleton<SaleManager>
 {
 	public enum SaleType
@@ -36,7 +37,7 @@ public class SaleManager : Singleton<SaleManager>
 	private const string SaleName = "sale";
 	private const string BonusName = "bonus";
 	
-	public SaleTimer Timer;
+	public EventTimer Timer;
 	
 	private SaleType m_activeSale;
 
@@ -53,7 +54,7 @@ public class SaleManager : Singleton<SaleManager>
 
 	private void Awake()
 	{	
-		Timer = GetComponent<SaleTimer>();
+		Timer = GetComponent<EventTimer>();
 	}
 	
 	private void Update()

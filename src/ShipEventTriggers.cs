@@ -9,9 +9,8 @@ public class ShipEventTriggers : MonoBehaviour
 
     public void _Camera_Shake(float intensity)
     {
-        // Checks CameraShake for null but invokes CameraShakeNoisy, always with a first argument
-        // of 1.0.
-        if (GameEventManager.Instance.CameraShake != null)
+        // Invokes CameraShakeNoisy, always with a first argument of 1.0.
+        if (GameEventManager.Instance.CameraShakeNoisy != null)
         {
             GameEventManager.Instance.CameraShakeNoisy.Invoke(1.0f, intensity);
         }

@@ -97,6 +97,11 @@ public class ShipInput : MonoBehaviour
 
         if (!isUsingControllers)
         {
+            isUsingControllers = UpdateKeyboardInput();
+        }
+
+        if (!isUsingControllers)
+        {
             if (ForceTouchManager.Instance.ForceTouchEnabled())
             {
                 // Falls back to plain touch when the device reports no usable pressure data.

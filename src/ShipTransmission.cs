@@ -25,29 +25,10 @@ public class ShipTransmission : MonoBehaviour {
 				return;
 			}
 
-			// The old gear is disabled before m_currentGear changes, and Next/PreviousGear still
-			// read the old index here, so the gear one step away is enabled. This holds only
-			// because SwitchGears moves one step at a time; a jump of two would enable the wrong
-			// gear.
+			// The old gear is disabled and the new one enabled, however far apart they are.
 			CurrentGear.Disable();
-			if (value > m_currentGear)
-			{
-				ShipGear nextGear = NextGear;
-				if (nextGear != null)
-				{
-					NextGear.Enable();
-				}
-			}
-			else
-			{
-				ShipGear previousGear = PreviousGear;
-				if (previousGear != null)
-				{
-					PreviousGear.Enable();
-				}
-			}
-
 			m_currentGear = value;
+			CurrentGear.Enable();
 		}
 	}
 	public List<ShipGear>	Gears 

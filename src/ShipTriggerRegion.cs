@@ -4,9 +4,9 @@ using UnityEngine.Events;
 public class ShipTriggerRegion : MonoBehaviour
 {
 	[SerializeField]
-	private UnityEvent	m_triggerStayEvent			= null;
+	private UnityEvent	m_triggerStayEvent			= new UnityEvent();
 	[SerializeField]
-	private UnityEvent	m_triggerExitEvent			= null;
+	private UnityEvent	m_triggerExitEvent			= new UnityEvent();
 	[SerializeField]
 	private UnityEvent	m_triggerEnterEvent			= new UnityEvent();
 

@@ -24,7 +24,7 @@ public class StorePopup : UIPopup
 	private Button[] m_watchVideoButtons;
 
 	[SerializeField]
-	private CurrencyIcon[] m_videoCurrencyIcons;
+	private CurrencyIconModel[] m_videoCurrencyIcons;
 
 	[SerializeField]
 	private Button[] m_offerwallButtons;
@@ -231,7 +231,7 @@ public class StorePopup : UIPopup
 			}
 		}
 
-		foreach(CurrencyIcon icon in m_videoCurrencyIcons)
+		foreach(CurrencyIconModel icon in m_videoCurrencyIcons)
 		{
 			icon.SetState(CostType.Premium, Singleton<RemoteConfigManager>.Instance.Settings.VideoAdRewardValue);
 		}

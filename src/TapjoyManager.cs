@@ -36,6 +36,7 @@ public class TapjoyManager : Singleton<TapjoyManager>
 		Tapjoy.OnGetCurrencyBalanceResponseFailure += HandleGetCurrencyBalanceResponseFailure;
 		Tapjoy.OnEarnedCurrency += HandleEarnedCurrency;
 		NetworkState.NetworkStateChanged += HandleNetworkStateChanged;
+		Tapjoy.Connect();
 	}
 
 	/* exposed functions */

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class UIDailyMissionRewardIcon : MonoBehaviour
 {
     public Text CurrencyAmount;    
-    public CurrencyIcon CurrencyIcon;
+    public CurrencyIconModel CurrencyIcon;
     public GameObject CurrencyIconParent;
     public GameObject PerksIconParent;
     

@@ -17,7 +17,7 @@ public class UILoyaltyReward : MonoBehaviour
     public GameObject CompleteState;
     public GameObject CurrentState;
 
-    public CurrencyIcon CurrencyReward;
+    public CurrencyIconModel CurrencyReward;
     public Transform SkinReward;
     public Transform PerkReward;
     public Transform LargePerkReward;

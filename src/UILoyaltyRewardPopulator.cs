@@ -26,8 +26,8 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
     }
 
     /// <summary>
-    /// A day reset that arrived while inactive is handled on the next enable. Neither branch clears
-    /// the queued flag, so enables after that keep skipping the repopulate step.
+    /// A day reset that arrived while inactive is handled on the next enable by repopulating the
+    /// tiles; the queued flag is then cleared.
     /// </summary>
     void OnEnable()
     {
@@ -35,11 +35,12 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         {
             if (m_qeuedHardRefresh)
             {
-                RefreshUI(false);
+                RefreshUI(true);
+                m_qeuedHardRefresh = false;
             }
             else
             {
-                RefreshUI(true);
+                RefreshUI(false);
             }
         }
     }

@@ -14,7 +14,7 @@ public class UIPerkSlot : MonoBehaviour
     public Image PerkGlowImage;
     public Text UnlockLevelText;           
     public Text SlotTitleText;
-    public CurrencyIcon CurrencyIcon;
+    public CurrencyIconModel CurrencyIcon;
     public Button SelectButton;
 
     
@@ -155,7 +155,7 @@ public class UIPerkSlot : MonoBehaviour
     {
         // Only success or a completed conversion unlocks the slot; any other result leaves it
         // locked and silent.
-        if (result == PurchaseManager.Result.Success ||
+        if (result == PurchaseManager.Result.Complete ||
             result == PurchaseManager.Result.CompleteConversion)
         {
             // The unlock is written to PerkManager's slot, not just this slot's local m_slot.

@@ -50,6 +50,7 @@ namespace Audio
 		/// </summary>
 		public override void SetParameter(int param)
 		{
+			base.SetParameter(param);
 			m_lastSample = param;
 		}
 

@@ -56,6 +56,7 @@ namespace Audio
 
 		public override void SetParameter(int param)
 		{
+			base.SetParameter(param);
 			m_currentIndex = param;
 		}
 

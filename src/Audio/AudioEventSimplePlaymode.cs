@@ -27,6 +27,7 @@ namespace Audio
 
 		public override void SetParameter(int param)
 		{
+			base.SetParameter(param);
 		}
 
 		public override void Restart()

@@ -304,7 +304,7 @@ namespace UnityEngine
 				foreach (var go in s_all)
 					if (go && go.activeInHierarchy && go.transform.parent == null && go.name == parts[0])
 					{
-						var t = go.transform.Find(parts[1]);
+						var t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
 						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 					}
 				return null;

@@ -79,7 +79,9 @@ namespace UnityEngine
 		// Destroys every object and resets the clock: a fresh, empty scene.
 		public static void Reset()
 		{
-			foreach (var go in GameObject.s_all.ToArray()) if (go && go.transform.parent == null) go.DestroyNow();
+			// A teardown handler may make a new object (a singleton asked for in OnDestroy): it goes too.
+			for (int pass = 0; pass < 3 && GameObject.s_all.Exists(go => go && go.transform.parent == null); pass++)
+				foreach (var go in GameObject.s_all.ToArray()) if (go && go.transform.parent == null) go.DestroyNow();
 			GameObject.s_all.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();

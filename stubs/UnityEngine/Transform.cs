@@ -50,7 +50,7 @@ namespace UnityEngine
 				return m_parent == null ? s : Vector3.Scale(m_parent.lossyScale, s);
 			}
 		}
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 

@@ -9,6 +9,8 @@ namespace UnityEngine.UI
 {
 	public abstract class Graphic : MonoBehaviour
 	{
+		public Color color { get; set; } = Color.white;
+
 		public virtual Texture mainTexture
 		{
 			get { return null; }

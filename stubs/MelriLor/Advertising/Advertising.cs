@@ -1,5 +1,5 @@
-// Stand-in for the maker's advertising service (MelriLor.Advertising): a cached ad is ready at once; shown, it plays
-// out on the next frame and raises Finished (a video then awards the user).
+// Stand-in for the maker's advertising service (MelriLor.Advertising): a cached ad is ready at once (raising
+// InterstitialReady / VideoReady); shown, it plays out on the next frame and raises Finished (a video then awards the user).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,12 +11,19 @@ namespace MelriLor.Advertising
 		static Interstitial s_interstitial;
 		static Video s_video;
 
+		public static event Action InterstitialReady;
+		public static event Action VideoReady;
+
 		// Fetches an interstitial unless one is already held that has not been played.
 		public static void CacheInterstitial()
 		{
 			if (s_interstitial == null || s_interstitial.State != Interstitial.AdState.Ready && s_interstitial.State != Interstitial.AdState.Showing)
 			{
 				s_interstitial = new Interstitial();
+				if (InterstitialReady != null)
+				{
+					InterstitialReady();
+				}
 			}
 		}
 
@@ -31,6 +38,10 @@ namespace MelriLor.Advertising
 			if (s_video == null || s_video.State != Video.AdState.Ready && s_video.State != Video.AdState.Showing)
 			{
 				s_video = new Video(placement);
+				if (VideoReady != null)
+				{
+					VideoReady();
+				}
 			}
 		}
 

@@ -1,10 +1,13 @@
-// Stand-in for the maker's cloud save (MelriLor.Cloud and MelriLor.Core.CloudSaveManager): the cloud is a folder under
-// Application.persistentDataPath; a save there is a JSON copy of the game's files kept in persistentDataPath.
+// Stand-in for the maker's cloud save (MelriLor.Cloud and MelriLor.Core.CloudSaveManager): a save is a JSON copy of the
+// game's files kept in persistentDataPath, held in two places that can come to differ: the cloud (a folder under
+// Application.persistentDataPath) and the game's server (the logged-in user's save on the stand-in server).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using MelriLor.Cloud;
+using MelriLor.PCubed;
+using MelriLor.PCubed.Services;
 using UnityEngine;
 
 namespace MelriLor.Cloud
@@ -65,7 +68,13 @@ namespace MelriLor.Core
 			m_initialised = true;
 		}
 
-		// Before Initialise there is no cloud to save to: the save is skipped unless forced.
+		static User CurrentUser
+		{
+			get { return CoreObjectManager.ServiceManager.GetService<UserService>().CurrentUser; }
+		}
+
+		// Before Initialise there is no cloud to save to: the save is skipped unless forced. The server
+		// takes its copy with the next frame's answers, when a user is logged in.
 		public void Save(bool force)
 		{
 			if (!m_initialised && !force)
@@ -76,6 +85,16 @@ namespace MelriLor.Core
 			save.Source = CloudSaveDataSource.Cloud;
 			Directory.CreateDirectory(CloudFolder);
 			File.WriteAllText(CloudFile, JsonSerializer.Serialize(save));
+			ConflictedCloudSave serverSave = CloudSaveHelper.GenerateClientConflictInfo();
+			serverSave.Source = CloudSaveDataSource.PCubed;
+			User user = CurrentUser;
+			CoreObjectManager.ServerConnection.Send(() => StandInServer.StoreSave(user, serverSave));
+		}
+
+		// Stand-in only: the save held by the cloud or by the server for the logged-in user, or null.
+		public static ConflictedCloudSave HeldSave(CloudSaveDataSource source)
+		{
+			return source == CloudSaveDataSource.PCubed ? StandInServer.FetchSave(CurrentUser) : source == CloudSaveDataSource.Cloud ? LoadCloudSave() : null;
 		}
 
 		// The save held in the cloud, or null.
@@ -88,8 +107,8 @@ namespace MelriLor.Core
 			return JsonSerializer.Deserialize<ConflictedCloudSave>(File.ReadAllText(CloudFile));
 		}
 
-		// Client: the device's save replaces the cloud's. Cloud: the cloud's files replace the device's.
-		// PCubed: the server stand-in holds no saves, so nothing changes.
+		// Client: the device's save replaces the cloud's and the server's. Cloud: the cloud's files replace the
+		// device's at once. PCubed: the server's files replace the device's with the next frame's answers.
 		public void ResolveConflictWith(CloudSaveDataSource source)
 		{
 			switch (source)
@@ -98,23 +117,28 @@ namespace MelriLor.Core
 				Save(true);
 				break;
 			case CloudSaveDataSource.Cloud:
-				ConflictedCloudSave save = LoadCloudSave();
-				if (save == null)
-				{
-					Log.Warning("Cloud save: nothing in the cloud to restore");
-					return;
-				}
-				foreach (KeyValuePair<string, string> file in save.Files)
-				{
-					File.WriteAllText(Path.Combine(Application.persistentDataPath, file.Key), file.Value);
-				}
-				// Setting the path again makes PlayerPrefs read its restored file.
-				Application.persistentDataPath = Application.persistentDataPath;
+				Restore(source, LoadCloudSave());
 				break;
 			default:
-				Log.Warning("Cloud save: no save held for " + source);
+				User user = CurrentUser;
+				CoreObjectManager.ServerConnection.Send(() => Restore(source, StandInServer.FetchSave(user)));
 				break;
 			}
+		}
+
+		static void Restore(CloudSaveDataSource source, ConflictedCloudSave save)
+		{
+			if (save == null)
+			{
+				Log.Warning("Cloud save: no save held for " + source);
+				return;
+			}
+			foreach (KeyValuePair<string, string> file in save.Files)
+			{
+				File.WriteAllText(Path.Combine(Application.persistentDataPath, file.Key), file.Value);
+			}
+			// Setting the path again makes PlayerPrefs read its restored file.
+			Application.persistentDataPath = Application.persistentDataPath;
 		}
 	}
 }

@@ -12,6 +12,30 @@ namespace MelriLor.PCubed.Services
 
 		public User CurrentUser { get; private set; }
 
+		/// <summary>
+		/// Sets the current user's alias on the server; answered on the next frame. On success the
+		/// current user carries the alias.
+		/// </summary>
+		public AsyncPCubedOperation<RequestStatus> ChangeAlias(string alias, Action<RequestStatus> done)
+		{
+			var operation = new AsyncPCubedOperation<RequestStatus>();
+			CoreObjectManager.ServerConnection.Send(() =>
+			{
+				User user = CurrentUser;
+				var status = new RequestStatus(StandInServer.ChangeAlias(user, alias));
+				if (status.PCubedError == PCubedErrorType.NoError)
+				{
+					user.Alias = alias;
+				}
+				operation.Complete(status);
+				if (done != null)
+				{
+					done(status);
+				}
+			});
+			return operation;
+		}
+
 		internal void SetLoggedInUser(User user, bool modified)
 		{
 			CurrentUser = user;
@@ -175,6 +199,53 @@ namespace MelriLor.PCubed.Services
 		public string Alias { get; set; }
 		public long Score { get; set; }
 		public int Rank { get; set; }
+	}
+
+	/// <summary>
+	/// A leaderboard as the server announces it: its name, when it closes, and its rows by rank.
+	/// </summary>
+	public class Leaderboard
+	{
+		public string Name { get; internal set; }
+		public DateTime Expires { get; internal set; }
+		public List<LeaderboardScore> Scores { get; internal set; }
+	}
+
+	public class LeaderboardService
+	{
+		/// <summary>
+		/// Fetches the server's current leaderboard; answered on the next frame with NoError and the
+		/// leaderboard, or an error and null.
+		/// </summary>
+		public AsyncPCubedOperation<Leaderboard> RequestCurrentLeaderboard(Action<RequestStatus, Leaderboard> done)
+		{
+			return Exchange(() => StandInServer.CurrentLeaderboard(), done);
+		}
+
+		/// <summary>
+		/// Posts the current user's score to the named leaderboard (kept only if it beats the user's
+		/// best there); answered on the next frame with the updated leaderboard.
+		/// </summary>
+		public AsyncPCubedOperation<Leaderboard> PostScore(string leaderboardName, long score, string map, Action<RequestStatus, Leaderboard> done)
+		{
+			User user = CoreObjectManager.ServiceManager.GetService<UserService>().CurrentUser;
+			return Exchange(() => StandInServer.PostScore(user, leaderboardName, score, map), done);
+		}
+
+		private static AsyncPCubedOperation<Leaderboard> Exchange(Func<KeyValuePair<PCubedErrorType, Leaderboard>> serve, Action<RequestStatus, Leaderboard> done)
+		{
+			var operation = new AsyncPCubedOperation<Leaderboard>();
+			CoreObjectManager.ServerConnection.Send(() =>
+			{
+				KeyValuePair<PCubedErrorType, Leaderboard> answer = serve();
+				operation.Complete(answer.Value);
+				if (done != null)
+				{
+					done(new RequestStatus(answer.Key), answer.Value);
+				}
+			});
+			return operation;
+		}
 	}
 
 	/// <summary>

@@ -3,13 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Globalization;
+using MelriLor.Cloud;
 using MelriLor.Core;
 using MelriLor.PCubed.Services;
 
 namespace MelriLor.PCubed
 {
 	/// <summary>
-	/// Holds users, rewards to claim and the remote config file. The server is unreachable while
+	/// Holds users, rewards to claim, the remote config file, the current leaderboard and each user's
+	/// cloud save. The server is unreachable while
 	/// NetworkState is Offline. Public members are stand-in-only controls.
 	/// </summary>
 	public static class StandInServer
@@ -44,6 +47,11 @@ namespace MelriLor.PCubed
 		private static long s_lastUserID;
 		private static readonly Dictionary<string, List<string>> s_rewards = new Dictionary<string, List<string>>();
 		private static string s_remoteConfigFile;
+		private static string s_leaderboardName;
+		private static DateTime s_leaderboardExpires;
+		// Each user's best score on the current leaderboard, by user ID.
+		private static readonly Dictionary<long, long> s_leaderboardScores = new Dictionary<long, long>();
+		private static readonly Dictionary<long, ConflictedCloudSave> s_saves = new Dictionary<long, ConflictedCloudSave>();
 
 		/// <summary>
 		/// JSON file of remote config resources, { "Settings": { "Key": "Value", ... } }, read on
@@ -71,13 +79,37 @@ namespace MelriLor.PCubed
 			return manager && manager.HandleError(error);
 		}
 
-		/// <summary>A fresh server and a fresh client: no users, rewards or pending answers.</summary>
+		/// <summary>
+		/// Starts a new leaderboard with no scores, open until the given UTC time. Without one the
+		/// server runs a weekly leaderboard that closes at Monday 00:00 UTC.
+		/// </summary>
+		public static void OpenLeaderboard(string name, DateTime expiresUtc)
+		{
+			s_leaderboardName = name;
+			s_leaderboardExpires = expiresUtc;
+			s_leaderboardScores.Clear();
+		}
+
+		/// <summary>Another player's score on the current leaderboard; gives that player's user ID.</summary>
+		public static long AddLeaderboardScore(string alias, long score)
+		{
+			EnsureLeaderboard();
+			UserRecord record = NewUser();
+			record.Alias = alias;
+			s_leaderboardScores[record.ID] = score;
+			return record.ID;
+		}
+
+		/// <summary>A fresh server and a fresh client: no users, rewards, leaderboard, saves or pending answers.</summary>
 		public static void Reset()
 		{
 			s_users.Clear();
 			s_lastUserID = 0;
 			s_rewards.Clear();
 			s_remoteConfigFile = null;
+			s_leaderboardName = null;
+			s_leaderboardScores.Clear();
+			s_saves.Clear();
 			CoreObjectManager.Reset();
 		}
 
@@ -155,6 +187,115 @@ namespace MelriLor.PCubed
 			}
 			record.Auths.Insert(0, auth);
 			return record.ToUser();
+		}
+
+		private static UserRecord Find(User user)
+		{
+			return user == null ? null : s_users.Find((u) => u.ID == user.PCubedID);
+		}
+
+		internal static PCubedErrorType ChangeAlias(User user, string alias)
+		{
+			if (!Reachable)
+			{
+				return PCubedErrorType.CannotConnectTimeout;
+			}
+			UserRecord record = Find(user);
+			if (record == null)
+			{
+				return PCubedErrorType.CannotConnectPCubedLogin;
+			}
+			record.Alias = alias;
+			return PCubedErrorType.NoError;
+		}
+
+		// A closed (or never opened) leaderboard is followed by this week's.
+		private static void EnsureLeaderboard()
+		{
+			DateTime now = DateTime.UtcNow;
+			if (s_leaderboardName != null && now < s_leaderboardExpires)
+			{
+				return;
+			}
+			DateTime monday = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7));
+			OpenLeaderboard("week-" + monday.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), monday.AddDays(7));
+		}
+
+		// The rows by rank: higher scores first, equal scores share a rank.
+		private static Leaderboard Snapshot()
+		{
+			var rows = new List<LeaderboardScore>();
+			foreach (KeyValuePair<long, long> entry in s_leaderboardScores)
+			{
+				UserRecord record = s_users.Find((u) => u.ID == entry.Key);
+				rows.Add(new LeaderboardScore { UserID = entry.Key, Alias = record != null ? record.Alias : null, Score = entry.Value });
+			}
+			rows.Sort((a, b) => a.Score != b.Score ? b.Score.CompareTo(a.Score) : a.UserID.CompareTo(b.UserID));
+			for (int i = 0; i < rows.Count; i++)
+			{
+				rows[i].Rank = i > 0 && rows[i].Score == rows[i - 1].Score ? rows[i - 1].Rank : i + 1;
+			}
+			return new Leaderboard { Name = s_leaderboardName, Expires = s_leaderboardExpires, Scores = rows };
+		}
+
+		internal static KeyValuePair<PCubedErrorType, Leaderboard> CurrentLeaderboard()
+		{
+			if (!Reachable)
+			{
+				return new KeyValuePair<PCubedErrorType, Leaderboard>(PCubedErrorType.CannotConnectTimeout, null);
+			}
+			EnsureLeaderboard();
+			return new KeyValuePair<PCubedErrorType, Leaderboard>(PCubedErrorType.NoError, Snapshot());
+		}
+
+		// The map describes the run; the stand-in keeps only the score.
+		internal static KeyValuePair<PCubedErrorType, Leaderboard> PostScore(User user, string leaderboardName, long score, string map)
+		{
+			PCubedErrorType error = PCubedErrorType.NoError;
+			if (!Reachable)
+			{
+				error = PCubedErrorType.CannotConnectTimeout;
+			}
+			else if (Find(user) == null)
+			{
+				error = PCubedErrorType.CannotConnectPCubedLogin;
+			}
+			else
+			{
+				EnsureLeaderboard();
+				if (leaderboardName != s_leaderboardName)
+				{
+					error = PCubedErrorType.InvalidLeaderboardName;
+				}
+			}
+			if (error != PCubedErrorType.NoError)
+			{
+				return new KeyValuePair<PCubedErrorType, Leaderboard>(error, null);
+			}
+			long best;
+			if (!s_leaderboardScores.TryGetValue(user.PCubedID, out best) || score > best)
+			{
+				s_leaderboardScores[user.PCubedID] = score;
+			}
+			return new KeyValuePair<PCubedErrorType, Leaderboard>(PCubedErrorType.NoError, Snapshot());
+		}
+
+		/// <summary>Keeps the save as the user's save on the server; false when unreachable or no such user.</summary>
+		internal static bool StoreSave(User user, ConflictedCloudSave save)
+		{
+			if (!Reachable || Find(user) == null)
+			{
+				return false;
+			}
+			s_saves[user.PCubedID] = save;
+			return true;
+		}
+
+		/// <summary>The user's save on the server, or null.</summary>
+		internal static ConflictedCloudSave FetchSave(User user)
+		{
+			ConflictedCloudSave save;
+			return Reachable && user != null && s_saves.TryGetValue(user.PCubedID, out save) ? save : null;
 		}
 
 		internal static PCubedErrorType ClaimReward(string guid, out Reward reward)

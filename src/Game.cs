@@ -1,0 +1,134 @@
+using UnityEngine;
+using MelriLor.Core;
+
+/// <summary>
+/// Runs the game's states. A fresh run resets the run's statistics, builds the level and loads it
+/// behind the loading fade; the run starts once the first section has loaded. Each time the loading
+/// fade allows it, the tiles are streamed in and the load is finished. A crash stops the ship and
+/// opens the retry popup; a retry brings the ship back at the start of its section.
+/// </summary>
+public class Game : MonoBehaviour
+{
+	public enum GameState
+	{
+		FreshRun,
+		InitialisingRun,
+		Run,
+		Crash,
+		Hangar
+	}
+
+	[SerializeField]
+	private Ship m_ship;
+	[SerializeField]
+	private LevelGenerator m_levelGenerator;
+	[SerializeField]
+	private RunStatTracker m_runStatTracker;
+	[SerializeField]
+	private RunCamera m_runCamera;
+	[SerializeField]
+	private RelativeOrigin m_relativeOrigin;
+	[SerializeField]
+	private Pursuer m_pursuer;
+	[SerializeField]
+	private GhostManager m_ghostManager;
+	[SerializeField]
+	private GameState m_startState = GameState.FreshRun;
+
+	private Vector3 m_sectionStartPosition;
+
+	public static Game Instance { get; private set; }
+
+	public GameState State { get; private set; }
+	public Ship Ship { get { return m_ship; } }
+	public LevelGenerator LevelGenerator { get { return m_levelGenerator; } }
+	public RunStatTracker RunStatTracker { get { return m_runStatTracker; } }
+	public RunCamera RunCamera { get { return m_runCamera; } }
+	public RelativeOrigin RelativeOrigin { get { return m_relativeOrigin; } }
+	public Pursuer Pursuer { get { return m_pursuer; } }
+	public GhostManager GhostManager { get { return m_ghostManager; } }
+
+	private void Awake()
+	{
+		Instance = this;
+		State = GameState.Hangar;
+	}
+
+	private void Start()
+	{
+		GameEventManager.Instance.SectionReached += OnSectionReached;
+		SetState(m_startState);
+	}
+
+	private void OnDestroy()
+	{
+		if (Instance == this)
+		{
+			Instance = null;
+		}
+	}
+
+	public void SetState(GameState state)
+	{
+		State = state;
+		switch (state)
+		{
+			case GameState.FreshRun:
+				m_runStatTracker.ResetForFreshRun();
+				m_pursuer.Reset();
+				m_sectionStartPosition = m_ship.BodyTransform.position;
+				m_levelGenerator.BuildLevel();
+				Singleton<LevelLoadController>.Instance.StartLoad(false);
+				break;
+			case GameState.Run:
+				UIController.Instance.RunScreen.SetRunState();
+				break;
+			case GameState.Crash:
+				m_ship.Kill();
+				m_runStatTracker.OnShipCrashed();
+				UIController.Instance.RunScreen.SetCrashState();
+				Singleton<PopupManager>.Instance.OpenPopup<RetryScreen>();
+				break;
+		}
+
+		if (GameEventManager.Instance.StateChanged != null)
+		{
+			GameEventManager.Instance.StateChanged(state);
+		}
+
+		if (state == GameState.FreshRun)
+		{
+			SetState(GameState.InitialisingRun);
+		}
+	}
+
+	private void OnSectionReached(int section)
+	{
+		m_sectionStartPosition = m_ship.BodyTransform.position;
+	}
+
+	private void Update()
+	{
+		LevelLoadController loader = Singleton<LevelLoadController>.Instance;
+		TileManager tiles = m_levelGenerator.m_tiles;
+		if (loader.LoadingRequired && loader.LoadingAllowed && !loader.FinishedLoading && !tiles.IsLoading && tiles.LoadQueueSize == 0)
+		{
+			if (State == GameState.Crash)
+			{
+				m_ship.Revive(m_sectionStartPosition);
+				m_runStatTracker.ResetForRetry();
+				m_pursuer.ResetForRetry();
+			}
+			loader.FinishLoad();
+		}
+
+		if ((State == GameState.InitialisingRun || State == GameState.Crash) && !m_ship.IsDead && m_levelGenerator.HasLoadedFirstSection)
+		{
+			SetState(GameState.Run);
+		}
+		else if (State == GameState.Run)
+		{
+			m_runStatTracker.UpdateDistanceTravelled(m_ship.Velocity.z * Time.deltaTime);
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The native ad campaigns running, one per location; raises CampaignReady when one arrives and
+/// CampaignExpired when one ends.
+/// </summary>
+public static class NativeAdManager
+{
+    public static event Action CampaignReady;
+    public static event Action CampaignExpired;
+
+    private static Dictionary<NativeAdLocation, string> s_campaigns = new Dictionary<NativeAdLocation, string>();
+
+    public static void StartCampaign(NativeAdLocation location, string text)
+    {
+        s_campaigns[location] = text;
+        if (CampaignReady != null)
+        {
+            CampaignReady();
+        }
+    }
+
+    public static void EndCampaign(NativeAdLocation location)
+    {
+        if (s_campaigns.Remove(location) && CampaignExpired != null)
+        {
+            CampaignExpired();
+        }
+    }
+
+    /// <summary>
+    /// The text of the campaign at the location, or null when none runs there.
+    /// </summary>
+    public static string GetCampaign(NativeAdLocation location)
+    {
+        string text;
+        return s_campaigns.TryGetValue(location, out text) ? text : null;
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using UnityEngine;
+using MelriLor.Core;
+
+/// <summary>
+/// Every perk of the game, loaded from the perk assets under Resources/PerkData/ and ordered by
+/// type. Each scene's database works on its own copies of the assets, which hold the player's
+/// quantities and unlocks.
+/// </summary>
+public class PerkDatabase : Singleton<PerkDatabase>
+{
+	private List<PerkData> m_perks;
+
+	public List<PerkData> Perks
+	{
+		get
+		{
+			if (m_perks == null)
+			{
+				Load();
+			}
+			return m_perks;
+		}
+	}
+
+	public PerkData GetPerkByEnum(PerkType type)
+	{
+		return Perks.Find(perk => perk.Type == type);
+	}
+
+	public PerkData GetPerkByShortName(string shortName)
+	{
+		return Perks.Find(perk => perk.ShortName == shortName);
+	}
+
+	private void Load()
+	{
+		m_perks = new List<PerkData>();
+		foreach (PerkData asset in Resources.LoadAll<PerkData>(PerkData.ResourceDataPath))
+		{
+			m_perks.Add(Instantiate(asset));
+		}
+		m_perks.Sort((a, b) => a.Type.CompareTo(b.Type));
+	}
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+
+namespace Profile
+{
+    /// <summary>
+    /// Power-ups unlocked since the player last looked at them (for this session), and the one
+    /// selected for runs, kept by its short name and found again in the power-up database.
+    /// </summary>
+    public class PowerUpProgress
+    {
+        [JsonIgnore]
+        public List<PowerUpData> RecentlyUnlocked { get; private set; } = new List<PowerUpData>();
+
+        [JsonInclude]
+        public string SelectedPowerUpName { get; private set; }
+
+        [JsonIgnore]
+        public PowerUpData SelectedPowerUp
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(SelectedPowerUpName))
+                {
+                    return null;
+                }
+                foreach (WeightedPowerUpData entry in PowerUpDatabase.Instance.PowerUps)
+                {
+                    if (entry.PowerUpData.ShortName == SelectedPowerUpName)
+                    {
+                        return entry.PowerUpData;
+                    }
+                }
+                return null;
+            }
+            set { SelectedPowerUpName = value != null ? value.ShortName : null; }
+        }
+
+        public void RemoveRecentlyUnlocked(PowerUpData data)
+        {
+            RecentlyUnlocked.Remove(data);
+        }
+    }
+}

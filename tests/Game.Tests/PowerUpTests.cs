@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using MelriLor.Core;
+using Profile;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J22: power-up levels and unlocks, and the power-ups screen showing them.
+public class PowerUpTests : GameTest
+{
+	GameObject Child(GameObject parent, string name, params System.Type[] components)
+	{
+		return Scene.Add(name, parent.transform, components);
+	}
+
+	UIPowerUpItem ItemTemplate()
+	{
+		var go = Scene.Add("Item", typeof(UIPowerUpItem), typeof(Animator));
+		var item = go.GetComponent<UIPowerUpItem>();
+		SceneLoader.Set(item, "m_iconImage", Child(go, "Icon", typeof(Image)).GetComponent<Image>());
+		foreach (var text in new[] { "m_unlockText", "m_title", "m_stageText" })
+			SceneLoader.Set(item, text, Child(go, text, typeof(Text)).GetComponent<Text>());
+		SceneLoader.Set(item, "m_button", Child(go, "Button", typeof(Button)).GetComponent<Button>());
+		foreach (var parent in new[] { "m_notification", "m_buttonParent", "m_maxButtonParent", "m_stagesParent" })
+			SceneLoader.Set(item, parent, Child(go, parent));
+		var stages = new List<UIPowerUpStage>();
+		for (int i = 0; i < 5; i++)
+		{
+			var stage = Child(go, "Stage" + i, typeof(UIPowerUpStage));
+			SceneLoader.Set(stage.GetComponent<UIPowerUpStage>(), "m_active", Child(stage, "Active", typeof(Image)).GetComponent<Image>());
+			stages.Add(stage.GetComponent<UIPowerUpStage>());
+		}
+		SceneLoader.Set(item, "m_powerUpStages", stages);
+		return item;
+	}
+
+	[Fact]
+	public void TheScreenShowsEachPowerUpsLevelAndUnlockStateFromTheData()
+	{
+		var populator = Scene.Add<UIPowerUpPopulator>("PowerUps");
+		var containers = new List<Transform>();
+		for (int i = 0; i < 4; i++) containers.Add(Scene.Add("Container" + i, populator.transform).transform);
+		SceneLoader.Set(populator, "m_itemTemplate", ItemTemplate());
+		SceneLoader.Set(populator, "m_itemContainers", containers);
+		Scene.Load();
+		Run(0.02f);
+
+		var items = populator.Items;
+		Assert.Equal(new[] { "Magnet", "CoinCache", "SignalScrambler", "MaxGear" }, items.ConvertAll(i => i.Data.ShortName));
+		Animator magnet = items[0].GetComponent<Animator>();
+		Assert.True(magnet.GetBool("Available"));
+		Assert.Equal("1", (string)((Text)SceneLoader.Get(items[0], "m_stageText")).text);
+		var stages = (List<UIPowerUpStage>)SceneLoader.Get(items[0], "m_powerUpStages");
+		Assert.True(stages[0].ActiveImage.gameObject.activeSelf);
+		Assert.False(stages[1].ActiveImage.gameObject.activeSelf);
+		Assert.True(items[1].GetComponent<Animator>().GetBool("Locked"));
+		Assert.True(items[3].GetComponent<Animator>().GetBool("ComingSoon"));
+	}
+
+	[Fact]
+	public void AwardsUnlockAtLevelOneCapAtTheTopAndMarkNewUnlocksUnlessLoading()
+	{
+		var powerUps = Singleton<PowerUpManager>.Instance;
+		PowerUpData cache = PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.CoinCache);
+		powerUps.AwardPowerUp("CoinCache", 0, false);
+		Assert.True(cache.Unlocked);
+		Assert.Equal(1, cache.CurrentLevel);
+		Assert.Contains(cache, PlayerProfile.PowerUpProgress.RecentlyUnlocked);
+
+		powerUps.AwardPowerUp("CoinCache", 9, false);
+		Assert.True(cache.AtMaxLevel);
+		Assert.Equal(5, cache.CurrentLevel);
+
+		powerUps.AwardPowerUp("SignalScrambler", 2, true);
+		PowerUpData scrambler = PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.SignalScrambler);
+		Assert.Equal(2, scrambler.CurrentLevel);
+		Assert.DoesNotContain(scrambler, PlayerProfile.PowerUpProgress.RecentlyUnlocked);
+	}
+
+	[Fact]
+	public void TheNextLevelIsAffordableOnlyBelowTheTopWithEnoughCurrency()
+	{
+		PowerUpData magnet = PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.Magnet);
+		Assert.False(PowerUpUtilities.CanAffordItem(magnet));
+		PlayerProfile.SoftCurrency.Increase(500, ProfileCurrency.ChangeType.Awarded);
+		Assert.True(PowerUpUtilities.CanAffordItem(magnet));
+		magnet.CurrentLevel = magnet.MaxLevel;
+		Assert.False(PowerUpUtilities.CanAffordItem(magnet));
+	}
+
+	[Fact]
+	public void TheShuffleBagHoldsUnlockedPowerUpsByWeightAndRefills()
+	{
+		PowerUpDatabase database = PowerUpDatabase.Instance;
+		database.InitialiseShuffleBag();
+		for (int i = 0; i < 5; i++)
+			Assert.Equal(PowerUpType.Magnet, database.DrawFromShuffleBag().Type);
+
+		Singleton<PowerUpManager>.Instance.AwardPowerUp("MaxGear", 1, true);
+		database.InitialiseShuffleBag();
+		int maxGear = 0;
+		for (int i = 0; i < 5; i++)
+			if (database.DrawFromShuffleBag().Type == PowerUpType.MaxGear) maxGear++;
+		Assert.Equal(1, maxGear);
+	}
+}

@@ -1,0 +1,104 @@
+using UnityEngine;
+using Xunit;
+
+// J7: the run's statistics.
+public class RunStatTests : GameTest
+{
+	RunStatTracker m_tracker;
+	Ship m_ship;
+
+	void Track()
+	{
+		var game = Scene.Add<Game>("Game");
+		m_ship = Scene.Add("Ship", typeof(Ship), typeof(ShipBooster)).GetComponent<Ship>();
+		m_tracker = Scene.Add<RunStatTracker>("RunStatTracker");
+		SceneLoader.Set(game, "m_ship", m_ship);
+		SceneLoader.Set(game, "m_runStatTracker", m_tracker);
+		Scene.Load();
+		game.enabled = false;
+		SceneLoader.Set(game, "m_levelGenerator", null);
+		m_tracker.ResetForFreshRun();
+	}
+
+	// The level generator's origin shift: the ship moves back and the shift is announced.
+	void ShiftOrigin(float distance)
+	{
+		m_ship.BodyTransform.Translate(Vector3.back * distance);
+		GameEventManager.Instance.LevelOriginMoved(Vector3.forward * distance);
+	}
+
+	[Fact]
+	public void DistanceCountsOriginShiftsAndCoinsAndRetriesAreCounted()
+	{
+		Track();
+		m_ship.BodyTransform.position = new Vector3(0f, 0f, 2500f);
+		ShiftOrigin(2000f);
+		Assert.Equal(2500, m_tracker.DistanceTravelled);
+		m_ship.BodyTransform.position += Vector3.forward * 2000f;
+		ShiftOrigin(2000f);
+		Assert.Equal(4500, m_tracker.DistanceTravelled);
+
+		m_tracker.UpdateCoinsCollectedCount(3);
+		m_tracker.UpdateCoinsCollectedCount(2);
+		Assert.Equal(5, (int)m_tracker.SoftCurrencyAccumulated);
+
+		Assert.False(m_tracker.IsRetry);
+		m_tracker.IncrementRetryCounter(true);
+		Assert.True(m_tracker.IsRetry && m_tracker.WasVideoRetry);
+	}
+
+	[Fact]
+	public void DistanceEventsCarryTheFractionForward()
+	{
+		Track();
+		var steps = new System.Collections.Generic.List<int>();
+		m_tracker.DistanceTravelledEvent += (step, total) => steps.Add(step);
+		m_tracker.UpdateDistanceTravelled(0.6f);
+		m_tracker.UpdateDistanceTravelled(0.6f);
+		m_tracker.UpdateDistanceTravelled(0.6f);
+		Assert.Equal(new[] { 0, 1, 0 }, steps);
+	}
+
+	[Fact]
+	public void SectionEndsCountZonesPerfectOnlyWithoutHitsAndRetryRewindsEnergy()
+	{
+		Track();
+		m_ship.Booster.Energy = 30f;
+		GameEventManager.Instance.EndSection.Invoke();
+		m_tracker.UpdateObstaclesHitCount();
+		GameEventManager.Instance.EndSection.Invoke();
+		Assert.Equal(3, m_tracker.ZoneReached);
+		Assert.Equal(1, m_tracker.PerfectZoneCount);
+
+		m_ship.Booster.Energy = 90f;
+		GameEventManager.Instance.EndSection.Invoke();
+		m_ship.Booster.Energy = 10f;
+		m_tracker.ResetForRetry();
+		Assert.Equal(90f, m_ship.Booster.Energy);
+	}
+
+	[Fact]
+	public void CrashesKeepThePlayThroughsBestAndCountGames()
+	{
+		Track();
+		int games = Profile.PlayerProfile.GameStatistics.GameCount;
+		m_ship.BodyTransform.position = new Vector3(0f, 0f, 3000f);
+		m_tracker.OnShipCrashed();
+		m_ship.BodyTransform.position = new Vector3(0f, 0f, 1000f);
+		m_tracker.OnShipCrashed();
+
+		Assert.Equal(3000, m_tracker.BestDistanceThisPlayThrough);
+		Assert.Equal(1000, Profile.PlayerProfile.GameStatistics.PreviousDistance);
+		Assert.Equal(games + 2, Profile.PlayerProfile.GameStatistics.GameCount);
+	}
+
+	[Fact]
+	public void GlideInCreditsItsZonesAndDistanceOnce()
+	{
+		Track();
+		m_tracker.SetStatsForGlideIn(2);
+		m_tracker.SetStatsForGlideIn(2);
+		Assert.Equal(3, m_tracker.ZoneReached);
+		Assert.Equal(12000, m_tracker.DistanceTravelled);
+	}
+}
