@@ -1,10 +1,16 @@
 // The start. Unity is the host of the game's scripts: it loads a scene, creates its objects with their
 // serialized fields and runs the player loop. Scenes are not written, so this program does that part
-// (Scene.cs builds the scene's objects), steps the player loop and prints what the game shows each
-// second of game time. The player's actions come from the command line:
-//   --frames N          frames to run (default 600, at 60 frames a second)
-//   --seed N            the seed of the engine's random numbers
-//   --hold KEY@T0-T1    hold a key (UnityEngine.KeyCode name) from game time T0 to T1 seconds
+// (Scene.cs builds the scene's objects), steps the player loop at 60 frames a second and prints what
+// the game shows each second of game time, and each screen or popup as it opens. The player's actions
+// come from the command line; the game starts on the garage screen:
+//   --frames N              frames to run (default 3600)
+//   --seed N                the map seed and the engine's random seed (default 1)
+//   --hold KEY@T0-T1        hold a key (UnityEngine.KeyCode name, e.g. LeftArrow) from game time T0 to T1
+//   --touch X@T0-T1         hold a touch at X (0 left edge .. 1 right edge of the screen) from T0 to T1
+//   --press HANDLER@T       at time T, press the on-screen buttons whose handler is HANDLER, e.g.
+//                           _OnButtonClick_Play (garage), _OnButtonClick_TransitionToResults (retry)
+// Saves (profile, prefs) are kept under the stand-in's persistent data folder, so a second run of the
+// program sees the first one's best distance.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,35 +22,53 @@ static class Program
 
 	static int Main(string[] args)
 	{
-		int frames = 600;
+		int frames = 3600, seed = 1;
 		var holds = new List<(KeyCode key, float from, float to)>();
+		var touches = new List<(float x, float from, float to)>();
+		var presses = new List<(string handler, float at)>();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
+			var at = args[i + 1].Split('@');
+			var times = at.Length > 1 ? at[1].Split('-') : new string[0];
 			switch (args[i])
 			{
 				case "--frames": frames = int.Parse(args[i + 1]); break;
-				case "--seed": UnityEngine.Random.InitState(int.Parse(args[i + 1])); break;
-				case "--hold":
-					var parts = args[i + 1].Split('@', '-');
-					holds.Add(((KeyCode)Enum.Parse(typeof(KeyCode), parts[0]), Float(parts[1]), Float(parts[2])));
-					break;
+				case "--seed": seed = int.Parse(args[i + 1]); break;
+				case "--hold": holds.Add(((KeyCode)Enum.Parse(typeof(KeyCode), at[0]), Float(times[0]), Float(times[1]))); break;
+				case "--touch": touches.Add((Float(at[0]), Float(times[0]), Float(times[1]))); break;
+				case "--press": presses.Add((at[0], Float(times[0]))); break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		}
 
-		var scene = new Scene();
+		UnityEngine.Random.InitState(seed);
+		var scene = new Scene(seed);
 		scene.Load();
+		Console.WriteLine("best distance so far: " + Profile.PlayerProfile.GameStatistics.GreatestDistance + "m");
 		int nextSecond = 0;
+		string lastScreen = null;
 		for (int frame = 0; frame < frames; frame++)
 		{
-			foreach (var h in holds) Input.SetKey(h.key, Time.time >= h.from && Time.time < h.to);
+			foreach (var h in holds) Input.SetKey(h.key, holds.Exists(o => o.key == h.key && Time.time >= o.from && Time.time < o.to));
+			var held = touches.FindAll(t => Time.time >= t.from && Time.time < t.to);
+			Input.SetTouches(held.ConvertAll(t => new Touch { fingerId = 0, position = new Vector2(t.x * UnityEngine.Screen.width, 100f), phase = TouchPhase.Stationary }).ToArray());
+			foreach (var p in presses.FindAll(p => p.at >= Time.time && p.at < Time.time + FrameTime))
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  press {1}: {2} button(s)", Time.time, p.handler, SceneLoader.Press(p.handler)));
 			PlayerLoop.Step(FrameTime);
+
+			string screen = scene.TopScreen();
+			if (screen != lastScreen)
+			{
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  screen {1}", Time.time, screen));
+				lastScreen = screen;
+			}
 			if (Time.time >= nextSecond)
 			{
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.time, scene.Describe()));
 				nextSecond++;
 			}
 		}
+		Console.WriteLine(scene.Totals());
 		return 0;
 	}
 

@@ -1,32 +1,285 @@
-// Builds the scene's objects in code, as Unity would from the saved scene, with their serialized fields.
+// Builds the scene's objects in code, as Unity would from the saved scene, with their serialized fields:
+// the persistent managers, the run (game, level, ship, pursuer, camera) and the UI root with its screens
+// and popups. Buttons are wired to their handlers as the scene wires them, so a press by handler name
+// (SceneLoader.Press) reaches the game's code as a player's tap would.
+using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
-class Scene
+public class Scene
 {
 	readonly SceneLoader m_loader = new SceneLoader();
-	readonly Transform m_turbine, m_dish;
-	readonly Rotator m_rotator;
 
-	public Scene()
+	public Game Game;
+	public Ship Ship;
+	public LevelGenerator Generator;
+	public RunStatTracker Tracker;
+	public Pursuer Pursuer;
+	public UIController UI;
+	public PopupManager Popups;
+
+	public Scene(int seed)
 	{
-		m_turbine = m_loader.Add<WindTurbineRotate>("WindTurbine").transform;
-		m_rotator = m_loader.Add<Rotator>("Rotator");
-		SceneLoader.Set(m_rotator, "m_rotationPerSecond", new Vector3(0f, 90f, 0f));
-		var dish = m_loader.Add<SatelliteDish>("SatelliteDish");
-		foreach (var part in new[] { "completeDish", "brokenDish" })
-			SceneLoader.Set(dish, part, m_loader.Add(part, dish.transform, typeof(MeshRenderer)));
-		dish.pivot = m_loader.Add("pivot", dish.transform);
-		m_dish = dish.transform;
+		AddPersistentObjects(seed);
+		AddRun();
+		AddUI();
 	}
 
-	public void Load() { m_loader.Load(); }
+	public void Load()
+	{
+		m_loader.Load();
+		// The retry price's 3D currency icons are art that is not here.
+		SceneLoader.Set(Popups.GetPopup<RetryScreen>(), "m_currenyIcon", null);
+		SceneLoader.Set(Popups.GetPopup<RetryScreen>(), "m_currenyIconTV", null);
+		// The scene is saved showing the garage.
+		UI.Transitioner.Transition(UITransitioner.TransitionType.Immediate, null, UI.GarageScreen);
+	}
 
+	void AddPersistentObjects(int seed)
+	{
+		var persistent = m_loader.Add("PersistentObjects", typeof(MapSeedManager), typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager),
+			typeof(OnlineState), typeof(LeaderboardManager), typeof(RemoteConfigManager), typeof(MelriLor.Core.CloudSaveManager),
+			typeof(ShipManager), typeof(PerkManager), typeof(DailyMissionManager), typeof(PurchaseManager),
+			typeof(UnityEngine.EventSystems.EventSystem));
+		SceneLoader.Set(persistent.GetComponent<MapSeedManager>(), "m_seed", seed);
+		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_shipData", new List<ShipModelData>(Resources.LoadAll<ShipModelData>("Ships")));
+		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_modManager", persistent.AddComponent<ShipModifierManager>());
+		SceneLoader.Set(persistent.GetComponent<RemoteConfigManager>(), "m_defaultSettings", Resources.Load<RemoteConfig.FRRemoteConfigSettings>("FRRemoteConfigSettings"));
+
+		var audio = m_loader.Add<AudioManager>("AudioManager");
+		audio.Library = Resources.Load<AudioLibrary>("Audio/AudioLibrary");
+		audio.Mixer = new UnityEngine.Audio.AudioMixer();
+		audio.NumberOfSFXChannels = 16;
+		audio.NumberOfMusicChannels = 2;
+		m_loader.Add<FRAudioLibrary>("FRAudioLibrary");
+		var music = m_loader.Add<MusicTrackSelector>("Music");
+		music.MusicTrackPaths = new[]
+		{
+			new MusicTrackSelector.MusicTrack { Path = "Music/Group1", BPM = 120 },
+			new MusicTrackSelector.MusicTrack { Path = "Music/Group2", BPM = 128 }
+		};
+		audio.MusicGroup = music;
+		var beats = m_loader.Add("MusicSwitcher", typeof(MusicSwitcher), typeof(BeatSynchronizer), typeof(BeatCounter), typeof(BeatObserver));
+		var observer = beats.GetComponent<BeatObserver>();
+		SceneLoader.Set(beats.GetComponent<MusicSwitcher>(), "m_beatObserver", observer);
+		beats.GetComponent<BeatCounter>().observers = new[] { observer };
+		beats.GetComponent<BeatCounter>().synchronizer = beats.GetComponent<BeatSynchronizer>();
+		audio.MusicSwitcher = beats.GetComponent<MusicSwitcher>();
+	}
+
+	void AddRun()
+	{
+		Game = m_loader.Add("Game", typeof(Game), typeof(GhostManager)).GetComponent<Game>();
+		Tracker = m_loader.Add<RunStatTracker>("RunStatTracker");
+		m_loader.Add<CoinManager>("CoinManager");
+		SceneLoader.Set(Game, "m_runStatTracker", Tracker);
+		SceneLoader.Set(Game, "m_ghostManager", Game.GetComponent<GhostManager>());
+		SceneLoader.Set(Game, "m_startState", Game.GameState.Hangar);
+
+		// The level: its generator with the tile parent, the side wrap triggers and the end-of-section trigger.
+		Generator = m_loader.Add<LevelGenerator>("LevelGenerator");
+		var tiles = m_loader.Add("Tiles");
+		var wrapper = m_loader.Add<TileWrapper>("TileWrapper", Generator.transform);
+		foreach (var side in new[] { TileWrapTrigger.WrapSide.LEFT, TileWrapTrigger.WrapSide.RIGHT })
+		{
+			var trigger = m_loader.Add("Wrap" + side, wrapper.transform, typeof(BoxCollider), typeof(TileWrapTrigger));
+			SceneLoader.Set(trigger.GetComponent<TileWrapTrigger>(), "m_side", side);
+			trigger.GetComponent<BoxCollider>().isTrigger = true;
+			trigger.GetComponent<BoxCollider>().size = new Vector3(10f, 200f, 100000f);
+			trigger.transform.localPosition = new Vector3(side == TileWrapTrigger.WrapSide.LEFT ? -LevelGenerator.TILE_SIZE : LevelGenerator.TILE_SIZE, 0f, 0f);
+		}
+		var endSection = m_loader.Add("EndSectionTrigger", typeof(BoxCollider), typeof(ShipTriggerRegion));
+		endSection.layer = LayerMask.NameToLayer("ShipTriggerRegion");
+		endSection.GetComponent<BoxCollider>().isTrigger = true;
+		endSection.GetComponent<BoxCollider>().size = new Vector3(100000f, 1000f, 10f);
+		endSection.transform.position = new Vector3(0f, 0f, 1e6f);
+		((UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent")).AddListener(Generator.SectionEnded);
+		SceneLoader.Set(Generator, "m_levelSchema", Resources.Load<LevelSchema>("Level/LevelSchema"));
+		SceneLoader.Set(Generator, "m_tileParent", tiles);
+		SceneLoader.Set(Generator, "m_tileWrapper", wrapper);
+		SceneLoader.Set(Generator, "m_endSectionTrigger", endSection);
+		SceneLoader.Set(Generator, "m_doodadParent", m_loader.Add("Doodads"));
+		SceneLoader.Set(Game, "m_levelGenerator", Generator);
+
+		// The ship: input, movement, booster, transmission with its gears, effects and engine sounds; its
+		// collider is on the "Ship" layer.
+		var ship = m_loader.Add("Ship", typeof(Ship), typeof(ShipInput), typeof(ShipMovement), typeof(ShipBooster),
+			typeof(ShipTransmission), typeof(ShipEffects), typeof(ShipEngineSounds));
+		Ship = ship.GetComponent<Ship>();
+		SceneLoader.Set(Ship, "m_bodyTransform", ship.transform);
+		var boostGear = new ShipGear { MaxVelocityZ = 600f };
+		SceneLoader.Set(boostGear, "m_requiresBoosting", true);
+		SceneLoader.Set(ship.GetComponent<ShipTransmission>(), "m_gears", new List<ShipGear> { new ShipGear { MaxVelocityZ = 200f }, new ShipGear { MaxVelocityZ = 400f }, boostGear });
+		ship.GetComponent<ShipTransmission>().m_cruisingGearIndex = 1;
+		SceneLoader.Set(ship.GetComponent<ShipEffects>(), "Slipstream", m_loader.Add<SlipstreamEffect>("Slipstream", ship.transform));
+		var collider = m_loader.Add("ShipCollider", ship.transform, typeof(BoxCollider), typeof(Rigidbody));
+		collider.layer = LayerMask.NameToLayer("Ship");
+		collider.tag = "PlayerCollider";
+		collider.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 6f);
+		collider.GetComponent<Rigidbody>().isKinematic = true;
+		SceneLoader.Set(Game, "m_ship", Ship);
+
+		// The chase camera with its overlays, after the ship (it follows the ship from Awake).
+		var camera = m_loader.Add("MainCamera", typeof(Camera), typeof(FRPostEffectsOverlays), typeof(CameraFlash), typeof(RunCamera));
+		camera.tag = "MainCamera";
+		SceneLoader.Set(camera.GetComponent<RunCamera>(), "m_camera", camera.GetComponent<Camera>());
+		SceneLoader.Set(camera.GetComponent<RunCamera>(), "m_positionOffset", new Vector3(0f, 5f, -20f));
+		SceneLoader.Set(Game, "m_runCamera", camera.GetComponent<RunCamera>());
+
+		// The pursuer's ion cannon hangs from the relative origin, which follows the ship.
+		var origin = m_loader.Add<RelativeOrigin>("RelativeOrigin");
+		SceneLoader.Set(origin, "m_cannon", m_loader.Add<IonCannon>("IonCannon", origin.transform));
+		SceneLoader.Set(Game, "m_relativeOrigin", origin);
+		var pursuer = m_loader.Add("Pursuer", typeof(PursuerWeapon), typeof(Pursuer));
+		Pursuer = pursuer.GetComponent<Pursuer>();
+		SceneLoader.Set(Pursuer, "m_weapon", pursuer.GetComponent<PursuerWeapon>());
+		SceneLoader.Set(Pursuer, "m_secondsTillShoot", 20f);
+		SceneLoader.Set(Pursuer, "m_baseGear", 1);
+		SceneLoader.Set(Pursuer, "m_startPosition", 0.3f);
+		SceneLoader.Set(Pursuer, "m_belowBaseTimeMultiplier", AnimationCurve.Linear(0f, 2f, 1f, 0f));
+		SceneLoader.Set(Pursuer, "m_aboveBaseTimeMultiplier", AnimationCurve.Linear(0f, 0f, 1f, -1f));
+		SceneLoader.Set(Pursuer, "m_speedOverRunTime", AnimationCurve.Linear(0f, 1f, 300f, 2f));
+		SceneLoader.Set(Pursuer, "m_stabilityOverRunTime", AnimationCurve.Constant(0f, 300f, 2f));
+		SceneLoader.Set(Pursuer, "m_lockDurationOverRunTime", AnimationCurve.Constant(0f, 300f, 1.5f));
+		SceneLoader.Set(Game, "m_pursuer", Pursuer);
+
+		var loader = m_loader.Add<LevelLoadController>("LevelLoadController");
+		SceneLoader.Set(loader, "m_player", ship);
+		SceneLoader.Set(loader, "m_pursuer", pursuer);
+		SceneLoader.Set(loader, "m_levelTiles", tiles);
+		SceneLoader.Set(loader, "m_fadeInDuration", 0.5f);
+		SceneLoader.Set(loader, "m_fadeOutDuration", 0.5f);
+
+		var markers = m_loader.Add<MarkerManager>("MarkerManager");
+		markers.m_sectionEndMarkerPrefab = SceneLoader.Prefab("SectionEndMarker", typeof(SectionEndMarker));
+		markers.m_greatestDistanceTraveledMarkerPrefab = SceneLoader.Prefab("BestDistanceMarker", typeof(BestDistanceMarker));
+		markers.m_previousDistanceTraveledMarkerPrefab = SceneLoader.Prefab("LastDeathMarker", typeof(LastDeathMarker));
+		markers.m_otherPlayerDistanceTraveledMarkerPrefab = SceneLoader.Prefab("OtherPlayerMarker", typeof(OtherPlayerMarker));
+	}
+
+	void AddUI()
+	{
+		UI = m_loader.Add("UIRoot", typeof(UIController), typeof(UITransitioner), typeof(Animator)).GetComponent<UIController>();
+		SceneLoader.Set(UI, "m_transitioner", UI.GetComponent<UITransitioner>());
+
+		var runScreen = Screen<RunScreen>("RunScreen");
+		var countdown = m_loader.Add("Countdown", runScreen.transform, typeof(Animator), typeof(UIPauseCountdown));
+		SceneLoader.Set(countdown.GetComponent<UIPauseCountdown>(), "m_runScreen", runScreen);
+		m_loader.Inactive(countdown);
+		SceneLoader.Set(runScreen, "m_pauseCountdownAnimator", countdown.GetComponent<Animator>());
+		SceneLoader.Set(runScreen, "m_perkShelf", m_loader.Add("Perks", runScreen.transform, typeof(PerkShelf), typeof(Canvas)).GetComponent<PerkShelf>());
+		runScreen.m_pauseButton = Buttons(runScreen)["_OpenPauseScreen"];
+		SceneLoader.Set(UI, "m_runScreen", runScreen);
+
+		var results = Screen<ResultsScreen>("ResultsScreen", typeof(Animator), typeof(Canvas), typeof(ResultsScreenFlow));
+		var resultButtons = Buttons(results);
+		SceneLoader.Set(results, "ForwardButton", resultButtons["_OnButtonClick_TransitionToNext"]);
+		SceneLoader.Set(results, "SkipButton", resultButtons["_OnButtonClick_Skip"]);
+		results.m_distancePhase = WithTexts<ResultsDistancePhase>(results, "m_countText", "m_greatestDistanceText");
+		results.m_currencyPhase = WithTexts<ResultsCurrencyPhase>(results, "m_countText");
+		results.m_currencyShardPhase = WithTexts<ResultsCurrencyShardPhase>(results, "m_countText");
+		results.m_nextUnlockPhase = WithTexts<ResultsNextUnlockPhase>(results, "m_levelText", "m_rewardsText");
+		SceneLoader.Set(UI, "m_resultsScreen", results);
+		var garage = Screen<GarageScreen>("GarageScreen");
+		Buttons(garage);
+		SceneLoader.Set(UI, "m_garageScreen", garage);
+		var leaderboard = Screen<LeaderBoardScreen>("LeaderBoardScreen");
+		Buttons(leaderboard);
+		SceneLoader.Set(UI, "m_leaderBoardScreen", leaderboard);
+
+		var hud = m_loader.Add<GarageHUD>("HUD", UI.transform);
+		SceneLoader.Set(hud, "m_experienceBar", m_loader.Add<UIExperienceBar>("XP", hud.transform));
+		SceneLoader.Set(hud, "m_currencyDisplay", m_loader.Add<UIGarageCurrencyDisplay>("Currency", hud.transform));
+		SceneLoader.Set(UI, "m_hud", hud);
+		var overlay = m_loader.Add<UIOverlay>("Overlay", UI.transform);
+		SceneLoader.Set(overlay, "m_betweenZoneDisplay", m_loader.Add("BetweenZones", overlay.transform, typeof(Animator), typeof(UIBetweenZoneDisplay)).GetComponent<UIBetweenZoneDisplay>());
+		SceneLoader.Set(UI, "m_overlay", overlay);
+
+		m_loader.Add<InputShield>("InputShield", UI.transform);
+		Popups = m_loader.Add<PopupManager>("Popups", UI.transform);
+		foreach (var type in new[] { typeof(PausePopUp), typeof(RetryScreen), typeof(LevelUpPopUp), typeof(ErrorPopup), typeof(CurrencyConvertPopUp) })
+		{
+			var popup = m_loader.Add(type.Name, Popups.transform, type);
+			m_loader.Inactive(popup);
+			if (type != typeof(RetryScreen)) Buttons(popup.GetComponent(type));
+		}
+		var retry = Popups.GetComponentInChildren<RetryScreen>(true);
+		var retryButtons = Buttons(retry);
+		SceneLoader.Set(retry, "m_retryButton", retryButtons["_OnButtonClick_RestartRun"]);
+		SceneLoader.Set(retry, "m_watchVideoButton", retryButtons["_OnButtonClick_WatchVideo"]);
+		SceneLoader.Set(retry, "m_backButton", retryButtons["_OnButtonClick_TransitionToResults"]);
+		SceneLoader.Set(retry, "m_bestDistanceTexts", new[] { m_loader.Add<Text>("Best", retry.transform) });
+		SceneLoader.Set(retry, "m_fromZoneText", new[] { m_loader.Add<Text>("Zone", retry.transform) });
+		retry.FromZoneKey = "ID_RETRY_FROM_ZONE";
+		retry.PreviousBestKey = "ID_RETRY_PREVIOUS_BEST";
+		retry.BestKey = "ID_RETRY_BEST";
+		WithTexts(Popups.GetComponentInChildren<LevelUpPopUp>(true), "m_levelText", "m_rewardsText");
+		WithTexts(Popups.GetComponentInChildren<ErrorPopup>(true), "m_codeText", "m_messageText");
+	}
+
+	// A screen under the UI root, hidden until the game shows it.
+	T Screen<T>(string name, params System.Type[] others) where T : Component
+	{
+		var types = new List<System.Type> { typeof(T) };
+		types.AddRange(others);
+		var screen = m_loader.Add(name, UI.transform, types.ToArray()).GetComponent<T>();
+		m_loader.Inactive(screen.gameObject);
+		return screen;
+	}
+
+	// The on-screen buttons of a screen: one for each of its button handlers (the public "_" methods),
+	// wired as the scene wires them.
+	Dictionary<string, Button> Buttons(Component screen)
+	{
+		var buttons = new Dictionary<string, Button>();
+		foreach (var method in screen.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (!method.Name.StartsWith("_") || method.GetParameters().Length != 0) continue;
+			var button = m_loader.Add<Button>(method.Name, screen.transform);
+			button.onClick.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), screen, method));
+			buttons[method.Name] = button;
+		}
+		return buttons;
+	}
+
+	T WithTexts<T>(Component parent, params string[] fields) where T : Component
+	{
+		return WithTexts(m_loader.Add<T>(typeof(T).Name, parent.transform), fields);
+	}
+
+	T WithTexts<T>(T component, params string[] fields) where T : Component
+	{
+		foreach (var field in fields) SceneLoader.Set(component, field, m_loader.Add<Text>(field, component.transform));
+		return component;
+	}
+
+	// What the game shows: its state, the run's distance, section and set, gear, boost, coins and the
+	// pursuer's timer, and the screen or popup on top.
 	public string Describe()
 	{
-		var dish = m_dish.GetComponent<SatelliteDish>();
-		return string.Format(CultureInfo.InvariantCulture, "turbine roll {0:0}  rotator yaw {1:0}  dish {2}",
-			m_turbine.eulerAngles.z, m_rotator.transform.eulerAngles.y,
-			dish.brokenDish.GetComponent<Renderer>().enabled ? "broken" : "complete");
+		var set = Game.State == Game.GameState.Hangar ? null : Generator.ActiveSetMetaData;
+		return string.Format(CultureInfo.InvariantCulture,
+			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
+			Game.State, Tracker.DistanceTravelled, Generator.CurrentSection, set != null ? set.Name : "-",
+			Ship.Transmission.GearIndex, Ship.Velocity.z, Ship.Booster.EnergyRatio * 100f,
+			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen());
+	}
+
+	// The popup on top, or else the screen showing.
+	public string TopScreen()
+	{
+		var top = Popups.TopPopUp != null ? (Component)Popups.TopPopUp : (Component)Popups.CurrentUIScreen;
+		return top != null ? top.GetType().Name : "-";
+	}
+
+	// The profile's totals.
+	public string Totals()
+	{
+		return string.Format(CultureInfo.InvariantCulture, "profile: best {0}m  games {1}  coins {2}  shards {3}  level {4} ({5} XP)",
+			Profile.PlayerProfile.GameStatistics.GreatestDistance, Profile.PlayerProfile.GameStatistics.GameCount,
+			Profile.PlayerProfile.SoftCurrency.Current, Profile.PlayerProfile.HardCurrency.Current,
+			Profile.PlayerProfile.Experience.CurrentLevel, Profile.PlayerProfile.Experience.Experience);
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base for per-platform quality choices; starts at the low-quality default until a subclass
-/// changes the current setting.
+/// or IncrementQualityLevel changes the current setting.
 /// </summary>
 public abstract class DeviceQuality
 {
@@ -57,7 +57,14 @@ public abstract class DeviceQuality
 	}
 	
 	public virtual void QualitySettingsChanged() {}
-	public virtual void IncrementQualityLevel() {}
+	public virtual void IncrementQualityLevel()
+	{
+		// Low, medium, high, then back to low; the scale factors stay.
+		string next = CurrentQualitySetting.UnityQualitySetting == LowResQuality ? MediumResQuality : CurrentQualitySetting.UnityQualitySetting == MediumResQuality ? HighResQuality : LowResQuality;
+		CurrentQualitySetting = new PlatformQualitySetting(CurrentQualitySetting.GameScaleFactor, CurrentQualitySetting.UIScaleFactor, next);
+		SetupPlatform();
+		QualitySettingsChanged();
+	}
 	
 	public void SetupPlatform()
 	{

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Used in the editor and on other platforms; keeps the base default and its no-op hooks.
+/// Used in the editor and on other platforms; keeps the base default and hooks.
 /// </summary>
 public class DeviceQualityStub : DeviceQuality
 {

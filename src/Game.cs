@@ -3,9 +3,8 @@ using MelriLor.Core;
 
 /// <summary>
 /// Runs the game's states. A fresh run resets the run's statistics, builds the level and loads it
-/// behind the loading fade; the run starts once the first section has loaded. Each time the loading
-/// fade allows it, the tiles are streamed in and the load is finished. A crash stops the ship and
-/// opens the retry popup; a retry brings the ship back at the start of its section.
+/// behind the loading fade; the run starts once the first section has loaded. A crash stops the
+/// ship and opens the retry popup; a retry brings the ship back at the start of its section.
 /// </summary>
 public class Game : MonoBehaviour
 {
@@ -107,18 +106,18 @@ public class Game : MonoBehaviour
 		m_sectionStartPosition = m_ship.BodyTransform.position;
 	}
 
+	/// <summary>
+	/// The tile manager finishes a load once its tiles are in; a retry loads no tiles, so the ship
+	/// is brought back and the load finished here once the fade allows it.
+	/// </summary>
 	private void Update()
 	{
 		LevelLoadController loader = Singleton<LevelLoadController>.Instance;
-		TileManager tiles = m_levelGenerator.m_tiles;
-		if (loader.LoadingRequired && loader.LoadingAllowed && !loader.FinishedLoading && !tiles.IsLoading && tiles.LoadQueueSize == 0)
+		if (State == GameState.Crash && loader.LoadingRequired && loader.LoadingAllowed && !loader.FinishedLoading)
 		{
-			if (State == GameState.Crash)
-			{
-				m_ship.Revive(m_sectionStartPosition);
-				m_runStatTracker.ResetForRetry();
-				m_pursuer.ResetForRetry();
-			}
+			m_ship.Revive(m_sectionStartPosition);
+			m_runStatTracker.ResetForRetry();
+			m_pursuer.ResetForRetry();
 			loader.FinishLoad();
 		}
 

@@ -154,8 +154,8 @@ public class LightingSelector : MonoBehaviour
         int numUniqueLightingSeen = m_lightingSets.Count - lightingsNotSeen;
         gameStats.SetWeatherConditionsSeen(numUniqueLightingSeen);
 
-        // Once every preset has been seen, all are marked unseen, but the count below still holds
-        // the earlier value, so the bag is empty.
+        // Once every preset has been seen, all are marked unseen while the count stays 0, so every
+        // preset goes into the bag below (the last one seen may come again).
         if (lightingsNotSeen == 0)
         {
             ResetSeenLightings();

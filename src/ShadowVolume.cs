@@ -454,9 +454,9 @@ public class ShadowVolume : MonoBehaviour
                         indices.Add(index3 + numVerts + shadowMeshCountData);
                         continue;
                     }
-                    indices.Add(index);
-                    indices.Add(index2);
-                    indices.Add(index3);
+                    indices.Add(index + shadowMeshCountData);
+                    indices.Add(index2 + shadowMeshCountData);
+                    indices.Add(index3 + shadowMeshCountData);
 
                     Vector3 v0 = verts[index];
                     Vector3 v1 = verts[index2];
@@ -508,9 +508,9 @@ public class ShadowVolume : MonoBehaviour
                     }
                 }
 
-                // Each object's vertices follow the previous object's in the combined mesh, so
-                // later objects' indices are shifted by the counts before them.
-                shadowMeshCountData += numVerts;
+                // Each object's vertices and their far copies follow the previous object's in the
+                // combined mesh, so later objects' indices are shifted by the counts before them.
+                shadowMeshCountData += numVerts * 2;
             }
 
             mesh.uv = uvs;

@@ -12,11 +12,11 @@ public class Ship : MonoBehaviour
 	[SerializeField]
 	private Transform m_bodyTransform;
 	[SerializeField]
-	private float m_maxVelocityX = 60f;
+	private float m_maxVelocityX = 150f;
 	[SerializeField]
-	private float m_steeringAcceleration = 240f;
+	private float m_steeringAcceleration = 600f;
 	[SerializeField]
-	private float m_forwardAcceleration = 40f;
+	private float m_forwardAcceleration = 150f;
 
 	public static Ship Instance { get; private set; }
 

@@ -1,9 +1,11 @@
-// The game's store front (global namespace: its callers import no MelriLor.Store): FR products over the maker's
-// store framework (MelriLor.Store.StoreManager); its events are StoreManager's.
 using System;
 using MelriLor.Core;
 using MelriLor.Store;
 
+/// <summary>
+/// The game's store front over the maker's store framework (StoreManager): products handed out as
+/// FRStoreProduct; its events are StoreManager's.
+/// </summary>
 public class Store : Singleton<Store>
 {
 	public static event Action StoreUpdatedEvent { add { StoreManager.StoreUpdated += value; } remove { StoreManager.StoreUpdated -= value; } }

@@ -31,9 +31,11 @@ namespace MelriLor.Core
 		}
 	}
 
+	// Debug-level messages are shown only when ShowDebug is on, as in a release build.
 	public static class Log
 	{
-		public static void Debug(string message) { UnityEngine.Debug.Log(message); }
+		public static bool ShowDebug;
+		public static void Debug(string message) { if (ShowDebug) UnityEngine.Debug.Log(message); }
 		public static void Info(string message) { UnityEngine.Debug.Log(message); }
 		public static void Warning(string message) { UnityEngine.Debug.LogWarning(message); }
 		public static void Error(string message) { UnityEngine.Debug.LogError(message); }

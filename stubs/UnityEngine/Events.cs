@@ -37,6 +37,12 @@ namespace UnityEngine.Events
 			m_state = state;
 		}
 
+		// Stand-in only: the names of the methods listening, for SceneLoader.Press.
+		internal IEnumerable<string> ListenerNames()
+		{
+			foreach (var d in m_listeners) yield return d.Method.Name;
+		}
+
 		public void RemoveAllListeners()
 		{
 			m_listeners.Clear();

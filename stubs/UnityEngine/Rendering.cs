@@ -38,6 +38,8 @@ namespace UnityEngine
 
 	public sealed class Light : Behaviour
 	{
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
 	}
 
 	public class Renderer : Component

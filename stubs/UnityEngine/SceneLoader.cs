@@ -55,6 +55,20 @@ namespace UnityEngine
 			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
+		// Presses the active on-screen buttons whose onClick calls a method of that name, as a player's tap
+		// would; returns how many were pressed.
+		public static int Press(string handler)
+		{
+			int pressed = 0;
+			foreach (UI.Button button in Object.FindObjectsOfType(typeof(UI.Button)))
+				if (button.interactable && button.onClick.ListenerNames().Contains(handler))
+				{
+					button.Press();
+					pressed++;
+				}
+			return pressed;
+		}
+
 		// A prefab: an asset GameObject outside the scene, copied into it by Instantiate.
 		public static GameObject Prefab(string name, params Type[] components)
 		{

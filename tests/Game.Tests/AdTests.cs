@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using MelriLor.Advertising.Kiip;
 using Profile;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using AdType = AdvertisingManager.AdType;
 
@@ -38,6 +41,41 @@ public class AdTests : GameTest
 	}
 
 	[Fact]
+	public void ThePackUpsellShowsForAPricedProductOnceItsPlayTimeHasPassedAndBuysIt()
+	{
+		var store = new StoreScene(Scene);
+		var upsell = Scene.Add<AcceleratorPackUpsellPopup>("PackUpsell", store.UI.Popups.transform);
+		upsell.ProductID = "doubler";
+		Scene.Inactive(upsell.gameObject);
+		store.Load(Scene);
+		var ads = AdvertisingManager.Instance;
+		var settings = PlayerProfile.GameSettings;
+		PlayerProfile.NUF.Completed = true;
+		settings.RateGameRated = settings.FacebookUpsellUsed = settings.PushUpsellIncentiveReceived = true;
+		settings.HasPurchasedFirstTimeOffer = settings.AdvertisingDisabled = true;
+
+		PlayerProfile.GameStatistics.TotalPlayTime = 500f;
+		Assert.Equal(AdType.None, ads.GetAdType());
+		PlayerProfile.GameStatistics.TotalPlayTime = 600f;
+		Assert.Equal(AdType.AcceleratorUpsell, ads.GetAdType());
+		Assert.Equal("2.99", upsell.PriceLabel.text);
+		store.UI.Popups.OpenPopup<AcceleratorPackUpsellPopup>(true);
+		Assert.Equal(AdType.None, ads.GetAdType());
+
+		StoreKit.Billing.Paid = true;
+		try
+		{
+			upsell._OnButtonClick();
+		}
+		finally
+		{
+			StoreKit.Billing.Paid = false;
+			StoreKit.Billing.Owned.Clear();
+		}
+		Assert.True(settings.HasPurchasedDoubler);
+	}
+
+	[Fact]
 	public void ARewardedVideoFromTheRetryPopupContinuesTheRun()
 	{
 		var store = new StoreScene(Scene);
@@ -72,5 +110,46 @@ public class AdTests : GameTest
 
 		Assert.Equal(10, PlayerProfile.HardCurrency.Current);
 		Assert.False(InputShield.Instance.IsEnabled);
+	}
+
+	[Fact]
+	public void KiipMomentsAreSavedAndRewardedOnlyWhileKiipIsOn()
+	{
+		var toggle = Scene.Add<KiipToggle>("KiipToggle");
+		toggle.OnText = toggle.OffText = new Text[0];
+		new StoreScene(Scene).Load(Scene);
+		PlayerProfile.NUF.Completed = true;
+		int moments = Kiip.Instance.Moments.Count;
+
+		toggle.Toggle();
+		Assert.True(toggle.KiipOff.activeSelf && !toggle.KiipOn.activeSelf);
+		AdvertisingManager.Instance.SaveKiipMoment("highscore", 0.0);
+		Assert.Equal(moments, Kiip.Instance.Moments.Count);
+		Assert.False(AdvertisingManager.Instance.ShouldShowKiipReward());
+
+		toggle.Toggle();
+		AdvertisingManager.Instance.SaveKiipMoment("highscore", 0.0);
+		Assert.Equal(moments + 1, Kiip.Instance.Moments.Count);
+		Assert.True(AdvertisingManager.Instance.ShouldShowKiipReward());
+	}
+
+	[Fact]
+	public void AFreeGiftShowsTheWelcomeAmountsAndIsCollectedOnce()
+	{
+		var store = new StoreScene(Scene);
+		var gift = Scene.Add<FreeGiftPopup>("FreeGiftPopup", store.UI.Popups.transform);
+		gift.Coin = StoreScene.Icon(Scene, gift.transform);
+		gift.Shard = StoreScene.Icon(Scene, gift.transform);
+		store.Load(Scene);
+		var message = new GameMessage(null, new List<GameReward> { new GameReward(RewardType.SoftCurrency, 500), new GameReward(RewardType.HardCurrency, 10) });
+
+		gift.Populate(message);
+		Assert.Equal(Utilities.FormatCurrency(InboxManager.Instance.WelcomeRewardCoinsAmount), ((Text)SceneLoader.Get(gift.Coin, "m_text")).text);
+		gift.Collect();
+		gift.Collect();
+
+		Assert.True(message.IsRead);
+		Assert.Equal(500, PlayerProfile.SoftCurrency.Current);
+		Assert.Equal(10, PlayerProfile.HardCurrency.Current);
 	}
 }

@@ -24,6 +24,7 @@ public class ShipTests : GameTest
 		SceneLoader.Set(transmission, "m_gears", new List<ShipGear> { Gear(40f, false), Gear(80f, false), Gear(120f, true) });
 		transmission.m_cruisingGearIndex = 1;
 		SceneLoader.Set(game, "m_ship", go.GetComponent<Ship>());
+		SceneLoader.Set(go.GetComponent<Ship>(), "m_forwardAcceleration", 40f);
 		Scene.Load();
 		game.enabled = false;
 		SceneLoader.Set(game, "State", Game.GameState.Run);
