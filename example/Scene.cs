@@ -30,9 +30,6 @@ public class Scene
 	public void Load()
 	{
 		m_loader.Load();
-		// The retry price's 3D currency icons are art that is not here.
-		SceneLoader.Set(Popups.GetPopup<RetryScreen>(), "m_currenyIcon", null);
-		SceneLoader.Set(Popups.GetPopup<RetryScreen>(), "m_currenyIconTV", null);
 		// The scene is saved showing the garage.
 		UI.Transitioner.Transition(UITransitioner.TransitionType.Immediate, null, UI.GarageScreen);
 	}
@@ -42,6 +39,7 @@ public class Scene
 		var persistent = m_loader.Add("PersistentObjects", typeof(MapSeedManager), typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager),
 			typeof(OnlineState), typeof(LeaderboardManager), typeof(RemoteConfigManager), typeof(MelriLor.Core.CloudSaveManager),
 			typeof(ShipManager), typeof(PerkManager), typeof(DailyMissionManager), typeof(PurchaseManager),
+			typeof(AdvertisingManager), typeof(TapjoyManager), typeof(SaleManager),
 			typeof(UnityEngine.EventSystems.EventSystem));
 		SceneLoader.Set(persistent.GetComponent<MapSeedManager>(), "m_seed", seed);
 		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_shipData", new List<ShipModelData>(Resources.LoadAll<ShipModelData>("Ships")));
@@ -212,11 +210,26 @@ public class Scene
 		SceneLoader.Set(retry, "m_backButton", retryButtons["_OnButtonClick_TransitionToResults"]);
 		SceneLoader.Set(retry, "m_bestDistanceTexts", new[] { m_loader.Add<Text>("Best", retry.transform) });
 		SceneLoader.Set(retry, "m_fromZoneText", new[] { m_loader.Add<Text>("Zone", retry.transform) });
+		SceneLoader.Set(retry, "m_currenyIcon", Icon(retry.transform));
+		SceneLoader.Set(retry, "m_currenyIconTV", Icon(retry.transform));
+		SceneLoader.Set(retry, "m_retryPrice", new PowerUpData.PowerUpUpgradeCost { Type = CostType.Premium, CostAmount = 5 });
 		retry.FromZoneKey = "ID_RETRY_FROM_ZONE";
 		retry.PreviousBestKey = "ID_RETRY_PREVIOUS_BEST";
 		retry.BestKey = "ID_RETRY_BEST";
 		WithTexts(Popups.GetComponentInChildren<LevelUpPopUp>(true), "m_levelText", "m_rewardsText");
 		WithTexts(Popups.GetComponentInChildren<ErrorPopup>(true), "m_codeText", "m_messageText");
+	}
+
+	// A currency icon as the game's prefab makes it: its 3D models, one per currency (blank art).
+	CurrencyIconModel Icon(Transform parent)
+	{
+		var icon = m_loader.Add<CurrencyIconModel>("CurrencyIcon", parent);
+		var models = SceneLoader.Prefab("CurrencyIconModels", typeof(CurrencyIconModels)).GetComponent<CurrencyIconModels>();
+		models.Coin = SceneLoader.Prefab("Coin");
+		models.Premium = SceneLoader.Prefab("Premium");
+		models.Token = SceneLoader.Prefab("Token");
+		SceneLoader.Set(icon, "m_currencyIconSpritesPrefab", models.gameObject);
+		return icon;
 	}
 
 	// A screen under the UI root, hidden until the game shows it.

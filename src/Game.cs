@@ -34,6 +34,7 @@ public class Game : MonoBehaviour
 	[SerializeField]
 	private GameState m_startState = GameState.FreshRun;
 
+	private Vector3 m_startPosition;
 	private Vector3 m_sectionStartPosition;
 
 	public static Game Instance { get; private set; }
@@ -56,6 +57,7 @@ public class Game : MonoBehaviour
 	private void Start()
 	{
 		GameEventManager.Instance.SectionReached += OnSectionReached;
+		m_startPosition = m_ship.BodyTransform.position;
 		SetState(m_startState);
 	}
 
@@ -69,13 +71,23 @@ public class Game : MonoBehaviour
 
 	public void SetState(GameState state)
 	{
+		GameState previous = State;
 		State = state;
 		switch (state)
 		{
+			case GameState.Hangar:
+				if (previous == GameState.Crash)
+				{
+					ShowAfterRunAdvert();
+				}
+				break;
 			case GameState.FreshRun:
+				Singleton<AdvertisingManager>.Instance.OnStartLevel();
 				m_runStatTracker.ResetForFreshRun();
 				m_pursuer.Reset();
-				m_sectionStartPosition = m_ship.BodyTransform.position;
+				m_ship.Revive(m_startPosition, 0f);
+				m_sectionStartPosition = m_startPosition;
+				m_levelGenerator.Reset();
 				m_levelGenerator.BuildLevel();
 				Singleton<LevelLoadController>.Instance.StartLoad(false);
 				break;
@@ -84,6 +96,7 @@ public class Game : MonoBehaviour
 				break;
 			case GameState.Crash:
 				m_ship.Kill();
+				m_runStatTracker.AccumulateDistance();
 				m_runStatTracker.OnShipCrashed();
 				UIController.Instance.RunScreen.SetCrashState();
 				Singleton<PopupManager>.Instance.OpenPopup<RetryScreen>();
@@ -101,9 +114,47 @@ public class Game : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Back in the hangar after a run, the advertising manager chooses what to show: a Kiip reward
+	/// when one is due, then its upsell popup or the interstitial.
+	/// </summary>
+	private void ShowAfterRunAdvert()
+	{
+		AdvertisingManager ads = Singleton<AdvertisingManager>.Instance;
+		if (ads.ShouldShowKiipReward())
+		{
+			ads.ShowKiipReward();
+		}
+
+		PopupManager popups = Singleton<PopupManager>.Instance;
+		switch (ads.GetAdType())
+		{
+			case AdvertisingManager.AdType.InterstitialAd:
+				ads.ShowInterstitial();
+				break;
+			case AdvertisingManager.AdType.FacebookUpsell:
+				popups.OpenPopup<FBUpsellPopup>();
+				break;
+			case AdvertisingManager.AdType.SaleUpsell:
+				popups.OpenPopup<StoreUpsellPopUp>();
+				break;
+			case AdvertisingManager.AdType.OneTimeOfferUpsell:
+			case AdvertisingManager.AdType.AcceleratorUpsell:
+				popups.OpenPopup<AcceleratorPackUpsellPopup>();
+				break;
+			case AdvertisingManager.AdType.IOSUpsell:
+				popups.OpenPopup<IOSUpsellPopup>();
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A retry starts where the section was reached, in the middle column.
+	/// </summary>
 	private void OnSectionReached(int section)
 	{
 		m_sectionStartPosition = m_ship.BodyTransform.position;
+		m_sectionStartPosition.x = 0f;
 	}
 
 	/// <summary>
@@ -115,7 +166,8 @@ public class Game : MonoBehaviour
 		LevelLoadController loader = Singleton<LevelLoadController>.Instance;
 		if (State == GameState.Crash && loader.LoadingRequired && loader.LoadingAllowed && !loader.FinishedLoading)
 		{
-			m_ship.Revive(m_sectionStartPosition);
+			m_levelGenerator.ResetForRetry();
+			m_ship.Revive(m_sectionStartPosition, m_ship.Transmission.CruisingGear.MaxVelocityZ);
 			m_runStatTracker.ResetForRetry();
 			m_pursuer.ResetForRetry();
 			loader.FinishLoad();

@@ -86,13 +86,14 @@ public class Ship : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Brings the ship back at the given position, in its cruising gear's speed, for a retry.
+	/// Brings the ship back at the given position, flying straight ahead at the given speed, for a
+	/// fresh run or a retry.
 	/// </summary>
-	public void Revive(Vector3 position)
+	public void Revive(Vector3 position, float speed)
 	{
 		IsDead = false;
 		m_bodyTransform.position = position;
-		Velocity = Vector3.forward * Transmission.CruisingGear.MaxVelocityZ;
+		Velocity = Vector3.forward * speed;
 		Movement.Velocity = Velocity;
 	}
 }

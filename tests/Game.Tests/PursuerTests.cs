@@ -51,7 +51,7 @@ public class PursuerTests : GameTest
 		SceneLoader.Set(m_pursuer, "m_stabilityOverRunTime", AnimationCurve.Constant(0f, 10f, 1f));
 		ui.Load(Scene);
 		SceneLoader.Set(m_game, "State", Game.GameState.Run);
-		m_ship.Revive(Vector3.zero);
+		m_ship.Revive(Vector3.zero, m_ship.Transmission.CruisingGear.MaxVelocityZ);
 	}
 
 	[Fact]
