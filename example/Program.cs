@@ -65,6 +65,7 @@ static class Program
 			if (Time.time >= nextSecond)
 			{
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.time, scene.Describe()));
+				foreach (var line in scene.ReportLines()) Console.WriteLine("         " + line);
 				nextSecond++;
 			}
 		}

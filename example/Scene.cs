@@ -8,7 +8,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Scene
+public partial class Scene
 {
 	readonly SceneLoader m_loader = new SceneLoader();
 
@@ -25,6 +25,24 @@ public class Scene
 		AddPersistentObjects(seed);
 		AddRun();
 		AddUI();
+		AddEconomy();
+		AddGarage();
+		AddWorld();
+	}
+
+	// The other parts of the scene, in the other Scene*.cs files.
+	partial void AddEconomy();
+	partial void AddGarage();
+	partial void AddWorld();
+	partial void AfterLoad();
+	// Lines the other parts print each second, after the run's line.
+	partial void Report(List<string> lines);
+
+	public List<string> ReportLines()
+	{
+		var lines = new List<string>();
+		Report(lines);
+		return lines;
 	}
 
 	public void Load()
@@ -32,6 +50,7 @@ public class Scene
 		m_loader.Load();
 		// The scene is saved showing the garage.
 		UI.Transitioner.Transition(UITransitioner.TransitionType.Immediate, null, UI.GarageScreen);
+		AfterLoad();
 	}
 
 	void AddPersistentObjects(int seed)
