@@ -46,7 +46,7 @@ static class Program
 		scene.Load();
 		Console.WriteLine("best distance so far: " + Profile.PlayerProfile.GameStatistics.GreatestDistance + "m");
 		int nextSecond = 0;
-		string lastScreen = null;
+		string lastScreen = null, lastOnline = null;
 		for (int frame = 0; frame < frames; frame++)
 		{
 			foreach (var h in holds) Input.SetKey(h.key, holds.Exists(o => o.key == h.key && Time.time >= o.from && Time.time < o.to));
@@ -61,6 +61,12 @@ static class Program
 			{
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  screen {1}", Time.time, screen));
 				lastScreen = screen;
+			}
+			string online = scene.OnlineStatus();
+			if (online != lastOnline)
+			{
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.time, online));
+				lastOnline = online;
 			}
 			if (Time.time >= nextSecond)
 			{

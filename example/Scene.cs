@@ -299,6 +299,19 @@ public partial class Scene
 			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen());
 	}
 
+	// The online state: the logged-in user, some of the settings applied from the remote config, and the
+	// player's rank on the leaderboard.
+	public string OnlineStatus()
+	{
+		var user = MelriLor.PCubed.CoreObjectManager.ServiceManager.GetService<MelriLor.PCubed.Services.UserService>().CurrentUser;
+		var settings = RemoteConfigManager.Instance.Settings;
+		var leaderboard = LeaderboardManager.Instance;
+		return string.Format(CultureInfo.InvariantCulture, "online: {0}  config: video reward {1}, coins per shard {2}, interstitial every {3}s  rank {4}",
+			FRPCubedManager.Instance.LoggedIn && user != null ? "logged in as user " + user.PCubedID + " (" + user.PrimaryAuthService.Type + ")" : "not logged in",
+			settings.VideoAdRewardValue, settings.SoftValueComparedToHard, settings.MinPlayTimeBetweenInterstitialAds,
+			leaderboard.PlayersRank > 0 ? "#" + leaderboard.PlayersRank + " with " + leaderboard.PlayersScore + "m" : "-");
+	}
+
 	// The popup on top, or else the screen showing.
 	public string TopScreen()
 	{

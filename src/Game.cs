@@ -32,6 +32,8 @@ public class Game : MonoBehaviour
 	[SerializeField]
 	private GhostManager m_ghostManager;
 	[SerializeField]
+	private LightingSelector m_lightingSelector;
+	[SerializeField]
 	private GameState m_startState = GameState.FreshRun;
 
 	private Vector3 m_startPosition;
@@ -76,12 +78,14 @@ public class Game : MonoBehaviour
 		switch (state)
 		{
 			case GameState.Hangar:
+				SetLighting(true);
 				if (previous == GameState.Crash)
 				{
 					ShowAfterRunAdvert();
 				}
 				break;
 			case GameState.FreshRun:
+				SetLighting(false);
 				Singleton<AdvertisingManager>.Instance.OnStartLevel();
 				m_runStatTracker.ResetForFreshRun();
 				m_pursuer.Reset();
@@ -99,6 +103,16 @@ public class Game : MonoBehaviour
 				m_runStatTracker.AccumulateDistance();
 				m_runStatTracker.OnShipCrashed();
 				UIController.Instance.RunScreen.SetCrashState();
+				if (m_lightingSelector != null)
+				{
+					foreach (Camera camera in Camera.allCameras)
+					{
+						if (camera.name == "DeathCamera")
+						{
+							m_lightingSelector.MoveSceneObjectToDeathCamera(camera);
+						}
+					}
+				}
 				Singleton<PopupManager>.Instance.OpenPopup<RetryScreen>();
 				break;
 		}
@@ -112,6 +126,27 @@ public class Game : MonoBehaviour
 		{
 			SetState(GameState.InitialisingRun);
 		}
+	}
+
+	/// <summary>
+	/// The day's lighting: the hangar's (which picks the day's preset) or the run's, with its
+	/// colour grading on the run camera.
+	/// </summary>
+	private void SetLighting(bool hangar)
+	{
+		if (m_lightingSelector == null)
+		{
+			return;
+		}
+		if (hangar)
+		{
+			m_lightingSelector.SetHangarLighting();
+		}
+		else
+		{
+			m_lightingSelector.SetRunLighting();
+		}
+		m_lightingSelector.ApplyLUTSettingsOnCamera(m_runCamera.Camera);
 	}
 
 	/// <summary>
