@@ -36,7 +36,6 @@ public partial class Scene
 			Resources.Load<LightingPreset>("Lighting/Noon"),
 			Resources.Load<LightingPreset>("Lighting/Dusk")
 		});
-		SceneLoader.Set(Game, "m_lightingSelector", m_lighting);
 		m_loader.Add<Light>("Sun");
 		m_sky = m_loader.Add<TOD_Sky>("Sky");
 		m_loader.Add<FRScattering>("Scattering").m_TOD_Sky = m_sky;

@@ -32,10 +32,9 @@ public class Game : MonoBehaviour
 	[SerializeField]
 	private GhostManager m_ghostManager;
 	[SerializeField]
-	private LightingSelector m_lightingSelector;
-	[SerializeField]
 	private GameState m_startState = GameState.FreshRun;
 
+	private LightingSelector m_lightingSelector;
 	private Vector3 m_startPosition;
 	private Vector3 m_sectionStartPosition;
 
@@ -60,6 +59,7 @@ public class Game : MonoBehaviour
 	{
 		GameEventManager.Instance.SectionReached += OnSectionReached;
 		m_startPosition = m_ship.BodyTransform.position;
+		m_lightingSelector = FindObjectOfType(typeof(LightingSelector)) as LightingSelector;
 		SetState(m_startState);
 	}
 
