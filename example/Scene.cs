@@ -294,7 +294,7 @@ public partial class Scene
 		var set = Game.State == Game.GameState.Hangar ? null : Generator.ActiveSetMetaData;
 		return string.Format(CultureInfo.InvariantCulture,
 			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
-			Game.State, Tracker.DistanceTravelled, Generator.CurrentSection, set != null ? set.Name : "-",
+			Game.State, Tracker.DistanceTravelled, Generator.CurrentSection, set != null ? Data.Database.Instance.GetData<Data.StringTableData>().Translate(set.Name) : "-",
 			Ship.Transmission.GearIndex, Ship.Velocity.z, Ship.Booster.EnergyRatio * 100f,
 			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen());
 	}

@@ -56,12 +56,15 @@ namespace UnityEngine
 		}
 
 		// Presses the active on-screen buttons whose onClick calls a method of that name, as a player's tap
-		// would; returns how many were pressed.
+		// would; "Parent/Handler" presses only those under an object of that name. Returns how many were pressed.
 		public static int Press(string handler)
 		{
 			int pressed = 0;
+			var parts = handler.Split('/');
+			handler = parts[parts.Length - 1];
 			foreach (UI.Button button in Object.FindObjectsOfType(typeof(UI.Button)))
-				if (button.interactable && button.onClick.ListenerNames().Contains(handler))
+				if (button.interactable && button.onClick.ListenerNames().Contains(handler)
+					&& (parts.Length == 1 || button.transform.parent != null && button.transform.parent.name == parts[0]))
 				{
 					button.Press();
 					pressed++;
