@@ -1,7 +1,8 @@
 // The start. Unity is the host of the game's scripts: it loads a scene, creates its objects with their
 // serialized fields and runs the player loop. Scenes are not written, so this program does that part
 // (Scene.cs builds the scene's objects), steps the player loop at 60 frames a second and prints what
-// the game shows each second of game time, and each screen or popup as it opens. The player's actions
+// the game shows each second of game time, and each screen or popup as it opens and each sound as it
+// starts (+) or stops (-). The player's actions
 // come from the command line; the game starts on the garage screen:
 //   --frames N              frames to run (default 3600)
 //   --seed N                the map seed and the engine's random seed (default 1)
@@ -47,6 +48,7 @@ static class Program
 		Console.WriteLine("best distance so far: " + Profile.PlayerProfile.GameStatistics.GreatestDistance + "m");
 		int nextSecond = 0;
 		string lastScreen = null, lastOnline = null;
+		var sounds = new HashSet<string>();
 		for (int frame = 0; frame < frames; frame++)
 		{
 			foreach (var h in holds) Input.SetKey(h.key, holds.Exists(o => o.key == h.key && Time.time >= o.from && Time.time < o.to));
@@ -61,6 +63,17 @@ static class Program
 			{
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  screen {1}", Time.time, screen));
 				lastScreen = screen;
+			}
+			var playing = new HashSet<string>();
+			foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+				if (source.isPlaying && source.clip != null) playing.Add(source.clip.name);
+			if (!playing.SetEquals(sounds))
+			{
+				var change = new List<string>();
+				foreach (var name in playing) if (!sounds.Contains(name)) change.Add("+" + name);
+				foreach (var name in sounds) if (!playing.Contains(name)) change.Add("-" + name);
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  sound {1}", Time.time, string.Join(" ", change)));
+				sounds = playing;
 			}
 			string online = scene.OnlineStatus();
 			if (online != lastOnline)

@@ -4,7 +4,9 @@ using MelriLor.Core;
 /// <summary>
 /// Runs the game's states. A fresh run resets the run's statistics, builds the level and loads it
 /// behind the loading fade; the run starts once the first section has loaded. A crash stops the
-/// ship and opens the retry popup; a retry brings the ship back at the start of its section.
+/// ship and opens the retry popup; a retry brings the ship back at the start of its section. The
+/// hangar and the run each get their lighting and music, and back in the hangar after a run the
+/// advertising manager's choice is shown.
 /// </summary>
 public class Game : MonoBehaviour
 {
@@ -35,6 +37,7 @@ public class Game : MonoBehaviour
 	private GameState m_startState = GameState.FreshRun;
 
 	private LightingSelector m_lightingSelector;
+	private AudioManager m_audio;
 	private Vector3 m_startPosition;
 	private Vector3 m_sectionStartPosition;
 
@@ -60,6 +63,7 @@ public class Game : MonoBehaviour
 		GameEventManager.Instance.SectionReached += OnSectionReached;
 		m_startPosition = m_ship.BodyTransform.position;
 		m_lightingSelector = FindObjectOfType(typeof(LightingSelector)) as LightingSelector;
+		m_audio = FindObjectOfType(typeof(AudioManager)) as AudioManager;
 		SetState(m_startState);
 	}
 
@@ -79,6 +83,14 @@ public class Game : MonoBehaviour
 		{
 			case GameState.Hangar:
 				SetLighting(true);
+				if (m_audio != null && m_audio.MusicGroup != null)
+				{
+					if (m_audio.MusicGroup.CurrentTrackIndex < 0)
+					{
+						m_audio.MusicGroup.SetDefaultTrack();
+					}
+					m_audio.MusicGroup.SetMenuMusicSubTrack();
+				}
 				if (previous == GameState.Crash)
 				{
 					ShowAfterRunAdvert();
@@ -97,6 +109,10 @@ public class Game : MonoBehaviour
 				break;
 			case GameState.Run:
 				UIController.Instance.RunScreen.SetRunState();
+				if (m_audio != null && m_audio.MusicGroup != null)
+				{
+					m_audio.MusicGroup.SetRunSubTrack();
+				}
 				break;
 			case GameState.Crash:
 				m_ship.Kill();
