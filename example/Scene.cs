@@ -112,7 +112,7 @@ public partial class Scene
 		endSection.GetComponent<BoxCollider>().isTrigger = true;
 		endSection.GetComponent<BoxCollider>().size = new Vector3(100000f, 1000f, 10f);
 		endSection.transform.position = new Vector3(0f, 0f, 1e6f);
-		((UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent")).AddListener(Generator.SectionEnded);
+		SceneLoader.Wire((UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent"), Generator.SectionEnded);
 		SceneLoader.Set(Generator, "m_levelSchema", Resources.Load<LevelSchema>("Level/LevelSchema"));
 		SceneLoader.Set(Generator, "m_tileParent", tiles);
 		SceneLoader.Set(Generator, "m_tileWrapper", wrapper);
@@ -270,7 +270,7 @@ public partial class Scene
 		{
 			if (!method.Name.StartsWith("_") || method.GetParameters().Length != 0) continue;
 			var button = m_loader.Add<Button>(method.Name, screen.transform);
-			button.onClick.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), screen, method));
+			SceneLoader.Wire(button.onClick, (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), screen, method));
 			buttons[method.Name] = button;
 		}
 		return buttons;

@@ -61,6 +61,6 @@ public partial class Scene
 	void Handler(Component screen, string method)
 	{
 		var button = m_loader.Add<Button>(method, screen.transform);
-		button.onClick.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), screen, method));
+		SceneLoader.Wire(button.onClick, (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), screen, method));
 	}
 }

@@ -17,7 +17,7 @@ public partial class Scene
 		m_loader.Add<DeviceQualityManager>("DeviceQualityManager");
 		var settings = m_loader.Add<QualityToggle>("Settings", UI.GarageScreen.transform);
 		settings.QualityText = m_loader.Add<Text>("QualityText", settings.transform);
-		m_loader.Add<Button>("SettingsButton", settings.transform).onClick.AddListener(settings.OnButtonPress);
+		SceneLoader.Wire(m_loader.Add<Button>("SettingsButton", settings.transform).onClick, settings.OnButtonPress);
 
 		// The device's Java side: a phone, whose UI mode is normal (1), not television (4).
 		var uiModeService = new AndroidJavaObject("java.lang.String", "uimode");

@@ -11,11 +11,43 @@ public class PerksScreen : UIScreen
     [SerializeField]
     private Text m_lockedDescription;
 
+    private bool m_populated;
+
+    /// <summary>
+    /// The perk items and slots are made from their templates the first time the screen opens, and
+    /// refreshed after that.
+    /// </summary>
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        UIPerkItemPopulator items = GetComponentInChildren<UIPerkItemPopulator>(true);
+        UIPerkSlotPopulator slots = GetComponentInChildren<UIPerkSlotPopulator>(true);
+        if (!m_populated)
+        {
+            items.PopulateItems();
+            slots.PopulateSlots();
+            m_populated = true;
+        }
+        else
+        {
+            items.Refresh();
+            slots.Refresh();
+        }
+    }
+
+    public void _OnButtonClick_Back()
+    {
+        UIController.Transitioner.Transition(UITransitioner.TransitionType.Backward, this, UIController.GarageScreen);
+    }
+
     public void AssignPerkItemToNextEmptySlot(UIPerkItem item)
     {
-        if (Singleton<PerkManager>.Instance.EquipPerk(item.Data) != null)
+        PerkSlot slot = Singleton<PerkManager>.Instance.EquipPerk(item.Data);
+        if (slot != null)
         {
             item.SetState(UIPerkItem.State.Equipped);
+            int index = Singleton<PerkManager>.Instance.PerkSlots.IndexOf(slot);
+            GetComponentInChildren<UIPerkSlotPopulator>(true).PerkSlots[index].SetPerk(item);
         }
     }
 

@@ -4,6 +4,11 @@
 /// </summary>
 public class PowerUpsScreen : UIScreen
 {
+    public void _OnButtonClick_Back()
+    {
+        UIController.Transitioner.Transition(UITransitioner.TransitionType.Backward, this, UIController.GarageScreen);
+    }
+
     public void SelectPowerUpItem(UIPowerUpItem selected)
     {
         Profile.PlayerProfile.PowerUpProgress.SelectedPowerUp = selected.Data;

@@ -126,7 +126,12 @@ namespace UnityEngine
 			if (value is Object o) return o && map.TryGetValue(o, out var mapped) ? mapped : value;
 			var type = value.GetType();
 			if (depth > 10) return value;
-			if (type.Namespace == "UnityEngine.Events") return Activator.CreateInstance(type, true);
+			if (value is Events.UnityEventBase events)
+			{
+				var copy = (Events.UnityEventBase)Activator.CreateInstance(type, true);
+				events.CopyPersistentTo(copy, old => map.TryGetValue(old, out var mapped) ? mapped : old);
+				return copy;
+			}
 			if (value is Array array)
 			{
 				var copy = Array.CreateInstance(type.GetElementType(), array.Length);

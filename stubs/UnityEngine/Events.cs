@@ -21,6 +21,8 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		readonly List<Delegate> m_listeners = new List<Delegate>();
+		// The listeners saved with the scene (wired in the editor): Instantiate copies these only.
+		readonly List<Delegate> m_persistent = new List<Delegate>();
 		UnityEventCallState m_state = UnityEventCallState.RuntimeOnly;
 
 		public int GetPersistentEventCount()
@@ -41,6 +43,21 @@ namespace UnityEngine.Events
 		internal IEnumerable<string> ListenerNames()
 		{
 			foreach (var d in m_listeners) yield return d.Method.Name;
+		}
+
+		// Stand-in only: a listener saved with the scene, as SceneLoader.Wire sets one.
+		internal void AddPersistent(Delegate call)
+		{
+			m_listeners.Add(call);
+			m_persistent.Add(call);
+		}
+
+		// Stand-in only: Instantiate's copy keeps the saved listeners, those on copied objects calling
+		// the copies.
+		internal void CopyPersistentTo(UnityEventBase to, Func<Object, Object> copied)
+		{
+			foreach (var d in m_persistent)
+				to.AddPersistent(d.Target is Object o && copied(o) != o ? Delegate.CreateDelegate(d.GetType(), copied(o), d.Method) : d);
 		}
 
 		public void RemoveAllListeners()

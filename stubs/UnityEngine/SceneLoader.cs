@@ -55,6 +55,9 @@ namespace UnityEngine
 			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
+		// Wires a listener to an event as the scene saves it (Instantiate copies it with the object).
+		public static void Wire(Events.UnityEvent unityEvent, Events.UnityAction call) { unityEvent.AddPersistent(call); }
+
 		// Presses the active on-screen buttons whose onClick calls a method of that name, as a player's tap
 		// would; "Parent/Handler" presses only those under an object of that name. Returns how many were pressed.
 		public static int Press(string handler)
