@@ -8,6 +8,7 @@
 //   --seed N                the map seed and the engine's random seed (default 1)
 //   --hold KEY@T0-T1        hold a key (UnityEngine.KeyCode name, e.g. LeftArrow) from game time T0 to T1
 //   --touch X@T0-T1         hold a touch at X (0 left edge .. 1 right edge of the screen) from T0 to T1
+//   --offline T0-T1         the device has no network from T0 to T1
 //   --press HANDLER@T       at time T, press the on-screen buttons whose handler is HANDLER, e.g.
 //                           _OnButtonClick_Play (garage), _OnButtonClick_TransitionToResults (retry)
 // Saves (profile, prefs) are kept under the stand-in's persistent data folder, so a second run of the
@@ -27,6 +28,7 @@ static class Program
 		var holds = new List<(KeyCode key, float from, float to)>();
 		var touches = new List<(float x, float from, float to)>();
 		var presses = new List<(string handler, float at)>();
+		var offline = new List<(float from, float to)>();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			var at = args[i + 1].Split('@');
@@ -38,6 +40,7 @@ static class Program
 				case "--hold": holds.Add(((KeyCode)Enum.Parse(typeof(KeyCode), at[0]), Float(times[0]), Float(times[1]))); break;
 				case "--touch": touches.Add((Float(at[0]), Float(times[0]), Float(times[1]))); break;
 				case "--press": presses.Add((at[0], Float(times[0]))); break;
+				case "--offline": var span = args[i + 1].Split('-'); offline.Add((Float(span[0]), Float(span[1]))); break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		}
@@ -52,6 +55,8 @@ static class Program
 		for (int frame = 0; frame < frames; frame++)
 		{
 			foreach (var h in holds) Input.SetKey(h.key, holds.Exists(o => o.key == h.key && Time.time >= o.from && Time.time < o.to));
+			MelriLor.Core.NetworkState.CurrentState = offline.Exists(o => Time.time >= o.from && Time.time < o.to)
+				? MelriLor.Core.NetworkState.Status.Offline : MelriLor.Core.NetworkState.Status.Online;
 			var held = touches.FindAll(t => Time.time >= t.from && Time.time < t.to);
 			Input.SetTouches(held.ConvertAll(t => new Touch { fingerId = 0, position = new Vector2(t.x * UnityEngine.Screen.width, 100f), phase = TouchPhase.Stationary }).ToArray());
 			foreach (var p in presses.FindAll(p => p.at >= Time.time && p.at < Time.time + FrameTime))

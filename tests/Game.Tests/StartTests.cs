@@ -37,6 +37,27 @@ public class StartTests : GameTest
 		Assert.True(Profile.PlayerProfile.Experience.Experience > 0 || Profile.PlayerProfile.Experience.CurrentLevel > 1);
 	}
 
+	[Fact]
+	public void TheGarageLeadsToThePerksScreenWhereAPickedPerkGoesIntoTheFreeSlot()
+	{
+		PlayerLoop.ThrowExceptions = false;
+		var start = new global::Scene(1);
+		start.Load();
+		Run(0.5f);
+
+		Assert.Equal(1, SceneLoader.Press("_OnButtonClick_Perks"));
+		Run(0.5f);
+		Assert.Equal("PerksScreen", start.TopScreen());
+		var preCharged = System.Array.Find(Object.FindObjectsOfType<UIPerkItem>(), item => item.Data.Type == PerkType.PreCharged);
+		preCharged.GetComponent<UnityEngine.UI.Button>().Press();
+		Assert.True(PerkManager.Instance.IsPerkEquipped(PerkType.PreCharged));
+		Assert.Same(preCharged, Object.FindObjectOfType<UIPerkSlotPopulator>().PerkSlots[0].PerkItem);
+
+		Assert.Equal(1, SceneLoader.Press("_OnButtonClick_Back"));
+		Run(0.5f);
+		Assert.Equal("GarageScreen", start.TopScreen());
+	}
+
 	// Both sides held: the boost.
 	static void Boost()
 	{
