@@ -32,6 +32,9 @@ namespace UnityEngine
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static float s_fixedAccumulator;
 		public static event Action FixedStep;
+		// Stand-in only: raised when Reset empties the scene, so that other stand-ins drop what a new
+		// session would not have (held ads, listeners of the destroyed objects).
+		public static event Action SceneReset;
 
 		class Invocation { public MonoBehaviour Target; public string Method; public float At; public float Repeat; }
 
@@ -82,6 +85,7 @@ namespace UnityEngine
 			// A teardown handler may make a new object (a singleton asked for in OnDestroy): it goes too.
 			for (int pass = 0; pass < 3 && GameObject.s_all.Exists(go => go && go.transform.parent == null); pass++)
 				foreach (var go in GameObject.s_all.ToArray()) if (go && go.transform.parent == null) go.DestroyNow();
+			SceneReset?.Invoke();
 			GameObject.s_all.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();

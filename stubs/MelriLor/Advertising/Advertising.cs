@@ -14,6 +14,18 @@ namespace MelriLor.Advertising
 		public static event Action InterstitialReady;
 		public static event Action VideoReady;
 
+		// A fresh scene (a new session) holds no ads and no listeners.
+		static Advertising()
+		{
+			PlayerLoop.SceneReset += () =>
+			{
+				s_interstitial = null;
+				s_video = null;
+				InterstitialReady = null;
+				VideoReady = null;
+			};
+		}
+
 		// Fetches an interstitial unless one is already held that has not been played.
 		public static void CacheInterstitial()
 		{
