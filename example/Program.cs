@@ -1,12 +1,13 @@
 // The start. Unity is the host of the game's scripts: it loads a scene, creates its objects with their
 // serialized fields and runs the player loop. Scenes are not written, so this program does that part
 // (Scene.cs builds the scene's objects), steps the player loop at 60 frames a second and prints what
-// the game shows each second of game time, and each screen or popup as it opens and each sound as it
+// the game shows each second, and each screen or popup as it opens and each sound as it
 // starts (+) or stops (-). The player's actions
 // come from the command line; the game starts on the garage screen:
 //   --frames N              frames to run (default 3600)
 //   --seed N                the map seed and the engine's random seed (default 1)
-//   --hold KEY@T0-T1        hold a key (UnityEngine.KeyCode name, e.g. LeftArrow) from game time T0 to T1
+//   --hold KEY@T0-T1        hold a key (UnityEngine.KeyCode name, e.g. LeftArrow) from T0 to T1 (seconds
+//                           of the device's clock, which runs on while the game is paused)
 //   --touch X@T0-T1         hold a touch at X (0 left edge .. 1 right edge of the screen) from T0 to T1
 //   --offline T0-T1         the device has no network from T0 to T1
 //   --press HANDLER@T       at time T, press the on-screen buttons whose handler is HANDLER, e.g.
@@ -54,19 +55,19 @@ static class Program
 		var sounds = new HashSet<string>();
 		for (int frame = 0; frame < frames; frame++)
 		{
-			foreach (var h in holds) Input.SetKey(h.key, holds.Exists(o => o.key == h.key && Time.time >= o.from && Time.time < o.to));
-			MelriLor.Core.NetworkState.CurrentState = offline.Exists(o => Time.time >= o.from && Time.time < o.to)
+			foreach (var h in holds) Input.SetKey(h.key, holds.Exists(o => o.key == h.key && Time.unscaledTime >= o.from && Time.unscaledTime < o.to));
+			MelriLor.Core.NetworkState.CurrentState = offline.Exists(o => Time.unscaledTime >= o.from && Time.unscaledTime < o.to)
 				? MelriLor.Core.NetworkState.Status.Offline : MelriLor.Core.NetworkState.Status.Online;
-			var held = touches.FindAll(t => Time.time >= t.from && Time.time < t.to);
+			var held = touches.FindAll(t => Time.unscaledTime >= t.from && Time.unscaledTime < t.to);
 			Input.SetTouches(held.ConvertAll(t => new Touch { fingerId = 0, position = new Vector2(t.x * UnityEngine.Screen.width, 100f), phase = TouchPhase.Stationary }).ToArray());
-			foreach (var p in presses.FindAll(p => p.at >= Time.time && p.at < Time.time + FrameTime))
-				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  press {1}: {2} button(s)", Time.time, p.handler, SceneLoader.Press(p.handler)));
+			foreach (var p in presses.FindAll(p => p.at >= Time.unscaledTime && p.at < Time.unscaledTime + FrameTime))
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  press {1}: {2} button(s)", Time.unscaledTime, p.handler, SceneLoader.Press(p.handler)));
 			PlayerLoop.Step(FrameTime);
 
 			string screen = scene.TopScreen();
 			if (screen != lastScreen)
 			{
-				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  screen {1}", Time.time, screen));
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  screen {1}", Time.unscaledTime, screen));
 				lastScreen = screen;
 			}
 			var playing = new HashSet<string>();
@@ -77,18 +78,18 @@ static class Program
 				var change = new List<string>();
 				foreach (var name in playing) if (!sounds.Contains(name)) change.Add("+" + name);
 				foreach (var name in sounds) if (!playing.Contains(name)) change.Add("-" + name);
-				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  sound {1}", Time.time, string.Join(" ", change)));
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  sound {1}", Time.unscaledTime, string.Join(" ", change)));
 				sounds = playing;
 			}
 			string online = scene.OnlineStatus();
 			if (online != lastOnline)
 			{
-				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.time, online));
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.unscaledTime, online));
 				lastOnline = online;
 			}
-			if (Time.time >= nextSecond)
+			if (Time.unscaledTime >= nextSecond)
 			{
-				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.time, scene.Describe()));
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  {1}", Time.unscaledTime, scene.Describe()));
 				foreach (var line in scene.ReportLines()) Console.WriteLine("         " + line);
 				nextSecond++;
 			}
