@@ -177,18 +177,10 @@ namespace UnityEngine
 	// another asset is written as its Resources path.
 	internal static class JsonAssets
 	{
-		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
 		internal static void Fill(object target, JsonElement json)
 		{
-			for (var t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-				foreach (var f in t.GetFields(Fields))
-				{
-					if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized) continue;
-					bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
-					if (!(engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-					if (json.TryGetProperty(f.Name, out var value)) f.SetValue(target, Convert(value, f.FieldType, f.GetValue(target)));
-				}
+			foreach (var f in Cloner.SerializedFields(target.GetType()))
+				if (!f.IsInitOnly && json.TryGetProperty(f.Name, out var value)) f.SetValue(target, Convert(value, f.FieldType, f.GetValue(target)));
 			if (target is ISerializationCallbackReceiver receiver) receiver.OnAfterDeserialize();
 		}
 

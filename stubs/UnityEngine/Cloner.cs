@@ -92,11 +92,11 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static bool EngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
+		internal static bool EngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
 
-		// Unity copies serialized fields: public or [SerializeField], not [NonSerialized], static, const or readonly.
-		// The engine's own components keep their state in fields that are all copied.
-		static IEnumerable<FieldInfo> CopiedFields(Type type)
+		// The fields Unity serializes (copies, saves, loads): public or [SerializeField], not [NonSerialized],
+		// static or const. The engine's own types keep their state in fields that are all serialized.
+		internal static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
 			for (var t = type; t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 			{
@@ -112,7 +112,7 @@ namespace UnityEngine
 
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
-			foreach (var f in CopiedFields(from.GetType()))
+			foreach (var f in SerializedFields(from.GetType()))
 			{
 				if (f.IsInitOnly && !EngineType(f.DeclaringType)) continue;
 				f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
@@ -148,7 +148,7 @@ namespace UnityEngine
 			if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null || type.IsValueType)
 			{
 				var copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
-				foreach (var f in CopiedFields(type))
+				foreach (var f in SerializedFields(type))
 					if (!f.IsInitOnly) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
 				return copy;
 			}

@@ -96,17 +96,11 @@ namespace UnityEngine
 
 		static void FillBlanks(Component c)
 		{
-			if (c is Transform) return;
-			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			foreach (var f in Cloner.SerializedFields(c.GetType()))
 			{
-				if (t.Namespace != null && t.Namespace.StartsWith("UnityEngine")) return;
-				foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-					var placeholder = Placeholder(f.FieldType, c.gameObject.name + "." + f.Name);
-					if (placeholder != null) f.SetValue(c, placeholder);
-				}
+				if (f.IsInitOnly || Cloner.EngineType(f.DeclaringType) || f.GetValue(c) != null) continue;
+				var placeholder = Placeholder(f.FieldType, c.gameObject.name + "." + f.Name);
+				if (placeholder != null) f.SetValue(c, placeholder);
 			}
 		}
 
