@@ -13,14 +13,7 @@ public class MissionTests : GameTest
 
 	void StartRun()
 	{
-		var game = Scene.Add<Game>("Game");
-		m_ship = Scene.Add("Ship", typeof(Ship), typeof(ShipBooster)).GetComponent<Ship>();
-		m_tracker = Scene.Add<RunStatTracker>("RunStatTracker");
-		SceneLoader.Set(game, "m_ship", m_ship);
-		SceneLoader.Set(game, "m_runStatTracker", m_tracker);
-		Scene.Load();
-		game.enabled = false;
-		SceneLoader.Set(game, "m_levelGenerator", null);
+		m_tracker = RunStatTests.AddIdleGame(Scene, out m_ship);
 		m_missions = Singleton<DailyMissionManager>.Instance;
 		m_missions.LoadTodaysMissionSet();
 		m_tracker.ResetForFreshRun();

@@ -7,16 +7,23 @@ public class RunStatTests : GameTest
 	RunStatTracker m_tracker;
 	Ship m_ship;
 
-	void Track()
+	// The game with its ship and run tracker, loaded and left idle (no level).
+	internal static RunStatTracker AddIdleGame(SceneLoader scene, out Ship ship)
 	{
-		var game = Scene.Add<Game>("Game");
-		m_ship = Scene.Add("Ship", typeof(Ship), typeof(ShipBooster)).GetComponent<Ship>();
-		m_tracker = Scene.Add<RunStatTracker>("RunStatTracker");
-		SceneLoader.Set(game, "m_ship", m_ship);
-		SceneLoader.Set(game, "m_runStatTracker", m_tracker);
-		Scene.Load();
+		var game = scene.Add<Game>("Game");
+		ship = scene.Add("Ship", typeof(Ship), typeof(ShipBooster)).GetComponent<Ship>();
+		var tracker = scene.Add<RunStatTracker>("RunStatTracker");
+		SceneLoader.Set(game, "m_ship", ship);
+		SceneLoader.Set(game, "m_runStatTracker", tracker);
+		scene.Load();
 		game.enabled = false;
 		SceneLoader.Set(game, "m_levelGenerator", null);
+		return tracker;
+	}
+
+	void Track()
+	{
+		m_tracker = AddIdleGame(Scene, out m_ship);
 		m_tracker.ResetForFreshRun();
 	}
 
