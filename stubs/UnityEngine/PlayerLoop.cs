@@ -48,7 +48,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = dt;
 			Time.unscaledTime += dt;
 			Input.NextFrame();
-			RunStarts();
 
 			s_fixedAccumulator += dt * Time.timeScale;
 			while (Time.fixedDeltaTime > 0f && s_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
