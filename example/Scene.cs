@@ -28,12 +28,14 @@ public partial class Scene
 		AddEconomy();
 		AddGarage();
 		AddWorld();
+		AddOnline();
 	}
 
 	// The other parts of the scene, in the other Scene*.cs files.
 	partial void AddEconomy();
 	partial void AddGarage();
 	partial void AddWorld();
+	partial void AddOnline();
 	partial void AfterLoad();
 	// Lines the other parts print each second, after the run's line.
 	partial void Report(List<string> lines);
@@ -56,7 +58,7 @@ public partial class Scene
 	void AddPersistentObjects(int seed)
 	{
 		var persistent = m_loader.Add("PersistentObjects", typeof(MapSeedManager), typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager),
-			typeof(OnlineState), typeof(LeaderboardManager), typeof(RemoteConfigManager), typeof(MelriLor.Core.CloudSaveManager),
+			typeof(OnlineState), typeof(LeaderboardManager), typeof(InboxManager), typeof(RemoteConfigManager), typeof(MelriLor.Core.CloudSaveManager),
 			typeof(ShipManager), typeof(PerkManager), typeof(DailyMissionManager), typeof(PurchaseManager),
 			typeof(AdvertisingManager), typeof(TapjoyManager), typeof(SaleManager),
 			typeof(UnityEngine.EventSystems.EventSystem));

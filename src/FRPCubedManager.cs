@@ -109,6 +109,22 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
         CoreObjectManager.ServerConnection.SetLanguageAcceptHeader(PCubed.AppIntegration.SystemLanguageHeaderMappings.GetHeaderStringFromSystemLanguage(Application.systemLanguage));
             
         Singleton<CloudSaveManager>.Instance.Initialise();
+        Singleton<CloudSaveManager>.Instance.ConflictFound += OnCloudSaveConflict;
+        Singleton<CloudSaveManager>.Instance.ConflictResolved += OnCloudSaveConflictResolved;
+    }
+
+    /// <summary>
+    /// The player chooses which save to keep in the conflict popup, which closes once it is resolved.
+    /// </summary>
+    private void OnCloudSaveConflict(MelriLor.Cloud.ConflictedCloudSave pcubedSave, MelriLor.Cloud.ConflictedCloudSave cloudSave)
+    {
+        PopupManager.Instance.GetPopup<UICloudConflictPopup>().UpdateInfo(pcubedSave, cloudSave);
+        PopupManager.Instance.OpenPopup<UICloudConflictPopup>();
+    }
+
+    private void OnCloudSaveConflictResolved()
+    {
+        PopupManager.Instance.ClosePopup<UICloudConflictPopup>(null);
     }
 
 	public void RegisterForPushNotifications()

@@ -3,7 +3,8 @@
 /// </summary>
 public static class GameMessageConstants
 {
-    // Leaderboard result carried by a reward message.
+    // Leaderboard result carried by a reward message, and the reward to claim from the server.
+    public const string RewardGUID = "RewardGUID";
     public const string Partition = "Partition";
     public const string RewardRank = "RewardRank";
     public const string RewardScore = "RewardScore";

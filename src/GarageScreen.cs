@@ -26,6 +26,11 @@ public class GarageScreen : UIScreen
         UIController.Transitioner.Transition(UITransitioner.TransitionType.Forward, this, UIController.PowerUpsScreen);
     }
 
+    public void _OnButtonClick_Inbox()
+    {
+        UIController.Transitioner.Transition(UITransitioner.TransitionType.Forward, this, UIController.InboxScreen);
+    }
+
     public void _OnButtonClick_Play()
     {
         HangarController.Instance.EnterHangar();

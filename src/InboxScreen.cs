@@ -1,8 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
+using MelriLor.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
 public class InboxScreen : UIScreen
 {
+    // The inactive row the message list copies, one for each unread message.
+    public UIInboxMessage MessageTemplate;
+
+    private List<GameMessage> m_shownMessages = new List<GameMessage>();
+
 //Methods
 
     protected override void Awake()
@@ -49,6 +57,20 @@ public class InboxScreen : UIScreen
         {
             reselector.ReselectNextMessage();
         }
+    }
+
+    /// <summary>
+    /// The list follows the inbox: it is made again whenever the unread messages change.
+    /// </summary>
+    protected override void Update()
+    {
+        List<GameMessage> unread = Singleton<InboxManager>.Instance.Messages.FindAll((m) => !m.IsRead);
+        if (unread.SequenceEqual(m_shownMessages))
+        {
+            return;
+        }
+        m_shownMessages = unread;
+        Utilities.CopyTemplate(this, MessageTemplate, unread, (row, message) => row.Message = message);
     }
 
     public void OnDisable()

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// The native ad campaigns running, one per location; raises CampaignReady when one arrives and
-/// CampaignExpired when one ends.
+/// The native ad campaigns running, one per location, each a native ad from the ad service; raises
+/// CampaignReady when one arrives and CampaignExpired when one ends.
 /// </summary>
 public static class NativeAdManager
 {
@@ -19,6 +19,14 @@ public static class NativeAdManager
         {
             CampaignReady();
         }
+    }
+
+    /// <summary>
+    /// Asks the ad service for a native ad for the location; it runs there once ready.
+    /// </summary>
+    public static void RequestCampaign(NativeAdLocation location)
+    {
+        MelriLor.Advertising.Advertising.CacheNativeAd(location.ToString(), (ad) => StartCampaign(location, ad.Text));
     }
 
     public static void EndCampaign(NativeAdLocation location)

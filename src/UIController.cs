@@ -21,6 +21,8 @@ public class UIController : MonoBehaviour
     [SerializeField]
     private PowerUpsScreen m_powerUpsScreen;
     [SerializeField]
+    private InboxScreen m_inboxScreen;
+    [SerializeField]
     private GarageHUD m_hud;
     [SerializeField]
     private UIOverlay m_overlay;
@@ -37,6 +39,7 @@ public class UIController : MonoBehaviour
     public LeaderBoardScreen LeaderBoardScreen { get { return m_leaderBoardScreen; } }
     public PerksScreen PerksScreen { get { return m_perksScreen; } }
     public PowerUpsScreen PowerUpsScreen { get { return m_powerUpsScreen; } }
+    public InboxScreen InboxScreen { get { return m_inboxScreen; } }
     public GarageHUD HUD { get { return m_hud; } }
     public UIOverlay Overlay { get { return m_overlay; } }
 

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -25,6 +27,24 @@ public static class Utilities
         if (gameObject != null && gameObject.activeSelf != active)
         {
             gameObject.SetActive(active);
+        }
+    }
+
+    /// <summary>
+    /// A list made from an inactive template: the active copies under the owner go, and the template's
+    /// parent gets a filled copy for each item, in order.
+    /// </summary>
+    public static void CopyTemplate<T, TItem>(Component owner, T template, IEnumerable<TItem> items, Action<T, TItem> fill) where T : Component
+    {
+        foreach (T copy in owner.GetComponentsInChildren<T>())
+        {
+            UnityEngine.Object.Destroy(copy.gameObject);
+        }
+        foreach (TItem item in items)
+        {
+            T copy = UnityEngine.Object.Instantiate(template, template.transform.parent);
+            copy.gameObject.SetActive(true);
+            fill(copy, item);
         }
     }
 

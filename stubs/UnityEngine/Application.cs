@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		// The app's version, as the player settings give it (stand-in: settable).
+		public static string version { get; set; } = "1.0";
 		// A temp folder unless set (stand-in): the profile, prefs and saves are kept here.
 		public static string persistentDataPath
 		{

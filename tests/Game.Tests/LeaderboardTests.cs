@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J26: a leaderboard row shows the rank, the prize tier's icon and the distance of a score posted to the
-// server's current leaderboard.
+// server's current leaderboard; the leaderboard screen shows a row for each score and the prize-tier line.
 public class LeaderboardTests : GameTest
 {
 	public LeaderboardTests()
@@ -42,5 +42,28 @@ public class LeaderboardTests : GameTest
 		Assert.Equal(Utilities.FormatDistanceWithMeasurement(5000), row.DistanceLabel.text);
 		Assert.Same(icons.Sprites[1], row.RankIcon.GetComponent<Image>().sprite);
 		Assert.Equal("2", tierNumber.text);
+	}
+
+	[Fact]
+	public void TheLeaderboardScreenShowsARowForEachScoreAndThePrizeTierLine()
+	{
+		StandInServer.AddLeaderboardScore("Rival", 4321);
+		var start = new global::Scene(1);
+		start.Load();
+		Run(0.1f);
+		LeaderBoardScreen screen = start.UI.LeaderBoardScreen;
+		start.UI.Transitioner.Transition(UITransitioner.TransitionType.Immediate, start.UI.GarageScreen, screen);
+		Run(0.05f);
+		var row = Assert.Single(screen.GetComponentsInChildren<UILeaderBoardEntry>());
+		Assert.Equal("Rival", row.NameLabel.text);
+		Assert.Equal("#1", row.RankLabel.text);
+		Text line = screen.GetComponentInChildren<UILocaliseNextPrizeTier>().PreIconText;
+		Assert.Equal(UILocalise.GetLocalizedString("ID_LB_NOT_ON_LEADERBOARD"), line.text);
+
+		// Second, one place below the top tier.
+		LeaderboardManager.Instance.PostScore(1000, "1,3,6000", true);
+		Run(0.05f);
+		Assert.Equal(2, screen.GetComponentsInChildren<UILeaderBoardEntry>().Length);
+		Assert.Equal(UILocalise.GetLocalizedString("ID_LB_SO_CLOSE"), line.text);
 	}
 }

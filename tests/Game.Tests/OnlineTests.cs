@@ -7,8 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J23 log in and server errors, J25 alias, J27 cloud save conflict, J28 inbox screen; then the rules they
-// rest on: security score bits and the public user state.
+// J23 log in (offline at first, after a bad session, refused to an old app) and server errors, J25 alias, J27
+// cloud save conflict, J28 inbox; then the rules they rest on: security score bits and the public user state.
 public class OnlineTests : GameTest
 {
 	public OnlineTests()
@@ -81,6 +81,61 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
+	public void AStartOfflineLogsInOnceTheNetworkIsBack()
+	{
+		FRPCubedManager manager = AddOnlineObjects(Scene);
+		NetworkState.CurrentState = NetworkState.Status.Offline;
+		Scene.Load();
+		Run(1f);
+		NetworkState.CurrentState = NetworkState.Status.Online;
+		Assert.False(manager.LoggedIn);
+
+		Run(0.1f);
+		Assert.True(manager.LoggedIn);
+	}
+
+	[Fact]
+	public void AnExpiredSessionEndsTheLoginAndLogsInAfresh()
+	{
+		FRPCubedManager manager = AddOnlineObjects(Scene);
+		Scene.Load();
+		Run(0.1f);
+		long user = CurrentUser.PCubedID;
+
+		StandInServer.RaiseError(Error.ExpiredSession);
+		Assert.False(manager.LoggedIn);
+		Run(0.1f);
+
+		Assert.True(manager.LoggedIn);
+		Assert.Equal(user, CurrentUser.PCubedID);
+	}
+
+	[Fact]
+	public void AnAppOlderThanTheServerAllowsShowsTheUpgradePromptWhichOpensTheStore()
+	{
+		StandInServer.MinimumAppVersion = "1.1";
+		FRPCubedManager manager = AddOnlineObjects(Scene);
+		SceneLoader.Set(manager.gameObject.AddComponent<FRForcedUpgradeHandler>(), "m_title", "ID_FORCE_UPGRADE_TITLE");
+		var logged = new System.Collections.Generic.List<string>();
+		Action<LogType, string> log = (type, message) => logged.Add(message);
+		Debug.Logged += log;
+		try
+		{
+			Scene.Load();
+			Run(0.1f);
+		}
+		finally
+		{
+			Debug.Logged -= log;
+			StandInServer.MinimumAppVersion = null;
+		}
+
+		Assert.False(manager.LoggedIn);
+		Assert.Contains(logged, (message) => message.StartsWith("Upgrade prompt: " + UILocalise.GetLocalizedString("ID_FORCE_UPGRADE_TITLE")));
+		Assert.Equal("http://l.example/play/FR", Application.OpenedURLs[Application.OpenedURLs.Count - 1]);
+	}
+
+	[Fact]
 	public void OnlineChecksNeedTheNetworkAndTheLeaderboard()
 	{
 		AddOnlineObjects(Scene);
@@ -130,17 +185,10 @@ public class OnlineTests : GameTest
 	[InlineData("_OnButtonClick_UseServer", CloudSaveDataSource.PCubed, 1)]
 	[InlineData("_OnButtonClick_UseCloud", CloudSaveDataSource.Cloud, 3)]
 	[InlineData("_OnButtonClick_UseLocal", CloudSaveDataSource.Client, 2)]
-	public void ChoosingASaveResolvesTheConflictWithIt(string button, CloudSaveDataSource source, int coins)
+	public void AConflictingSaveOpensThePopupWhoseChoiceResolvesIt(string button, CloudSaveDataSource source, int coins)
 	{
-		AddOnlineObjects(Scene);
-		var popup = Scene.Add<UICloudConflictPopup>("CloudConflictPopup");
-		popup.LocalInfo = Scene.Add("Local", popup.transform, typeof(UIConflictedCloudSave));
-		popup.PCubedInfo = Scene.Add("Server", popup.transform, typeof(UIConflictedCloudSave));
-		popup.CloudInfo = Scene.Add("Cloud", popup.transform, typeof(UIConflictedCloudSave));
-		var chosen = Scene.Add<UIConflictedCloudSave>("Chosen", popup.transform);
-		popup.ConfirmationInfo = chosen.gameObject;
-		chosen.SourceLabel = Scene.Add<Text>("Source", chosen.transform);
-		Scene.Load();
+		var start = new global::Scene(1);
+		start.Load();
 		Run(0.1f);
 		// The server and the cloud both take 1; then, offline, only the cloud takes 3; this device has 2.
 		PlayerPrefs.SetInt("Coins", 1);
@@ -152,40 +200,40 @@ public class OnlineTests : GameTest
 		Run(0.05f);
 		NetworkState.CurrentState = NetworkState.Status.Online;
 		PlayerPrefs.SetInt("Coins", 2);
+		Run(0.1f);
 
-		popup.UpdateInfo(CloudSaveManager.HeldSave(CloudSaveDataSource.PCubed), CloudSaveManager.HeldSave(CloudSaveDataSource.Cloud));
-		typeof(UICloudConflictPopup).GetMethod(button).Invoke(popup, null);
-		popup._OnButtonClick_ConfirmedChoice();
+		Assert.Equal("UICloudConflictPopup", start.TopScreen());
+		SceneLoader.Press(button);
+		Assert.Equal(source.ToString(), start.Popups.GetPopup<UICloudConflictPopup>().ConfirmationInfo.GetComponent<UIConflictedCloudSave>().SourceLabel.text);
+		SceneLoader.Press("_OnButtonClick_ConfirmedChoice");
 		Run(0.05f);
 
-		Assert.Equal(source.ToString(), chosen.SourceLabel.text);
+		Assert.Equal("GarageScreen", start.TopScreen());
 		Assert.Equal(coins, PlayerPrefs.GetInt("Coins"));
 	}
 
 	[Fact]
-	public void TheInboxScreenRepopulatesWhenACampaignArrives()
+	public void ARewardMessageOnTheServerIsCollectedFromTheInbox()
 	{
-		var screen = Scene.Add("InboxScreen", typeof(InboxScreen), typeof(UINativeAdPopulator));
-		new GameObject("Messages", typeof(ButtonGroupReselector)).transform.SetParent(screen.transform, false);
-		var ads = screen.GetComponent<UINativeAdPopulator>();
-		ads.AdParent = new GameObject("Ad");
-		ads.AdParent.transform.SetParent(screen.transform, false);
-		ads.AdText = new GameObject("AdText", typeof(Text)).GetComponent<Text>();
-		Scene.Load();
-		Run(0.02f);
-		Assert.False(ads.AdParent.activeSelf);
+		var start = new global::Scene(1);
+		start.Load();
+		Run(0.1f);
+		StandInServer.AddReward("tournament-1", "{\"SoftCurrency\": 250}");
+		StandInServer.AddMessage(CurrentUser.PCubedID, "{\"RewardGUID\": \"tournament-1\", \"RewardRank\": 3, \"RewardScore\": 5000}");
+		// Each login fetches the inbox again (here after the session expired).
+		StandInServer.RaiseError(Error.ExpiredSession);
+		Run(0.1f);
 
-		try
-		{
-			NativeAdManager.StartCampaign(NativeAdLocation.Inbox, "Double coins weekend");
+		Assert.Equal(1, SceneLoader.Press("_OnButtonClick_Inbox"));
+		Run(0.5f);
+		Assert.Equal("InboxScreen", start.TopScreen());
+		Assert.Equal("Ad: Inbox", start.UI.InboxScreen.GetComponent<UINativeAdPopulator>().AdText.text);
+		Assert.Equal(1, SceneLoader.Press("_OnButtonClick_Open"));
+		Run(0.5f);
 
-			Assert.True(ads.AdParent.activeSelf);
-			Assert.Equal("Double coins weekend", ads.AdText.text);
-		}
-		finally
-		{
-			NativeAdManager.EndCampaign(NativeAdLocation.Inbox);
-		}
+		Assert.Equal("UILeaderboardRewardPopup", start.TopScreen());
+		Assert.Equal(250, Profile.PlayerProfile.SoftCurrency.Current);
+		Assert.True(InboxManager.Instance.Messages[0].IsRead);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the maker's advertising service (MelriLor.Advertising): a cached ad is ready at once (raising
-// InterstitialReady / VideoReady); shown, it plays out on the next frame and raises Finished (a video then awards the user).
+// InterstitialReady / VideoReady, or handing over a native ad); shown, it plays out on the next frame and raises Finished
+// (a video then awards the user).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,6 +61,12 @@ namespace MelriLor.Advertising
 		public static Video GetVideo()
 		{
 			return s_video;
+		}
+
+		// Fetches a native ad for the placement, handed over when ready.
+		public static void CacheNativeAd(string placement, Action<NativeAd> ready)
+		{
+			ready(new NativeAd(placement));
 		}
 
 		internal static void Forget(object ad)
@@ -148,6 +155,22 @@ namespace MelriLor.Advertising
 		protected override void Played()
 		{
 			AwardUser = true;
+		}
+	}
+
+	// An ad the game lays out itself: its text (stand-in: a blank creative naming its placement).
+	public class NativeAd
+	{
+		public string Placement { get; private set; }
+
+		public string Text
+		{
+			get { return "Ad: " + Placement; }
+		}
+
+		public NativeAd(string placement)
+		{
+			Placement = placement;
 		}
 	}
 

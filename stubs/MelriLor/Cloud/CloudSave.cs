@@ -1,9 +1,11 @@
 // Stand-in for the maker's cloud save (MelriLor.Cloud and MelriLor.Core.CloudSaveManager): a save is a JSON copy of the
 // game's files kept in persistentDataPath, held in two places that can come to differ: the cloud (a folder under
-// Application.persistentDataPath) and the game's server (the logged-in user's save on the stand-in server).
+// Application.persistentDataPath) and the game's server (the logged-in user's save on the stand-in server). After each
+// login the two are compared: when they disagree, ConflictFound is raised.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using MelriLor.Cloud;
 using MelriLor.PCubed;
@@ -51,6 +53,11 @@ namespace MelriLor.Core
 	{
 		bool m_initialised;
 
+		// After a login the server's and the cloud's saves disagree: (server save, cloud save).
+		public event Action<ConflictedCloudSave, ConflictedCloudSave> ConflictFound;
+		// The conflict was resolved with the player's choice.
+		public event Action ConflictResolved;
+
 		// Stand-in only: the folder that plays the cloud.
 		public static string CloudFolder
 		{
@@ -66,6 +73,24 @@ namespace MelriLor.Core
 		{
 			Directory.CreateDirectory(CloudFolder);
 			m_initialised = true;
+			CoreObjectManager.ServiceManager.GetService<UserService>().LoginChanged += CompareSaves;
+		}
+
+		// With the next frame's answers, the user's save on the server is compared with the cloud's.
+		void CompareSaves(User user)
+		{
+			if (user == null || !this)
+			{
+				return;
+			}
+			CoreObjectManager.ServerConnection.Send(() =>
+			{
+				ConflictedCloudSave serverSave = StandInServer.FetchSave(user), cloudSave = LoadCloudSave();
+				if (serverSave != null && cloudSave != null && !SameFiles(serverSave, cloudSave) && ConflictFound != null)
+				{
+					ConflictFound(serverSave, cloudSave);
+				}
+			});
 		}
 
 		static User CurrentUser
@@ -89,6 +114,11 @@ namespace MelriLor.Core
 			serverSave.Source = CloudSaveDataSource.PCubed;
 			User user = CurrentUser;
 			CoreObjectManager.ServerConnection.Send(() => StandInServer.StoreSave(user, serverSave));
+		}
+
+		static bool SameFiles(ConflictedCloudSave a, ConflictedCloudSave b)
+		{
+			return a.Files.Count == b.Files.Count && a.Files.All((f) => b.Files.ContainsKey(f.Key) && b.Files[f.Key] == f.Value);
 		}
 
 		// Stand-in only: the save held by the cloud or by the server for the logged-in user, or null.
@@ -123,6 +153,10 @@ namespace MelriLor.Core
 				User user = CurrentUser;
 				CoreObjectManager.ServerConnection.Send(() => Restore(source, StandInServer.FetchSave(user)));
 				break;
+			}
+			if (ConflictResolved != null)
+			{
+				ConflictResolved();
 			}
 		}
 

@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using MelriLor.Core;
+using MelriLor.PCubed.Services;
 using UnityEngine;
 
 namespace MelriLor.PCubed
@@ -47,6 +49,7 @@ namespace MelriLor.PCubed
 			case Error.UserBanned: return PCubedErrorType.UserBanned;
 			case Error.PCubedTimeOut: return PCubedErrorType.CannotConnectTimeout;
 			case Error.ServiceUnavailable:
+			case Error.OldAppVersion:
 			case Error.InvalidSession:
 			case Error.ExpiredSession: return PCubedErrorType.CannotConnectPCubedLogin;
 			case Error.StorePurchaseInvalid: return PCubedErrorType.VerificationFailure;
@@ -75,7 +78,8 @@ namespace MelriLor.PCubed
 
 	/// <summary>
 	/// The client's component: connects to the server, owns the error handlers, and delivers the
-	/// server's answers each frame (requests sent in one frame are answered in the next one).
+	/// server's answers each frame (requests sent in one frame are answered in the next one). Once
+	/// connected it is ready while the device has a network, and announces each change.
 	/// </summary>
 	public class PCubedManager : MonoBehaviour, IRequestErrorHandler
 	{
@@ -84,14 +88,24 @@ namespace MelriLor.PCubed
 		public bool IsReady { get; private set; }
 
 		private readonly Dictionary<Error, Action<Request>> m_errorHandlers = new Dictionary<Error, Action<Request>>();
+		private bool m_connected;
 
 		public void Connect(ConnectionConfig config)
 		{
 			CoreObjectManager.ServerConnection.Manager = this;
-			IsReady = true;
-			if (ReadyStateChanged != null)
+			m_connected = true;
+			FollowNetwork();
+		}
+
+		private void FollowNetwork()
+		{
+			if (m_connected && IsReady != NetworkState.IsOnline)
 			{
-				ReadyStateChanged(this, true);
+				IsReady = !IsReady;
+				if (ReadyStateChanged != null)
+				{
+					ReadyStateChanged(this, IsReady);
+				}
 			}
 		}
 
@@ -102,8 +116,18 @@ namespace MelriLor.PCubed
 			m_errorHandlers[error] = existing + handler;
 		}
 
+		// A session the server no longer knows ends the client's session; an app older than the server
+		// accepts gets the upgrade prompt first.
 		internal bool HandleError(Error error)
 		{
+			if (error == Error.InvalidSession || error == Error.ExpiredSession)
+			{
+				CoreObjectManager.ServiceManager.GetService<UserService>().SetLoggedInUser(null, false);
+			}
+			if (error == Error.OldAppVersion)
+			{
+				ShowUpgradePrompt();
+			}
 			Action<Request> handler;
 			if (!m_errorHandlers.TryGetValue(error, out handler) || handler == null)
 			{
@@ -113,8 +137,21 @@ namespace MelriLor.PCubed
 			return true;
 		}
 
+		// The device's dialog with the scene's handler's texts (stand-in: logged); its one button opens the
+		// handler's URL.
+		private static void ShowUpgradePrompt()
+		{
+			AppIntegration.ForceUpgradeHandler handler = FindObjectOfType<AppIntegration.ForceUpgradeHandler>();
+			if (handler != null)
+			{
+				Debug.Log("Upgrade prompt: " + handler.Title + " - " + handler.Body + " [" + handler.Button + "] opens " + handler.URL);
+				Application.OpenURL(handler.URL);
+			}
+		}
+
 		private void Update()
 		{
+			FollowNetwork();
 			CoreObjectManager.ServerConnection.DeliverResponses();
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the maker's server client services (MelriLor.PCubed.Services): users, server time, remote config, rewards, leaderboard scores.
+// Stand-in for the maker's server client services (MelriLor.PCubed.Services): users, server time, remote config, rewards, leaderboard scores, messages.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -245,6 +245,43 @@ namespace MelriLor.PCubed.Services
 				}
 			});
 			return operation;
+		}
+	}
+
+	/// <summary>
+	/// A message to a user from the server: its ID and its data, a JSON object's text.
+	/// </summary>
+	public class Message
+	{
+		public long ID { get; internal set; }
+		public string Data { get; internal set; }
+		internal long UserID;
+	}
+
+	public class MessageService
+	{
+		/// <summary>
+		/// Fetches the current user's unread messages; answered on the next frame with NoError and the
+		/// messages, or an error and null.
+		/// </summary>
+		public AsyncPCubedOperation<List<Message>> RequestMessages(Action<RequestStatus, List<Message>> done)
+		{
+			User user = CoreObjectManager.ServiceManager.GetService<UserService>().CurrentUser;
+			var operation = new AsyncPCubedOperation<List<Message>>();
+			CoreObjectManager.ServerConnection.Send(() =>
+			{
+				List<Message> messages = StandInServer.FetchMessages(user);
+				operation.Complete(messages);
+				done(new RequestStatus(messages != null ? PCubedErrorType.NoError : PCubedErrorType.CannotConnectTimeout), messages);
+			});
+			return operation;
+		}
+
+		/// <summary>Tells the server the message is read, so it is not sent again.</summary>
+		public void MarkAsRead(long id)
+		{
+			User user = CoreObjectManager.ServiceManager.GetService<UserService>().CurrentUser;
+			CoreObjectManager.ServerConnection.Send(() => StandInServer.MarkMessageRead(user, id));
 		}
 	}
 

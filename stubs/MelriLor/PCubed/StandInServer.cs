@@ -11,8 +11,8 @@ using MelriLor.PCubed.Services;
 namespace MelriLor.PCubed
 {
 	/// <summary>
-	/// Holds users, rewards to claim, the remote config file, the current leaderboard and each user's
-	/// cloud save. The server is unreachable while
+	/// Holds users, rewards to claim, the remote config file, the current leaderboard, each user's
+	/// cloud save and inbox messages. The server is unreachable while
 	/// NetworkState is Offline. Public members are stand-in-only controls.
 	/// </summary>
 	public static class StandInServer
@@ -52,6 +52,10 @@ namespace MelriLor.PCubed
 		// Each user's best score on the current leaderboard, by user ID.
 		private static readonly Dictionary<long, long> s_leaderboardScores = new Dictionary<long, long>();
 		private static readonly Dictionary<long, ConflictedCloudSave> s_saves = new Dictionary<long, ConflictedCloudSave>();
+		// The users' unread messages, oldest first.
+		private static readonly List<Message> s_messages = new List<Message>();
+		private static long s_lastMessageID;
+		private static string s_minimumAppVersion;
 
 		/// <summary>
 		/// JSON file of remote config resources, { "Settings": { "Key": "Value", ... } }, read on
@@ -61,6 +65,23 @@ namespace MelriLor.PCubed
 		{
 			get { return s_remoteConfigFile ?? Environment.GetEnvironmentVariable("PCUBED_REMOTE_CONFIG"); }
 			set { s_remoteConfigFile = value; }
+		}
+
+		/// <summary>
+		/// The oldest app version (Application.version, e.g. "1.2") the server lets log in; older apps are
+		/// answered OldAppVersion. Defaults to the PCUBED_MIN_APP_VERSION environment variable; none means any.
+		/// </summary>
+		public static string MinimumAppVersion
+		{
+			get { return s_minimumAppVersion ?? Environment.GetEnvironmentVariable("PCUBED_MIN_APP_VERSION"); }
+			set { s_minimumAppVersion = value; }
+		}
+
+		/// <summary>Puts a message (its data as a JSON object's text) in the user's inbox; gives its ID.</summary>
+		public static long AddMessage(long userID, string data)
+		{
+			s_messages.Add(new Message { ID = ++s_lastMessageID, UserID = userID, Data = data });
+			return s_lastMessageID;
 		}
 
 		/// <summary>Puts a reward (items as JSON texts) on the server, to be claimed once under the guid.</summary>
@@ -110,6 +131,8 @@ namespace MelriLor.PCubed
 			s_leaderboardName = null;
 			s_leaderboardScores.Clear();
 			s_saves.Clear();
+			s_messages.Clear();
+			s_minimumAppVersion = null;
 			CoreObjectManager.Reset();
 		}
 
@@ -133,6 +156,12 @@ namespace MelriLor.PCubed
 		{
 			if (!Reachable)
 			{
+				return null;
+			}
+			string minimum = MinimumAppVersion;
+			if (!string.IsNullOrEmpty(minimum) && new Version(UnityEngine.Application.version) < new Version(minimum))
+			{
+				RaiseError(Error.OldAppVersion);
 				return null;
 			}
 			UserRecord record;
@@ -296,6 +325,21 @@ namespace MelriLor.PCubed
 		{
 			ConflictedCloudSave save;
 			return Reachable && user != null && s_saves.TryGetValue(user.PCubedID, out save) ? save : null;
+		}
+
+		/// <summary>The user's unread messages; null when unreachable.</summary>
+		internal static List<Message> FetchMessages(User user)
+		{
+			return Reachable ? s_messages.FindAll((m) => user != null && m.UserID == user.PCubedID) : null;
+		}
+
+		/// <summary>A message read is no longer sent.</summary>
+		internal static void MarkMessageRead(User user, long id)
+		{
+			if (Reachable && user != null)
+			{
+				s_messages.RemoveAll((m) => m.ID == id && m.UserID == user.PCubedID);
+			}
 		}
 
 		internal static PCubedErrorType ClaimReward(string guid, out Reward reward)
