@@ -6,9 +6,9 @@ using Profile;
 
 /// <summary>
 /// The player's perk slots (numbered from 1, with their unlock costs from Resources
-/// "Data/PerkSlots") and the perks equipped in them. A fresh run uses each equipped perk, a free
-/// one first, else paying its premium cost, and adds it to the ship; back in the hangar the perks
-/// are taken off the ship again.
+/// "Data/PerkSlots") and the perks equipped in them. A fresh run uses each equipped perk (free
+/// while the skin worn makes it free, else a free use first, else paying its premium cost) and adds
+/// it to the ship; back in the hangar the perks are taken off the ship again.
 /// </summary>
 public class PerkManager : Singleton<PerkManager>
 {
@@ -122,15 +122,15 @@ public class PerkManager : Singleton<PerkManager>
 	}
 
 	/// <summary>
-	/// True when the profile's premium currency pays for every equipped perk that has no free use
-	/// left.
+	/// True when the profile's premium currency pays for every equipped perk that is not free from
+	/// the skin and has no free use left.
 	/// </summary>
 	public bool CanAffordPerkSlotsFromProfile()
 	{
 		int cost = 0;
 		foreach (PerkSlot slot in PerkSlots)
 		{
-			if (!slot.IsEmpty && slot.Perk.Quantity <= 0)
+			if (!slot.IsEmpty && slot.Perk.Quantity <= 0 && !IsFree(slot.Perk))
 			{
 				cost += slot.Perk.PremiumCost;
 			}
@@ -163,7 +163,11 @@ public class PerkManager : Singleton<PerkManager>
 			}
 
 			PerkData perk = slot.Perk;
-			if (perk.Quantity > 0)
+			if (IsFree(perk))
+			{
+				// The skin's free perk uses neither a free use nor premium currency.
+			}
+			else if (perk.Quantity > 0)
 			{
 				perk.Quantity--;
 			}
@@ -184,6 +188,12 @@ public class PerkManager : Singleton<PerkManager>
 		}
 
 		Game.Instance.RunStatTracker.PerkSetUsed = perkSet;
+	}
+
+	/// <summary>True when the skin being worn makes the perk free.</summary>
+	private static bool IsFree(PerkData perk)
+	{
+		return Singleton<ShipManager>.Instance.ModManager.GetPerkModifiers().Exists(mod => mod.PerkType == perk.Type);
 	}
 
 	private void RemovePerksFromShip()

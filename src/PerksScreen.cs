@@ -15,7 +15,8 @@ public class PerksScreen : UIScreen
 
     /// <summary>
     /// The perk items and slots are made from their templates the first time the screen opens, and
-    /// refreshed after that.
+    /// refreshed after that; then each slot shows the perk PerkManager holds in it, and that perk's
+    /// item shows it equipped.
     /// </summary>
     protected override void OnEnable()
     {
@@ -32,6 +33,16 @@ public class PerksScreen : UIScreen
         {
             items.Refresh();
             slots.Refresh();
+        }
+        for (int i = 0; i < slots.PerkSlots.Count; ++i)
+        {
+            PerkData perk = Singleton<PerkManager>.Instance.PerkSlots[i].Perk;
+            if (perk != null)
+            {
+                UIPerkItem item = items.GetPerkItemWithPerkData(perk);
+                item.SetState(UIPerkItem.State.Equipped);
+                slots.PerkSlots[i].SetPerk(item);
+            }
         }
     }
 

@@ -59,7 +59,7 @@ namespace UnityEngine
 		public static void Wire(Events.UnityEvent unityEvent, Events.UnityAction call) { unityEvent.AddPersistent(call); }
 
 		// Presses the active on-screen buttons whose onClick calls a method of that name, as a player's tap
-		// would; "Parent/Handler" presses only those under an object of that name. Returns how many were pressed.
+		// would; "Parent/Handler" presses only those on or under an object of that name. Returns how many were pressed.
 		public static int Press(string handler)
 		{
 			int pressed = 0;
@@ -67,12 +67,19 @@ namespace UnityEngine
 			handler = parts[parts.Length - 1];
 			foreach (UI.Button button in Object.FindObjectsOfType(typeof(UI.Button)))
 				if (button.interactable && button.onClick.ListenerNames().Contains(handler)
-					&& (parts.Length == 1 || button.transform.parent != null && button.transform.parent.name == parts[0]))
+					&& (parts.Length == 1 || Under(button.transform, parts[0])))
 				{
 					button.Press();
 					pressed++;
 				}
 			return pressed;
+		}
+
+		// The object itself or one above it has that name.
+		static bool Under(Transform t, string name)
+		{
+			for (; t != null; t = t.parent) if (t.name == name) return true;
+			return false;
 		}
 
 		// A prefab: an asset GameObject outside the scene, copied into it by Instantiate.

@@ -19,6 +19,7 @@ public class PerkTests : GameTest
 		var audio = Scene.Add<AudioManager>("AudioManager");
 		audio.Library = Resources.Load<AudioLibrary>("Audio/AudioLibrary");
 		audio.Mixer = new UnityEngine.Audio.AudioMixer();
+		ShipManagerTests.AddShipManager(Scene);
 		Scene.Load();
 		game.enabled = false;
 		SceneLoader.Set(game, "m_levelGenerator", null);
@@ -86,6 +87,44 @@ public class PerkTests : GameTest
 		Assert.Equal(0, Perk(PerkType.Stealth).Quantity);
 		Assert.True(m_perks.IsPerkEquipped(PerkType.Stealth));
 		Assert.False(m_perks.IsPerkEquipped(PerkType.Slipstream));
+	}
+
+	[Fact]
+	public void APerkTheSkinMakesFreeActsInTheRunWithoutAUseOrPremium()
+	{
+		Garage();
+		ShipManager ships = ShipManager.Instance;
+		Skin frost = ships.CurrentShip.GetSkinByEnum(ShipSkinType.ArrowFrost);
+		ships.AwardSkins(ships.CreateSkinRewardJSON(frost.Data), 0);
+		Assert.True(ships.EquipSkin(frost));
+		var pursuer = Scene.Add<Pursuer>("Pursuer");
+		SceneLoader.Set(Game.Instance, "m_pursuer", pursuer);
+		m_perks.EquipPerk(Perk(PerkType.Stealth));
+		Assert.True(m_perks.CanAffordPerkSlotsFromProfile());
+
+		GameEventManager.Instance.StateChanged(Game.GameState.FreshRun);
+		Assert.True(m_perks.IsPerkEquipped(PerkType.Stealth));
+		Assert.Equal(10f, (float)SceneLoader.Get(pursuer, "m_stealthTimer"));
+		Assert.Equal(0, PlayerProfile.HardCurrency.Current);
+	}
+
+	[Fact]
+	public void ThePerksScreenOpenedAgainShowsTheEquippedPerk()
+	{
+		PlayerLoop.ThrowExceptions = false;
+		new global::Scene(1).Load();
+		Run(0.5f);
+		SceneLoader.Press("_OnButtonClick_Perks");
+		Run(0.5f);
+		Assert.Equal(1, SceneLoader.Press("PreCharged/SelectPerk"));
+		SceneLoader.Press("_OnButtonClick_Back");
+		Run(0.5f);
+		SceneLoader.Press("_OnButtonClick_Perks");
+		Run(0.5f);
+
+		UIPerkItem item = Object.FindObjectOfType<UIPerkSlotPopulator>().PerkSlots[0].PerkItem;
+		Assert.Equal(PerkType.PreCharged, item.Data.Type);
+		Assert.True(item.GetComponent<Animator>().GetBool("Selected"));
 	}
 
 	[Fact]
