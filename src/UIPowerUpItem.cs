@@ -283,6 +283,11 @@ public class UIPowerUpItem : MonoBehaviour
         UIController.Instance.PowerUpsScreen.SelectPowerUpItem(this);
     }
 
+    public void _OnButtonClick_Upgrade()
+    {
+        UIController.Instance.PowerUpsScreen.UpgradePowerUpItem(this);
+    }
+
     private void SetColorState(PowerUpUtilities.ColourState state, bool maxxed = false)
     {
         Color mainColour = Color.white;

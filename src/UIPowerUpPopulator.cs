@@ -17,6 +17,7 @@ public class UIPowerUpPopulator : MonoBehaviour
     public void Start()
     {
         Populate();
+        RefreshNotifications();
         // The flag is set after the first Populate, so an OnEnable before Start does not refresh
         // items that don't exist yet.
         m_isInitialised = true;
@@ -27,6 +28,7 @@ public class UIPowerUpPopulator : MonoBehaviour
         if(m_isInitialised)
         {
             Refresh();
+            RefreshNotifications();
         }
     }
 

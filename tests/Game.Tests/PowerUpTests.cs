@@ -57,6 +57,40 @@ public class PowerUpTests : GameTest
 		Assert.True(items[3].GetComponent<Animator>().GetBool("ComingSoon"));
 	}
 
+	// The start's garage with the given screen open.
+	static global::Scene Open(string screen)
+	{
+		PlayerLoop.ThrowExceptions = false;
+		var start = new global::Scene(1);
+		start.Load();
+		Run(0.5f);
+		SceneLoader.Press(screen);
+		Run(0.5f);
+		return start;
+	}
+
+	[Fact]
+	public void ALockedPowerUpIsNotSelectedAndAnUpgradeIsPaidForItsNextLevel()
+	{
+		var start = Open("_OnButtonClick_PowerUps");
+		var items = Object.FindObjectOfType<UIPowerUpPopulator>().Items;
+		Assert.False(items[0].transform.Find("m_notification").gameObject.activeSelf);
+		SceneLoader.Press("PowerUpContainer1/SelectSelf");
+		SceneLoader.Press("PowerUpContainer2/SelectSelf");
+		Assert.Equal("Magnet", PlayerProfile.PowerUpProgress.SelectedPowerUpName);
+		Assert.True(items[0].GetComponent<Animator>().GetBool("Selected"));
+		Assert.True(items[1].GetComponent<Animator>().GetBool("LockedSelected"));
+
+		SceneLoader.Press("PowerUpContainer1/_OnButtonClick_Upgrade");
+		Assert.Equal("CurrencyConvertPopUp", start.TopScreen());
+		Assert.Equal(1, items[0].Data.CurrentLevel);
+		PlayerProfile.SoftCurrency.Increase(600, ProfileCurrency.ChangeType.Awarded);
+		SceneLoader.Press("PowerUpContainer1/_OnButtonClick_Upgrade");
+		Assert.Equal(2, items[0].Data.CurrentLevel);
+		Assert.Equal(100, PlayerProfile.SoftCurrency.Current);
+		Assert.True(items[0].GetComponent<Animator>().GetBool("Selected"));
+	}
+
 	[Fact]
 	public void AwardsUnlockAtLevelOneCapAtTheTopAndMarkNewUnlocksUnlessLoading()
 	{
