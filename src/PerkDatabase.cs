@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 using MelriLor.Core;
+using Profile;
 
 /// <summary>
 /// Every perk of the game, loaded from the perk assets under Resources/PerkData/ and ordered by
 /// type. Each scene's database works on its own copies of the assets, which hold the player's
-/// quantities and unlocks.
+/// quantities and unlocks, as the profile keeps them.
 /// </summary>
 public class PerkDatabase : Singleton<PerkDatabase>
 {
@@ -38,7 +39,14 @@ public class PerkDatabase : Singleton<PerkDatabase>
 		m_perks = new List<PerkData>();
 		foreach (PerkData asset in Resources.LoadAll<PerkData>(PerkData.ResourceDataPath))
 		{
-			m_perks.Add(Instantiate(asset));
+			PerkData perk = Instantiate(asset);
+			int quantity;
+			if (PlayerProfile.PerkProgress.Quantities.TryGetValue(perk.ShortName, out quantity))
+			{
+				perk.Quantity = quantity;
+			}
+			perk.IsUnlocked |= PlayerProfile.PerkProgress.UnlockedPerks.Contains(perk.ShortName);
+			m_perks.Add(perk);
 		}
 		m_perks.Sort((a, b) => a.Type.CompareTo(b.Type));
 	}

@@ -8,7 +8,8 @@ using Profile;
 /// The player's perk slots (numbered from 1, with their unlock costs from Resources
 /// "Data/PerkSlots") and the perks equipped in them. A fresh run uses each equipped perk (free
 /// while the skin worn makes it free, else a free use first, else paying its premium cost) and adds
-/// it to the ship; back in the hangar the perks are taken off the ship again.
+/// it to the ship; back in the hangar the perks are taken off the ship again. The slots bought and
+/// the perks' free uses and unlocks are kept in the profile.
 /// </summary>
 public class PerkManager : Singleton<PerkManager>
 {
@@ -106,6 +107,7 @@ public class PerkManager : Singleton<PerkManager>
 		{
 			perk.IsUnlocked = true;
 		}
+		StoreProgress();
 	}
 
 	/// <summary>
@@ -119,6 +121,7 @@ public class PerkManager : Singleton<PerkManager>
 		{
 			slot.Unlocked = true;
 		}
+		StoreProgress();
 	}
 
 	/// <summary>
@@ -188,12 +191,28 @@ public class PerkManager : Singleton<PerkManager>
 		}
 
 		Game.Instance.RunStatTracker.PerkSetUsed = perkSet;
+		StoreProgress();
 	}
 
 	/// <summary>True when the skin being worn makes the perk free.</summary>
 	private static bool IsFree(PerkData perk)
 	{
 		return Singleton<ShipManager>.Instance.ModManager.GetPerkModifiers().Exists(mod => mod.PerkType == perk.Type);
+	}
+
+	/// <summary>
+	/// Writes the slots bought and the perks' free uses and unlocks into the profile, which saves
+	/// them.
+	/// </summary>
+	private void StoreProgress()
+	{
+		PerkProgress progress = PlayerProfile.PerkProgress;
+		progress.UnlockedSlots = PerkSlots.FindAll(slot => slot.Unlocked).ConvertAll(slot => slot.Number);
+		progress.UnlockedPerks = PerkDatabase.Instance.Perks.FindAll(perk => perk.IsUnlocked).ConvertAll(perk => perk.ShortName);
+		foreach (PerkData perk in PerkDatabase.Instance.Perks)
+		{
+			progress.Quantities[perk.ShortName] = perk.Quantity;
+		}
 	}
 
 	private void RemovePerksFromShip()
@@ -216,6 +235,7 @@ public class PerkManager : Singleton<PerkManager>
 			slot.UnlockCost.Type = (CostType)Enum.Parse(typeof(CostType), tsv.GetString(row, 1));
 			slot.UnlockCost.CostAmount = tsv.GetInt(row, 2);
 			slot.Initialise(tsv.GetInt(row, 0));
+			slot.Unlocked |= PlayerProfile.PerkProgress.UnlockedSlots.Contains(slot.Number);
 			m_perkSlots.Add(slot);
 		}
 	}

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
 using MelriLor.Core;
+using Profile;
 
 /// <summary>
 /// The power-ups of the game with their weights, listed in Resources "Data/PowerUpList" (short
 /// name and weight; the asset is "PowerUps/<short name>"). Each scene's database works on its own
-/// copies of the assets, which hold the player's levels. The shuffle bag holds each unlocked
-/// power-up as many times as its weight, in random order, and is drawn from until empty.
+/// copies of the assets, which hold the player's levels, reloaded from the profile. The shuffle
+/// bag holds each unlocked power-up as many times as its weight, in random order, and is drawn
+/// from until empty.
 /// </summary>
 public class PowerUpDatabase : Singleton<PowerUpDatabase>
 {
@@ -91,6 +93,11 @@ public class PowerUpDatabase : Singleton<PowerUpDatabase>
 			entry.PowerUpData = Instantiate(Resources.Load<PowerUpData>(AssetPath + tsv.GetString(row, 0)));
 			entry.Weight = tsv.GetInt(row, 1);
 			m_powerUps.Add(entry);
+			int level;
+			if (PlayerProfile.PowerUpProgress.Levels.TryGetValue(entry.PowerUpData.ShortName, out level))
+			{
+				Singleton<PowerUpManager>.Instance.AwardPowerUp(entry.PowerUpData.ShortName, level, true);
+			}
 		}
 	}
 }

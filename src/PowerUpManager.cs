@@ -9,7 +9,7 @@ public class PowerUpManager : Singleton<PowerUpManager>
 	/// <summary>
 	/// Unlocks the power-up (at level 1 at least) and raises it to level, capped at its top level.
 	/// A power-up newly unlocked outside loading is marked recently unlocked, so the power-ups
-	/// screen plays its unlock.
+	/// screen plays its unlock. The profile keeps the level.
 	/// </summary>
 	public void AwardPowerUp(string shortName, int level, bool isLoading)
 	{
@@ -23,6 +23,7 @@ public class PowerUpManager : Singleton<PowerUpManager>
 		bool newlyUnlocked = !data.Unlocked;
 		data.Unlocked = true;
 		data.CurrentLevel = UnityEngine.Mathf.Clamp(UnityEngine.Mathf.Max(data.CurrentLevel, level), 1, data.MaxLevel);
+		PlayerProfile.PowerUpProgress.Levels[data.ShortName] = data.CurrentLevel;
 
 		if (newlyUnlocked && !isLoading)
 		{

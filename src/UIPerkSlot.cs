@@ -158,8 +158,10 @@ public class UIPerkSlot : MonoBehaviour
         if (result == PurchaseManager.Result.Complete ||
             result == PurchaseManager.Result.CompleteConversion)
         {
-            // The unlock is written to PerkManager's slot, not just this slot's local m_slot.
-            Singleton<PerkManager>.Instance.GetPerkSlot(m_slot.Number).Unlocked = true;
+            // The unlock goes through PerkManager, which keeps it in the profile, saved here with
+            // the price paid.
+            Singleton<PerkManager>.Instance.AwardPerkSlot(m_slot.Number);
+            Profile.PlayerProfile.Save();
             SetState(State.Empty);
 
             Singleton<AudioManager>.Instance.PlayManagedSFX( SlotPurchased, false );

@@ -23,6 +23,7 @@ namespace Profile
         public static ProfileCurrency Tokens { get { return Data.Tokens; } }
         public static ProfileExperience Experience { get { return Data.Experience; } }
         public static PowerUpProgress PowerUpProgress { get { return Data.PowerUpProgress; } }
+        public static PerkProgress PerkProgress { get { return Data.PerkProgress; } }
         public static ProfilePCubed PCubed { get { return Data.PCubed; } }
         public static ProfileNUF NUF { get { return Data.NUF; } }
 
@@ -78,6 +79,7 @@ namespace Profile
             public ProfileCurrency Tokens { get; set; } = new ProfileCurrency();
             public ProfileExperience Experience { get; set; } = new ProfileExperience();
             public PowerUpProgress PowerUpProgress { get; set; } = new PowerUpProgress();
+            public PerkProgress PerkProgress { get; set; } = new PerkProgress();
             public ProfilePCubed PCubed { get; set; } = new ProfilePCubed();
             public ProfileNUF NUF { get; set; } = new ProfileNUF();
         }

@@ -5,7 +5,8 @@ namespace Profile
 {
     /// <summary>
     /// Power-ups unlocked since the player last looked at them (for this session), and the one
-    /// selected for runs, kept by its short name and found again in the power-up database.
+    /// selected for runs, kept by its short name and found again in the power-up database; and the
+    /// level of each power-up unlocked, by short name, which the database loads back.
     /// </summary>
     public class PowerUpProgress
     {
@@ -14,6 +15,9 @@ namespace Profile
 
         [JsonInclude]
         public string SelectedPowerUpName { get; private set; }
+
+        [JsonInclude]
+        public Dictionary<string, int> Levels { get; private set; } = new Dictionary<string, int>();
 
         [JsonIgnore]
         public PowerUpData SelectedPowerUp

@@ -92,6 +92,29 @@ public class PowerUpTests : GameTest
 	}
 
 	[Fact]
+	public void ABoughtSlotPerkUsesAndAnUpgradedPowerUpAreThereAtTheNextStart()
+	{
+		PlayerProfile.SoftCurrency.Increase(3000, ProfileCurrency.ChangeType.Awarded);
+		Open("_OnButtonClick_Perks");
+		SceneLoader.Press("SlotContainer2/SelectSlot");
+		PerkManager.Instance.AwardPerk("Stealth", 2);
+		SceneLoader.Press("_OnButtonClick_Back");
+		Run(0.5f);
+		SceneLoader.Press("_OnButtonClick_PowerUps");
+		Run(0.5f);
+		SceneLoader.Press("PowerUpContainer1/_OnButtonClick_Upgrade");
+
+		// The next start: a fresh scene, and the profile read again from the same folder.
+		PlayerLoop.Reset();
+		Application.persistentDataPath += System.IO.Path.DirectorySeparatorChar;
+		Open("_OnButtonClick_Perks");
+		Assert.True(PerkManager.Instance.GetPerkSlot(2).Unlocked);
+		Assert.Equal(2, PerkDatabase.Instance.GetPerkByEnum(PerkType.Stealth).Quantity);
+		Assert.Equal(2, PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.Magnet).CurrentLevel);
+		Assert.Equal(0, PlayerProfile.SoftCurrency.Current);
+	}
+
+	[Fact]
 	public void AwardsUnlockAtLevelOneCapAtTheTopAndMarkNewUnlocksUnlessLoading()
 	{
 		var powerUps = Singleton<PowerUpManager>.Instance;
