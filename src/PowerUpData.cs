@@ -24,6 +24,8 @@ public class PowerUpData : ScriptableObject
 	public Color MainColour = Color.white;
 	public Color DarkColour = Color.gray;
 	public List<PowerUpUpgradeCost> UpgradeCosts = new List<PowerUpUpgradeCost>();
+	// The seconds it acts for in a run at each level, from level 1.
+	public List<float> Durations = new List<float>();
 
 	public int CurrentLevel;
 	public bool Unlocked;

@@ -1,8 +1,11 @@
+using System.Collections;
 using MelriLor.Core;
 using Profile;
+using UnityEngine;
 
 /// <summary>
-/// Grants power-ups: a reward unlocks the power-up and raises it to the given level.
+/// Grants power-ups: a reward unlocks the power-up and raises it to the given level. In a run, a
+/// power-up picked up acts through it.
 /// </summary>
 public class PowerUpManager : Singleton<PowerUpManager>
 {
@@ -28,6 +31,56 @@ public class PowerUpManager : Singleton<PowerUpManager>
 		if (newlyUnlocked && !isLoading)
 		{
 			PlayerProfile.PowerUpProgress.RecentlyUnlocked.Add(data);
+		}
+	}
+
+	/// <summary>
+	/// The power-up acts for its level's duration: the magnet pulls in the coins near the ship, the
+	/// coin cache flies every coin to it, the signal scrambler holds the pursuer back and max gear
+	/// keeps the ship in its top gear. The run counts its type as used.
+	/// </summary>
+	public void UsePowerUp(PowerUpData data)
+	{
+		float duration = data.Durations[data.CurrentLevel - 1];
+		Game.Instance.RunStatTracker.PowerUpUsed(data.Type);
+		switch (data.Type)
+		{
+			case PowerUpType.SignalScrambler:
+				Game.Instance.Pursuer.SetSignalScramberTime(duration);
+				break;
+			case PowerUpType.MaxGear:
+				Game.Instance.Ship.Transmission.ForceMaxGearOverTime(duration);
+				break;
+			default:
+				StartCoroutine(CoinEffect(data.Type, duration));
+				break;
+		}
+	}
+
+	/// <summary>Each frame until the time is up, every coin showing takes the effect; then none.</summary>
+	private IEnumerator CoinEffect(PowerUpType type, float duration)
+	{
+		float end = Time.time + duration;
+		while (Time.time < end)
+		{
+			SetCoinEffect(type, true);
+			yield return null;
+		}
+		SetCoinEffect(type, false);
+	}
+
+	private static void SetCoinEffect(PowerUpType type, bool active)
+	{
+		foreach (CoinPickUp coin in FindObjectsOfType<CoinPickUp>())
+		{
+			if (type == PowerUpType.Magnet)
+			{
+				coin.MagnetEffectActive = active;
+			}
+			else
+			{
+				coin.CoinCacheEffectActive = active;
+			}
 		}
 	}
 

@@ -246,6 +246,13 @@ public class ShipTransmission : MonoBehaviour {
 
 	private void SwitchGears()
 	{
+		// While the max gear power-up's timer runs, the ship stays in its top gear.
+		if (IsForcingGearSwitches)
+		{
+			GearIndex = m_gears.Count - 1;
+			return;
+		}
+
 		// A boost-only gear drops one step as soon as boosting stops, whatever the speed.
 		if (CurrentGear.RequiresBoosting && !m_booster.IsBoosting)
 		{

@@ -69,6 +69,29 @@ public class CoinTests : GameTest
 	}
 
 	[Fact]
+	public void APowerUpInALoadedTileIsCountedAndItsMagnetPullsInTheCoins()
+	{
+		AddRun();
+		Scene.Load();
+		Run(0.02f);
+		Game.Instance.LevelGenerator.BuildLevel();
+		MelriLor.Core.Singleton<LevelLoadController>.Instance.LoadingAllowed = true;
+		Run(4f);
+		var tile = Game.Instance.LevelGenerator.m_tiles.ActiveSet.GetTile(0, 1).GetRoot();
+		var powerUp = AddPickUp<PowerUpPickUp>("PowerUp", 2500f);
+		powerUp.transform.SetParent(Scene.Add("Powerups", tile.transform).transform, true);
+		var coin = AddPickUp<CoinPickUp>("Coin", 2700f);
+		Scene.Load();
+		m_ship.transform.position = new Vector3(0f, 0f, 2500f);
+		Run(1f);
+
+		Assert.False(powerUp.gameObject.activeInHierarchy || coin.gameObject.activeSelf);
+		Assert.Equal(1, m_tracker.PowerUpsPickedUpCount);
+		Assert.Equal(1 << (int)PowerUpType.Magnet, m_tracker.PowerUpsUsed);
+		Assert.Equal(1, m_tracker.CoinsCollectedWithMagnetCount);
+	}
+
+	[Fact]
 	public void AShardCountsOnceAndIsRememberedAsCollected()
 	{
 		AddRun();
