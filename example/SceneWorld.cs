@@ -53,5 +53,6 @@ public partial class Scene
 		lines.Add(string.Format(CultureInfo.InvariantCulture, "quality {0} ({1})  lighting {2}  sun zenith {3:0}",
 			DeviceQualityManager.Instance.CurrentQualitySetting, QualitySettings.names[QualitySettings.GetQualityLevel()],
 			preset != null ? preset.name : "-", m_sky.SunZenith));
+		lines.Add(PerksAndPowerUps());
 	}
 }
