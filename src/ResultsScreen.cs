@@ -197,6 +197,10 @@ public class ResultsScreen : UIScreen
         UIController.Instance.ShowGarageHud();
         UIController.Instance.HUD.EnableStoreButton(false);
 		
+		// The end of the first run is the end of the new-user flow: after-run adverts, upsells and
+		// Kiip rewards may follow from now on.
+		PlayerProfile.NUF.Completed = true;
+
 		// Saving last means the cloud save already holds the awarded currency, the experience, the
 		// high score and the run statistics updated above.
 		PlayerProfile.Save();

@@ -66,6 +66,14 @@ public class ResultsTests : GameTest
 	}
 
 	[Fact]
+	public void TheFirstRunsResultsEndTheNewUserFlowSoAnUpsellMayFollow()
+	{
+		PlayerProfile.GameStatistics.TotalPlayTime = 500f;
+		EndRun(0, 0, 100);
+		Assert.Equal(AdvertisingManager.AdType.FacebookUpsell, AdvertisingManager.Instance.GetAdType());
+	}
+
+	[Fact]
 	public void LevelsNeedTheirExperienceAndTheRewardCodesGiveTheirRewards()
 	{
 		LevelUpManager levels = LevelUpManager.Instance;
