@@ -207,6 +207,14 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
         {
             PCubedRefreshServicesEvent();
         }
+
+        // A Facebook login asked for by an upsell (saved, so it also outlives a restart) starts once
+        // the player is logged in and no other login runs.
+        if (LoggedIn && this.m_currentMachine == null && Profile.PlayerProfile.GameSettings.LaunchFacebookLogin)
+        {
+            Profile.PlayerProfile.GameSettings.LaunchFacebookLogin = false;
+            SignInWithFacebook();
+        }
     }
 
     /// <summary>

@@ -59,6 +59,24 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
+	public void TheFacebookUpsellsConnectSignsInWithFacebookAndGrantsTheIncentive()
+	{
+		FRPCubedManager manager = AddOnlineObjects(Scene);
+		var rewarder = Scene.Add<FBIncentiveRewarder>("FBUpsellPopup");
+		rewarder.CurrencyType = PurchaseManager.Currency.Hard;
+		rewarder.Quantity = 10;
+		Scene.Load();
+		Run(0.1f);
+
+		rewarder.Connect();
+		Run(0.1f);
+
+		Assert.True(manager.LoggedInWithFacebook);
+		Assert.Equal(10, Profile.PlayerProfile.HardCurrency.Current);
+		Assert.False(Profile.PlayerProfile.GameSettings.LaunchFacebookLogin);
+	}
+
+	[Fact]
 	public void ABanFromTheServerShowsItsCodeAndMessage()
 	{
 		FRPCubedManager manager = AddOnlineObjects(Scene);
