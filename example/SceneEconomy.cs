@@ -31,6 +31,11 @@ public partial class Scene
 		var accelerator = WithTexts(Popup<AcceleratorPackUpsellPopup>(), "PriceLabel");
 		accelerator.ProductID = "doubler";
 		Buttons(accelerator);
+		Buttons(Popup<PushUpsellPopup>());
+		Buttons(Popup<SaleGiftUpsellPopup>());
+		var rate = Popup<RateGameUpsellPopup>();
+		rate.StorePageURL = "http://l.example/play/FR";
+		Buttons(rate);
 
 		var facebook = Popup<FBUpsellPopup>();
 		facebook.Incentive = Icon(facebook.transform);

@@ -183,11 +183,20 @@ public class Game : MonoBehaviour
 			case AdvertisingManager.AdType.InterstitialAd:
 				ads.ShowInterstitial();
 				break;
+			case AdvertisingManager.AdType.RateGameUpsell:
+				popups.OpenPopup<RateGameUpsellPopup>();
+				break;
 			case AdvertisingManager.AdType.FacebookUpsell:
 				popups.OpenPopup<FBUpsellPopup>();
 				break;
 			case AdvertisingManager.AdType.SaleUpsell:
 				popups.OpenPopup<StoreUpsellPopUp>();
+				break;
+			case AdvertisingManager.AdType.SaleGiftUpsell:
+				popups.OpenPopup<SaleGiftUpsellPopup>();
+				break;
+			case AdvertisingManager.AdType.PushNotificationUpsell:
+				popups.OpenPopup<PushUpsellPopup>();
 				break;
 			case AdvertisingManager.AdType.OneTimeOfferUpsell:
 			case AdvertisingManager.AdType.AcceleratorUpsell:

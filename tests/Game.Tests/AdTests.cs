@@ -76,6 +76,36 @@ public class AdTests : GameTest
 	}
 
 	[Fact]
+	public void TheRateAndPushUpsellsAreChosenUntilSeenOrTakenThenTheInterstitialComesBack()
+	{
+		var store = new StoreScene(Scene);
+		OnlineTests.AddOnlineObjects(Scene);
+		foreach (var type in new[] { typeof(RateGameUpsellPopup), typeof(PushUpsellPopup) })
+		{
+			Scene.Inactive(Scene.Add(type.Name, store.UI.Popups.transform, type));
+		}
+		store.Load(Scene);
+		var ads = AdvertisingManager.Instance;
+		var settings = PlayerProfile.GameSettings;
+		PlayerProfile.NUF.Completed = true;
+		settings.FacebookUpsellUsed = settings.HasPurchasedFirstTimeOffer = settings.HasPurchasedDoubler = true;
+		PlayerProfile.GameStatistics.TotalPlayTime = 1000f;
+
+		Assert.Equal(AdType.RateGameUpsell, ads.GetAdType());
+		store.UI.Popups.OpenPopup<RateGameUpsellPopup>(true);
+		Assert.Equal(AdType.PushNotificationUpsell, ads.GetAdType());
+		store.UI.Popups.OpenPopup<PushUpsellPopup>(true);
+		Assert.Equal(AdType.None, ads.GetAdType());
+
+		store.UI.Get<PushUpsellPopup>()._OnButtonClick_Accept();
+		PlayerProfile.GameStatistics.TotalPlayTime = 10000f;
+		ads.OnStartLevel();
+		Assert.Equal(AdType.RateGameUpsell, ads.GetAdType());
+		store.UI.Get<RateGameUpsellPopup>()._OnButtonClick_Rate();
+		Assert.Equal(AdType.InterstitialAd, ads.GetAdType());
+	}
+
+	[Fact]
 	public void ARewardedVideoFromTheRetryPopupContinuesTheRun()
 	{
 		var store = new StoreScene(Scene);
