@@ -31,6 +31,9 @@ public partial class Scene
 		var accelerator = WithTexts(Popup<AcceleratorPackUpsellPopup>(), "PriceLabel");
 		accelerator.ProductID = "doubler";
 		Buttons(accelerator);
+		var offer = WithTexts(Popup<OneTimeOfferUpsellPopup>(), "PriceLabel");
+		offer.ProductID = "first_time_offer";
+		Buttons(offer);
 		Buttons(Popup<PushUpsellPopup>());
 		Buttons(Popup<SaleGiftUpsellPopup>());
 		var rate = Popup<RateGameUpsellPopup>();

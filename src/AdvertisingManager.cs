@@ -87,7 +87,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 	/// <summary>
 	/// Instance of the one time offer based purchase popup.
 	/// </summary>
-	private AcceleratorPackUpsellPopup m_oneTimeOfferUpsell = null;
+	private OneTimeOfferUpsellPopup m_oneTimeOfferUpsell = null;
 
 	/// <summary>
 	/// Instance of the accelerator pack based purchase popup.
@@ -261,7 +261,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 		{
 			// The popup is looked up lazily and kept. If it is not found, the check fails now and
 			// the lookup is retried on the next call.
-			m_oneTimeOfferUpsell = PopupManager.Instance.GetPopup<AcceleratorPackUpsellPopup>();
+			m_oneTimeOfferUpsell = PopupManager.Instance.GetPopup<OneTimeOfferUpsellPopup>();
 			if(m_oneTimeOfferUpsell == null)
 			{
 				return false;

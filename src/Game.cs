@@ -199,6 +199,8 @@ public class Game : MonoBehaviour
 				popups.OpenPopup<PushUpsellPopup>();
 				break;
 			case AdvertisingManager.AdType.OneTimeOfferUpsell:
+				popups.OpenPopup<OneTimeOfferUpsellPopup>();
+				break;
 			case AdvertisingManager.AdType.AcceleratorUpsell:
 				popups.OpenPopup<AcceleratorPackUpsellPopup>();
 				break;

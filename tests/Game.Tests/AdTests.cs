@@ -76,6 +76,30 @@ public class AdTests : GameTest
 	}
 
 	[Fact]
+	public void TheOneTimeOfferUpsellOffersTheOfferOnceItsPlayTimeHasPassed()
+	{
+		var store = new StoreScene(Scene);
+		OnlineTests.AddOnlineObjects(Scene);
+		var offer = Scene.Add<OneTimeOfferUpsellPopup>("OneTimeOfferUpsell", store.UI.Popups.transform);
+		offer.ProductID = "first_time_offer";
+		Scene.Inactive(offer.gameObject);
+		store.Load(Scene);
+		Run(0.1f);
+		Store.Instance.UpdateStore();
+		var ads = AdvertisingManager.Instance;
+		var settings = PlayerProfile.GameSettings;
+		PlayerProfile.NUF.Completed = true;
+		settings.RateGameRated = settings.FacebookUpsellUsed = settings.PushUpsellIncentiveReceived = true;
+		settings.HasPurchasedDoubler = settings.AdvertisingDisabled = true;
+
+		PlayerProfile.GameStatistics.TotalPlayTime = 720f;
+		Assert.Equal(AdType.OneTimeOfferUpsell, ads.GetAdType());
+		Assert.Equal("0.99", offer.PriceLabel.text);
+		store.UI.Popups.OpenPopup<OneTimeOfferUpsellPopup>(true);
+		Assert.Equal(AdType.None, ads.GetAdType());
+	}
+
+	[Fact]
 	public void TheRateAndPushUpsellsAreChosenUntilSeenOrTakenThenTheInterstitialComesBack()
 	{
 		var store = new StoreScene(Scene);
