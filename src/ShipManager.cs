@@ -70,10 +70,18 @@ public class ShipManager : Singleton<ShipManager>
 
     public void Awake()
     {
+        // The profile's ships are read before equipping the default ship writes them anew.
+        string saved = Profile.PlayerProfile.ShipData;
+
         // We should already be populated?
         PopulateShipListFromData(false);
 
         EquipDefaultShip(false);
+
+        if (!string.IsNullOrEmpty(saved))
+        {
+            LoadFromJSON(saved);
+        }
     }
 
     public void Reset()
@@ -216,6 +224,7 @@ public class ShipManager : Singleton<ShipManager>
             // had a skin.
             ModManager.AddModifier(newShip.CurrentSkin.Modifier);
 
+            UpdateProfile();
             return true;
         }
 
@@ -256,6 +265,8 @@ public class ShipManager : Singleton<ShipManager>
             if (CurrentShip.NewlyUnlockedSkins.Contains(skin))
                 CurrentShip.NewlyUnlockedSkins.Remove(skin);
         }
+
+        UpdateProfile();
     }
 
     /// <summary>
@@ -297,6 +308,7 @@ public class ShipManager : Singleton<ShipManager>
 
             CurrentShip.CurrentSkin = newSkin;
 
+            UpdateProfile();
             return true;
         }
 
@@ -475,6 +487,8 @@ public class ShipManager : Singleton<ShipManager>
                 }
             }
         }
+
+        UpdateProfile();
     }
 
     public void AwardSkins(string jsonData, int version, string source = "", bool skipAnalytics = false)
@@ -504,6 +518,8 @@ public class ShipManager : Singleton<ShipManager>
                 }
             }
         }
+
+        UpdateProfile();
     }
 
     public SkinData GetShipGift()
@@ -670,6 +686,14 @@ public class ShipManager : Singleton<ShipManager>
         Log.Debug("SAVING SHIP JSON: " + json);
 
         return json;
+    }
+
+    /// <summary>
+    /// Keeps the profile's copy of the ships current; the profile's next save writes it.
+    /// </summary>
+    private void UpdateProfile()
+    {
+        Profile.PlayerProfile.ShipData = ConvertToJSON();
     }
 
     public void LoadFromJSON(string json)

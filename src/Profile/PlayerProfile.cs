@@ -21,6 +21,8 @@ namespace Profile
         public static ProfileCurrency SoftCurrency { get { return Data.SoftCurrency; } }
         public static ProfileCurrency HardCurrency { get { return Data.HardCurrency; } }
         public static ProfileCurrency Tokens { get { return Data.Tokens; } }
+        /// <summary>The ships and skins owned and worn, as ShipManager.ConvertToJSON writes them.</summary>
+        public static string ShipData { get { return Data.ShipData; } set { Data.ShipData = value; } }
         public static ProfileExperience Experience { get { return Data.Experience; } }
         public static PowerUpProgress PowerUpProgress { get { return Data.PowerUpProgress; } }
         public static ProfilePCubed PCubed { get { return Data.PCubed; } }
@@ -76,6 +78,7 @@ namespace Profile
             public ProfileCurrency SoftCurrency { get; set; } = new ProfileCurrency();
             public ProfileCurrency HardCurrency { get; set; } = new ProfileCurrency();
             public ProfileCurrency Tokens { get; set; } = new ProfileCurrency();
+            public string ShipData { get; set; }
             public ProfileExperience Experience { get; set; } = new ProfileExperience();
             public PowerUpProgress PowerUpProgress { get; set; } = new PowerUpProgress();
             public ProfilePCubed PCubed { get; set; } = new ProfilePCubed();

@@ -43,7 +43,7 @@ public class ShipManagerTests : GameTest
 	}
 
 	[Fact]
-	public void TheSavedJsonLoadsBackTheSameShipsAndSkins()
+	public void OwnedAndWornShipsAndSkinsAreSavedWithTheProfileAndLoadedAtTheNextStart()
 	{
 		var ships = AddShipManager(Scene);
 		Scene.Load();
@@ -52,13 +52,17 @@ public class ShipManagerTests : GameTest
 		ships.EquipShip(ships.GetShipByEnum(ShipType.Bulwark));
 		ships.EquipSkin(ships.CurrentShip.GetSkinByEnum(ShipSkinType.BulwarkRust));
 		string saved = ships.ConvertToJSON();
+		Profile.PlayerProfile.Save();
 
+		// The next start: a new scene, with the profile read again from its file.
 		PlayerLoop.Reset();
+		string path = Application.persistentDataPath;
+		Application.persistentDataPath = System.IO.Path.Combine(path, "other");
+		Assert.Null(Profile.PlayerProfile.ShipData);
+		Application.persistentDataPath = path;
 		var next = new SceneLoader();
 		var loaded = AddShipManager(next);
 		next.Load();
-		Assert.Equal(ShipType.Arrow, loaded.CurrentShip.Type);
-		loaded.LoadFromJSON(saved);
 
 		Assert.Equal(ShipType.Bulwark, loaded.CurrentShip.Type);
 		Assert.Equal(ShipSkinType.BulwarkRust, loaded.CurrentShip.CurrentSkin.Type);
