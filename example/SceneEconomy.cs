@@ -1,7 +1,7 @@
 // The economy's part of the scene: the store popup with its product boxes, video and offerwall buttons,
 // and the purchase, reward and upsell popups, all under the popup manager, saved inactive with their
-// buttons wired. (AdvertisingManager, TapjoyManager, SaleManager and PurchaseManager are on the
-// persistent objects.)
+// buttons wired, and the HUD's store button. (AdvertisingManager, TapjoyManager, SaleManager and
+// PurchaseManager are on the persistent objects.)
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,6 +9,7 @@ public partial class Scene
 {
 	partial void AddEconomy()
 	{
+		SceneLoader.Set(UI.HUD, "m_storeButton", Buttons(UI.HUD)["_OnButtonClick_Store"]);
 		var store = Popup<StorePopup>();
 		var storeButtons = Buttons(store);
 		SceneLoader.Set(store, "m_watchVideoButtons", new[] { storeButtons["_OnButtonClick_WatchVideo"] });

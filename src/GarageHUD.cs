@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The HUD shown over the garage and the results: currencies, experience bar and store button.
+/// The HUD shown over the garage and the results: currencies, experience bar and store button (which
+/// opens the store).
 /// </summary>
 public class GarageHUD : MonoBehaviour
 {
@@ -19,5 +20,10 @@ public class GarageHUD : MonoBehaviour
     public void EnableStoreButton(bool enable)
     {
         m_storeButton.interactable = enable;
+    }
+
+    public void _OnButtonClick_Store()
+    {
+        PopupManager.Instance.OpenPopup<StorePopup>();
     }
 }
