@@ -319,12 +319,17 @@ public partial class Scene
 		return top != null ? top.GetType().Name : "-";
 	}
 
-	// The profile's totals.
+	// The profile's totals, the ship and skin flown and the ships owned with their skins.
 	public string Totals()
 	{
-		return string.Format(CultureInfo.InvariantCulture, "profile: best {0}m  games {1}  coins {2}  shards {3}  level {4} ({5} XP)",
+		var ships = ShipManager.Instance;
+		var owned = new List<string>();
+		foreach (var ship in ships.Ships)
+			if (ship.Unlocked) owned.Add(ship.Type + " (" + string.Join(" ", ship.Skins.FindAll(s => s.Unlocked).ConvertAll(s => s.Type.ToString())) + ")");
+		return string.Format(CultureInfo.InvariantCulture, "profile: best {0}m  games {1}  coins {2}  shards {3}  level {4} ({5} XP)  flying {6}/{7}  owned {8}",
 			Profile.PlayerProfile.GameStatistics.GreatestDistance, Profile.PlayerProfile.GameStatistics.GameCount,
 			Profile.PlayerProfile.SoftCurrency.Current, Profile.PlayerProfile.HardCurrency.Current,
-			Profile.PlayerProfile.Experience.CurrentLevel, Profile.PlayerProfile.Experience.Experience);
+			Profile.PlayerProfile.Experience.CurrentLevel, Profile.PlayerProfile.Experience.Experience,
+			ships.CurrentShip.Type, ships.CurrentShip.CurrentSkin.Type, string.Join(", ", owned));
 	}
 }
