@@ -150,6 +150,10 @@ public class MarkerManager : MonoBehaviour
         {
             TryPlaceDeathRecordMarker();
         }
+        if (!m_placedOtherPlayerDistanceMarker)
+        {
+            TryPlaceOtherPlayerRecordMarker();
+        }
     }
 
     void OnRunRetry()

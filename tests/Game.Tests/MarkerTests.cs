@@ -20,6 +20,7 @@ public class MarkerTests : GameTest
 		markers.m_sectionEndMarkerPrefab = SceneLoader.Prefab("SectionEndMarker", typeof(SectionEndMarker));
 		markers.m_greatestDistanceTraveledMarkerPrefab = SceneLoader.Prefab("BestMarker", typeof(BestDistanceMarker));
 		markers.m_previousDistanceTraveledMarkerPrefab = SceneLoader.Prefab("LastDeathMarker", typeof(LastDeathMarker));
+		markers.m_otherPlayerDistanceTraveledMarkerPrefab = SceneLoader.Prefab("OtherPlayerMarker", typeof(OtherPlayerMarker));
 		GameEventManager events = GameEventManager.Instance;
 		events.ApproachingSectionEndMarker += marker => m_events.Add("approach end at " + marker.transform.position.z);
 		events.PassedSectionEndMarker += () => m_events.Add("passed end");
@@ -72,5 +73,20 @@ public class MarkerTests : GameTest
 		Assert.Equal(2, removed);
 		Assert.Single(Object.FindObjectsOfType<BestDistanceMarker>());
 		Assert.Empty(Object.FindObjectsOfType<LastDeathMarker>());
+	}
+
+	[Fact]
+	public void AnotherPlayersScoreInsideTheSectionGetsItsMarker()
+	{
+		MelriLor.PCubed.StandInServer.Reset();
+		MelriLor.PCubed.StandInServer.AddLeaderboardScore("Rival", 1500);
+		OnlineTests.AddOnlineObjects(Scene);
+		Build();
+		Run(0.1f);
+
+		GameEventManager.Instance.EnteredSection(3000f);
+		var marker = Object.FindObjectOfType<OtherPlayerMarker>();
+		Assert.Equal("Rival", marker.DisplayName);
+		Assert.Equal(1500f, marker.transform.position.z);
 	}
 }
