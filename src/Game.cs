@@ -38,6 +38,7 @@ public class Game : MonoBehaviour
 
 	private LightingSelector m_lightingSelector;
 	private AudioManager m_audio;
+	private MarkerManager m_markers;
 	private Vector3 m_startPosition;
 	private Vector3 m_sectionStartPosition;
 
@@ -64,6 +65,7 @@ public class Game : MonoBehaviour
 		m_startPosition = m_ship.BodyTransform.position;
 		m_lightingSelector = FindObjectOfType(typeof(LightingSelector)) as LightingSelector;
 		m_audio = FindObjectOfType(typeof(AudioManager)) as AudioManager;
+		m_markers = FindObjectOfType(typeof(MarkerManager)) as MarkerManager;
 		SetState(m_startState);
 	}
 
@@ -104,6 +106,10 @@ public class Game : MonoBehaviour
 				m_ship.Revive(m_startPosition, 0f);
 				m_sectionStartPosition = m_startPosition;
 				m_levelGenerator.Reset();
+				if (m_markers != null)
+				{
+					m_markers.Reset();
+				}
 				m_levelGenerator.BuildLevel();
 				Singleton<LevelLoadController>.Instance.StartLoad(false);
 				break;
@@ -221,6 +227,10 @@ public class Game : MonoBehaviour
 			m_ship.Revive(m_sectionStartPosition, m_ship.Transmission.CruisingGear.MaxVelocityZ);
 			m_runStatTracker.ResetForRetry();
 			m_pursuer.ResetForRetry();
+			if (GameEventManager.Instance.RunRetry != null)
+			{
+				GameEventManager.Instance.RunRetry();
+			}
 			loader.FinishLoad();
 		}
 

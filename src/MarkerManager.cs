@@ -158,6 +158,7 @@ public class MarkerManager : MonoBehaviour
 
     void OnRunRetry()
     {
+        Reset(true);
         OnEnteredSection(m_currentSectionLength);
     }
 

@@ -89,4 +89,28 @@ public class MarkerTests : GameTest
 		Assert.Equal("Rival", marker.DisplayName);
 		Assert.Equal(1500f, marker.transform.position.z);
 	}
+
+	// The start's scene: a retry replays the section's markers, and a new run places them afresh.
+	[Fact]
+	public void ARetryAndANewRunPlaceTheRecordMarkersAgain()
+	{
+		PlayerProfile.GameStatistics.SetGreatestDistance(1500);
+		PlayerProfile.HardCurrency.Increase(5, ProfileCurrency.ChangeType.Awarded);
+		var start = new global::Scene(1);
+		start.Load();
+		GameEventManager.Instance.ApproachingBestDistanceMarker += (marker, distance) => m_events.Add("best");
+		Run(0.5f);
+		SceneLoader.Press("_OnButtonClick_Play");
+		Run(5f);
+		Assert.Single(m_events);
+		start.Game.SetState(Game.GameState.Crash);
+		Run(4f);
+		Assert.Equal(1, SceneLoader.Press("_OnButtonClick_RestartRun"));
+		Run(5f);
+		Assert.Equal(2, m_events.Count);
+
+		start.Game.SetState(Game.GameState.FreshRun);
+		Run(5f);
+		Assert.Equal(3, m_events.Count);
+	}
 }
