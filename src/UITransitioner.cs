@@ -20,6 +20,7 @@ public class UITransitioner : MonoBehaviour
     private float m_duration = 0.3f;
 
     private int m_running;
+    private UIScreen m_latest;
 
     public bool IsTransitioning
     {
@@ -28,6 +29,7 @@ public class UITransitioner : MonoBehaviour
 
     public void Transition(TransitionType type, UIScreen from, UIScreen to)
     {
+        m_latest = to;
         if (to != null && !(to is UIPopup))
         {
             Singleton<PopupManager>.Instance.CurrentUIScreen = to;
@@ -60,13 +62,14 @@ public class UITransitioner : MonoBehaviour
         Finish(from, to);
     }
 
-    private static void Finish(UIScreen from, UIScreen to)
+    private void Finish(UIScreen from, UIScreen to)
     {
         if (to != null)
         {
             to.OnTransitionInFinished();
         }
-        if (from != null)
+        // A screen that a later transition went back to stays shown.
+        if (from != null && from != m_latest)
         {
             from.OnTransitionOutFinished();
         }

@@ -151,6 +151,19 @@ public class HudTests : GameTest
 	}
 
 	[Fact]
+	public void APopupClosedWhileItOpensLeavesTheScreenBeneathShowing()
+	{
+		var ui = new UIScene(Scene);
+		ui.Load(Scene);
+		ui.Popups.OpenPopup<ErrorPopup>();
+		Run(0.1f);
+		ui.Popups.ClosePopup();
+		Run(0.5f);
+		Assert.True(ui.RunScreen.gameObject.activeSelf);
+		Assert.False(ui.Get<ErrorPopup>().gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void DistanceIsShownWithThousandsAndUnit()
 	{
 		var builder = new System.Text.StringBuilder();
