@@ -131,7 +131,9 @@ public partial class Scene
 		SceneLoader.Set(ship.GetComponent<ShipTransmission>(), "m_gears", new List<ShipGear> { new ShipGear { MaxVelocityZ = 200f }, new ShipGear { MaxVelocityZ = 400f }, boostGear });
 		ship.GetComponent<ShipTransmission>().m_cruisingGearIndex = 1;
 		SceneLoader.Set(ship.GetComponent<ShipEffects>(), "Slipstream", m_loader.Add<SlipstreamEffect>("Slipstream", ship.transform));
-		var collider = m_loader.Add("ShipCollider", ship.transform, typeof(BoxCollider), typeof(Rigidbody));
+		ship.GetComponent<ShipEffects>().LeftSparks = new[] { m_loader.Add<ParticleSystem>("LeftSparks", ship.transform) };
+		ship.GetComponent<ShipEffects>().RightSparks = new[] { m_loader.Add<ParticleSystem>("RightSparks", ship.transform) };
+		var collider = m_loader.Add("ShipCollider", ship.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(ShipCollider));
 		collider.layer = LayerMask.NameToLayer("Ship");
 		collider.tag = "PlayerCollider";
 		collider.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 6f);

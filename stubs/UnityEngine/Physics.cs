@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine: a plain physics step. Colliders are world-aligned boxes; each fixed step
 // moves rigidbodies by their velocity and forces and sends OnTriggerEnter/Stay/Exit for overlaps that
-// involve a trigger; Raycast tests the boxes. No real collision response.
+// involve a trigger, OnCollisionEnter/Stay/Exit for those of two solid colliders; Raycast tests the
+// boxes. No real collision response.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -97,6 +98,15 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour { }
 
+	// A solid contact as the scripts see it: the other collider's object.
+	public class Collision
+	{
+		readonly Collider m_collider;
+		internal Collision(Collider collider) { m_collider = collider; }
+		public GameObject gameObject { get { return m_collider.gameObject; } }
+		public Transform transform { get { return m_collider.transform; } }
+	}
+
 	public class Rigidbody : Component
 	{
 		Vector3 m_force, m_impulse;
@@ -153,7 +163,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < cols.Count; j++)
 				{
 					Collider a = cols[i], b = cols[j];
-					if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject) continue;
+					if (a.gameObject == b.gameObject) continue;
 					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
 					if (!a.bounds.Intersects(b.bounds)) continue;
 					var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
@@ -165,13 +175,16 @@ namespace UnityEngine
 			s_touching.UnionWith(now);
 		}
 
-		// Unity sends the message to the scripts of both objects, naming the other collider.
+		// Unity sends the message to the scripts of both objects, naming the other collider (a solid contact:
+		// the OnCollision message, with the collision).
 		static void Send((Collider a, Collider b) pair, string message)
 		{
 			if (!pair.a || !pair.b) return;
 			if (message != "OnTriggerExit" && (!pair.a.isActiveAndEnabled || !pair.b.isActiveAndEnabled)) return;
-			foreach (var c in pair.a.gameObject.GetComponents<MonoBehaviour>()) if (c.isActiveAndEnabled) Messages.Send(c, message, pair.b);
-			foreach (var c in pair.b.gameObject.GetComponents<MonoBehaviour>()) if (c.isActiveAndEnabled) Messages.Send(c, message, pair.a);
+			bool solid = !pair.a.isTrigger && !pair.b.isTrigger;
+			if (solid) message = message.Replace("Trigger", "Collision");
+			foreach (var c in pair.a.gameObject.GetComponents<MonoBehaviour>()) if (c.isActiveAndEnabled) Messages.Send(c, message, solid ? new Collision(pair.b) : (object)pair.b);
+			foreach (var c in pair.b.gameObject.GetComponents<MonoBehaviour>()) if (c.isActiveAndEnabled) Messages.Send(c, message, solid ? new Collision(pair.a) : (object)pair.a);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)

@@ -108,4 +108,28 @@ public class HazardTests : GameTest
 		Assert.Empty(Object.FindObjectsOfType<LaserProjectile>());
 		Assert.Equal(3, Object.FindObjectsOfType<ParticleSystem>().Length);
 	}
+
+	// The start's scene: an obstacle in a loaded tile ahead of the ship, as the tile's scene holds it.
+	[Fact]
+	public void FlyingIntoAnObstacleCountsAHitAndStartsTheImpactCooldown()
+	{
+		var start = new global::Scene(1);
+		start.Load();
+		Run(0.5f);
+		SceneLoader.Press("_OnButtonClick_Play");
+		Run(3f);
+		Vector3 ahead = start.Ship.BodyTransform.position + new Vector3(0f, 0f, 300f);
+		var tile = start.Generator.m_tiles.ActiveSet.GetTile(1, (int)(ahead.z / LevelGenerator.TILE_SIZE)).GetRoot();
+		var obstacle = Scene.Add("Diamond", tile.transform, typeof(BoxCollider));
+		obstacle.layer = LayerMask.NameToLayer("Obstacle");
+		obstacle.GetComponent<BoxCollider>().size = new Vector3(50f, 50f, 20f);
+		obstacle.transform.position = ahead + new Vector3(20f, 0f, 0f);
+		Scene.Load();
+		Assert.Equal(0, start.Tracker.ObstaclesHitInSection);
+
+		Run(1f);
+		Assert.Equal(1, start.Tracker.ObstaclesHitInSection);
+		Assert.True(start.Ship.Booster.ImpactCooldownRatio > 0f);
+		Assert.True(start.Ship.Effects.RightSparks[0].isPlaying);
+	}
 }
