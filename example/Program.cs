@@ -68,6 +68,7 @@ static class Program
 			if (screen != lastScreen)
 			{
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  screen {1}", Time.unscaledTime, screen));
+				foreach (var line in scene.ScreenLines()) Console.WriteLine("         " + line);
 				lastScreen = screen;
 			}
 			var playing = new HashSet<string>();

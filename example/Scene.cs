@@ -35,13 +35,21 @@ public partial class Scene
 	partial void AddGarage();
 	partial void AddWorld();
 	partial void AfterLoad();
-	// Lines the other parts print each second, after the run's line.
+	// Lines the other parts print each second, after the run's line, and as a screen opens, after its line.
 	partial void Report(List<string> lines);
+	partial void ReportScreen(string screen, List<string> lines);
 
 	public List<string> ReportLines()
 	{
 		var lines = new List<string>();
 		Report(lines);
+		return lines;
+	}
+
+	public List<string> ScreenLines()
+	{
+		var lines = new List<string>();
+		ReportScreen(TopScreen(), lines);
 		return lines;
 	}
 

@@ -99,26 +99,34 @@ namespace UnityEngine
 			foreach (var f in Cloner.SerializedFields(c.GetType()))
 			{
 				if (f.IsInitOnly || Cloner.EngineType(f.DeclaringType) || f.GetValue(c) != null) continue;
-				var placeholder = Placeholder(f.FieldType, c.gameObject.name + "." + f.Name);
+				var placeholder = Placeholder(f.FieldType, c.gameObject.name + "." + f.Name, c.transform);
 				if (placeholder != null) f.SetValue(c, placeholder);
 			}
 		}
 
 		// A blank object standing for a reference the scene would have held: a GameObject, or a GameObject
-		// holding the component type (left inactive for the game's own scripts, so that they do not wake);
-		// engine assets (sprites, clips ...) as Resources makes them.
-		static object Placeholder(Type type, string name)
+		// holding the component type (left inactive for the game's own scripts, so that they do not wake),
+		// a child of the referring object, so that each copy of it has its own; engine assets (sprites,
+		// clips ...) as Resources makes them.
+		static object Placeholder(Type type, string name, Transform parent)
 		{
-			if (type == typeof(GameObject)) return new GameObject(name);
+			if (type == typeof(GameObject)) return Child(name, parent);
 			if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component))
 			{
-				var go = new GameObject(name);
+				var go = Child(name, parent);
 				bool engine = type.Namespace != null && type.Namespace.StartsWith("UnityEngine");
 				if (!engine) go.SetActive(false);
 				return go.AddComponent(type);
 			}
 			if (typeof(Object).IsAssignableFrom(type)) return Resources.Placeholder(name, type);
 			return null;
+		}
+
+		static GameObject Child(string name, Transform parent)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent, false);
+			return go;
 		}
 	}
 }
