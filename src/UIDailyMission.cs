@@ -159,7 +159,7 @@ public class UIDailyMission : MonoBehaviour
     }
 
     /// <summary>
-    /// Perk packs leave the icon as it was. Any type not listed here only logs a warning and shows
+    /// Perk packs hide the currency icon. Any type not listed here only logs a warning and shows
     /// nothing.
     /// </summary>
     private void UpdateRewardIcon(UIDailyMissionRewardIcon rewardIcon, GameReward reward)
@@ -176,6 +176,7 @@ public class UIDailyMission : MonoBehaviour
                 rewardIcon.SetCurrencyIconState(RewardType.Tokens, reward.DataInt);
                 break;
             case RewardType.PerkPack:
+                rewardIcon.SetPerksIconState(reward.DataInt);
                 break;
             default:
                 {
