@@ -51,7 +51,7 @@ static class Program
 		scene.Load();
 		Console.WriteLine("best distance so far: " + Profile.PlayerProfile.GameStatistics.GreatestDistance + "m");
 		int nextSecond = 0;
-		string lastScreen = null, lastOnline = null;
+		string lastScreen = null, lastOnline = null, lastBanner = null;
 		var sounds = new HashSet<string>();
 		for (int frame = 0; frame < frames; frame++)
 		{
@@ -71,6 +71,10 @@ static class Program
 				foreach (var line in scene.ScreenLines()) Console.WriteLine("         " + line);
 				lastScreen = screen;
 			}
+			string banner = scene.Banner();
+			if (banner != lastBanner && banner != null)
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "t={0,5:0.0}s  banner {1}", Time.unscaledTime, banner));
+			lastBanner = banner;
 			var playing = new HashSet<string>();
 			foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 				if (source.isPlaying && source.clip != null) playing.Add(source.clip.name);

@@ -19,6 +19,7 @@ public partial class Scene
 	public Pursuer Pursuer;
 	public UIController UI;
 	public PopupManager Popups;
+	UnityEngine.Events.UnityEvent m_sectionEnd;
 
 	public Scene(int seed)
 	{
@@ -120,7 +121,8 @@ public partial class Scene
 		endSection.GetComponent<BoxCollider>().isTrigger = true;
 		endSection.GetComponent<BoxCollider>().size = new Vector3(100000f, 1000f, 10f);
 		endSection.transform.position = new Vector3(0f, 0f, 1e6f);
-		SceneLoader.Wire((UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent"), Generator.SectionEnded);
+		m_sectionEnd = (UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent");
+		SceneLoader.Wire(m_sectionEnd, Generator.SectionEnded);
 		SceneLoader.Set(Generator, "m_levelSchema", Resources.Load<LevelSchema>("Level/LevelSchema"));
 		SceneLoader.Set(Generator, "m_tileParent", tiles);
 		SceneLoader.Set(Generator, "m_tileWrapper", wrapper);
@@ -198,6 +200,9 @@ public partial class Scene
 		SceneLoader.Set(runScreen, "m_pauseCountdownAnimator", countdown.GetComponent<Animator>());
 		SceneLoader.Set(runScreen, "m_perkShelf", m_loader.Add("Perks", runScreen.transform, typeof(PerkShelf), typeof(Canvas)).GetComponent<PerkShelf>());
 		runScreen.m_pauseButton = Buttons(runScreen)["_OpenPauseScreen"];
+		// The end of a section also shows the between-zone banner and fades the HUD out.
+		SceneLoader.Wire(m_sectionEnd, runScreen.TriggerBetweenZones);
+		SceneLoader.Wire(m_sectionEnd, runScreen.FadeOutHUD);
 		SceneLoader.Set(UI, "m_runScreen", runScreen);
 
 		var results = Screen<ResultsScreen>("ResultsScreen", typeof(Animator), typeof(Canvas), typeof(ResultsScreenFlow));
@@ -221,7 +226,10 @@ public partial class Scene
 		SceneLoader.Set(hud, "m_currencyDisplay", m_loader.Add<UIGarageCurrencyDisplay>("Currency", hud.transform));
 		SceneLoader.Set(UI, "m_hud", hud);
 		var overlay = m_loader.Add<UIOverlay>("Overlay", UI.transform);
-		SceneLoader.Set(overlay, "m_betweenZoneDisplay", m_loader.Add("BetweenZones", overlay.transform, typeof(Animator), typeof(UIBetweenZoneDisplay)).GetComponent<UIBetweenZoneDisplay>());
+		var banner = m_loader.Add("BetweenZones", overlay.transform, typeof(Animator), typeof(UIBetweenZoneDisplay)).GetComponent<UIBetweenZoneDisplay>();
+		Parts(banner, banner.transform, "ZoneNumber", "ZoneTitle", "ZoneSubtitle", "CurrentDistance", "BestDistance", "m_distanceSlider", "m_bestDistanceInfo");
+		Parts(banner, m_loader.Add("Shards", banner.transform).transform, "ShardCounter");
+		SceneLoader.Set(overlay, "m_betweenZoneDisplay", banner);
 		SceneLoader.Set(UI, "m_overlay", overlay);
 
 		m_loader.Add<InputShield>("InputShield", UI.transform);
@@ -320,6 +328,13 @@ public partial class Scene
 			FRPCubedManager.Instance.LoggedIn && user != null ? "logged in as user " + user.PCubedID + " (" + user.PrimaryAuthService.Type + ")" : "not logged in",
 			settings.VideoAdRewardValue, settings.SoftValueComparedToHard, settings.MinPlayTimeBetweenInterstitialAds,
 			leaderboard.PlayersRank > 0 ? "#" + leaderboard.PlayersRank + " with " + leaderboard.PlayersScore + "m" : "-");
+	}
+
+	// The between-zone banner while it plays: its zone and title.
+	public string Banner()
+	{
+		var banner = UI.Overlay.BetweenZoneDisplay;
+		return banner.GetComponent<Animator>().GetBool("Play") ? banner.ZoneNumber.text + ": " + banner.ZoneTitle.text : null;
 	}
 
 	// The popup on top, or else the screen showing.
