@@ -64,11 +64,18 @@ public partial class Scene
 
 	void AddPersistentObjects(int seed)
 	{
+		// First, as the advertising manager's Awake reads whether the device is a TV.
+		m_loader.Add<TVDetector>("TVDetector");
 		var persistent = m_loader.Add("PersistentObjects", typeof(MapSeedManager), typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager),
 			typeof(OnlineState), typeof(LeaderboardManager), typeof(RemoteConfigManager), typeof(MelriLor.Core.CloudSaveManager),
 			typeof(ShipManager), typeof(PerkManager), typeof(DailyMissionManager), typeof(PurchaseManager),
-			typeof(AdvertisingManager), typeof(TapjoyManager), typeof(SaleManager),
+			typeof(AdvertisingManager), typeof(TapjoyManager), typeof(SaleManager), typeof(PremiumManager),
 			typeof(UnityEngine.EventSystems.EventSystem));
+		// The shard a tile's coin can be swapped for: a trigger the ship's collider enters.
+		var shard = SceneLoader.Prefab("PremiumPickUp", typeof(PremiumPickUp), typeof(BoxCollider));
+		shard.GetComponent<BoxCollider>().isTrigger = true;
+		shard.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+		persistent.GetComponent<PremiumManager>().PremiumPickupPrefab = shard;
 		SceneLoader.Set(persistent.GetComponent<MapSeedManager>(), "m_seed", seed);
 		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_shipData", new List<ShipModelData>(Resources.LoadAll<ShipModelData>("Ships")));
 		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_modManager", persistent.AddComponent<ShipModifierManager>());
@@ -130,10 +137,13 @@ public partial class Scene
 		SceneLoader.Set(Generator, "m_doodadParent", m_loader.Add("Doodads"));
 		SceneLoader.Set(Game, "m_levelGenerator", Generator);
 
-		// The ship: input, movement, booster, transmission with its gears, effects and engine sounds; its
+		// The ship: input, movement, booster, transmission with its gears, effects, boost trail, engine sounds,
+		// animation event triggers and the floater (its rigidbody moved by the ship, as the collider's is); its
 		// collider is on the "Ship" layer.
 		var ship = m_loader.Add("Ship", typeof(Ship), typeof(ShipInput), typeof(ShipMovement), typeof(ShipBooster),
-			typeof(ShipTransmission), typeof(ShipEffects), typeof(ShipEngineSounds));
+			typeof(ShipTransmission), typeof(ShipEffects), typeof(BoostTrail), typeof(ShipEngineSounds), typeof(ShipEventTriggers), typeof(FloaterOffsetFromLayer));
+		ship.GetComponent<Rigidbody>().isKinematic = true;
+		SceneLoader.Set(ship.GetComponent<BoostTrail>(), "m_boostParticles", new[] { m_loader.Add<ParticleSystem>("BoostParticles", ship.transform) });
 		Ship = ship.GetComponent<Ship>();
 		SceneLoader.Set(Ship, "m_bodyTransform", ship.transform);
 		var boostGear = new ShipGear { MaxVelocityZ = 600f };
@@ -150,8 +160,9 @@ public partial class Scene
 		collider.GetComponent<Rigidbody>().isKinematic = true;
 		SceneLoader.Set(Game, "m_ship", Ship);
 
-		// The chase camera with its overlays, after the ship (it follows the ship from Awake).
-		var camera = m_loader.Add("MainCamera", typeof(Camera), typeof(FRPostEffectsOverlays), typeof(CameraFlash), typeof(RunCamera));
+		// The chase camera with its overlays and its field of view following the speed, after the ship (it
+		// follows the ship from Awake).
+		var camera = m_loader.Add("MainCamera", typeof(Camera), typeof(FRPostEffectsOverlays), typeof(CameraFlash), typeof(RunCamera), typeof(CameraFOVMotion));
 		camera.tag = "MainCamera";
 		SceneLoader.Set(camera.GetComponent<RunCamera>(), "m_camera", camera.GetComponent<Camera>());
 		SceneLoader.Set(camera.GetComponent<RunCamera>(), "m_positionOffset", new Vector3(0f, 5f, -20f));
@@ -191,6 +202,7 @@ public partial class Scene
 	void AddUI()
 	{
 		UI = m_loader.Add("UIRoot", typeof(UIController), typeof(UITransitioner), typeof(Animator)).GetComponent<UIController>();
+		UI.tag = "UIRoot";
 		SceneLoader.Set(UI, "m_transitioner", UI.GetComponent<UITransitioner>());
 
 		var runScreen = Screen<RunScreen>("RunScreen");
@@ -305,16 +317,16 @@ public partial class Scene
 		return component;
 	}
 
-	// What the game shows: its state, the run's distance, section and set, gear, boost, coins and the
-	// pursuer's timer, and the screen or popup on top.
+	// What the game shows: its state, the run's distance, section and set, gear, speed and the camera's field
+	// of view, boost, coins and the pursuer's timer, and the screen or popup on top.
 	public string Describe()
 	{
 		var set = Game.State == Game.GameState.Hangar ? null : Generator.ActiveSetMetaData;
 		return string.Format(CultureInfo.InvariantCulture,
-			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
+			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  fov {10:0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
 			Game.State, Tracker.DistanceTravelled, Generator.CurrentSection, set != null ? Data.Database.Instance.GetData<Data.StringTableData>().Translate(set.Name) : "-",
 			Ship.Transmission.GearIndex, Ship.Velocity.z, Ship.Booster.EnergyRatio * 100f,
-			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen());
+			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen(), Game.RunCamera.Camera.fieldOfView);
 	}
 
 	// The online state: the logged-in user, some of the settings applied from the remote config, and the

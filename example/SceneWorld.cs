@@ -1,5 +1,5 @@
 // The world's look and the device: the quality manager with the settings toggle on the garage screen,
-// TV detection (the device is a phone), the day's lighting presets, the sky with its scattering, and the
+// the device for TV detection (a phone), the day's lighting presets, the sky with its scattering, and the
 // death camera the retry fade and the lighting's camera object use.
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,7 +19,8 @@ public partial class Scene
 		settings.QualityText = m_loader.Add<Text>("QualityText", settings.transform);
 		SceneLoader.Wire(m_loader.Add<Button>("SettingsButton", settings.transform).onClick, settings.OnButtonPress);
 
-		// The device's Java side: a phone, whose UI mode is normal (1), not television (4).
+		// The device's Java side, which the TV detector (with the persistent objects) asks when the scene wakes:
+		// a phone, whose UI mode is normal (1), not television (4).
 		var uiModeService = new AndroidJavaObject("java.lang.String", "uimode");
 		AndroidJavaObject.RegisterStatic("com.unity3d.player.UnityPlayer", "currentActivity", new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity"));
 		AndroidJavaObject.RegisterStatic("android.content.Context", "UI_MODE_SERVICE", uiModeService);
@@ -27,7 +28,6 @@ public partial class Scene
 		AndroidJavaObject.RegisterMethod("com.unity3d.player.UnityPlayerActivity", "getSystemService",
 			args => args[0] == uiModeService ? new AndroidJavaObject("android.app.UiModeManager") : null);
 		AndroidJavaObject.RegisterMethod("android.app.UiModeManager", "getCurrentModeType", args => 1);
-		m_loader.Add<TVDetector>("TVDetector");
 
 		m_lighting = m_loader.Add<LightingSelector>("LightingSelector");
 		SceneLoader.Set(m_lighting, "m_lightingSets", new List<LightingPreset>

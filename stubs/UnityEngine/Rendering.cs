@@ -44,7 +44,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material m_material;
+		// As in Unity, a renderer always has a material (a blank default one until one is set).
+		Material m_material = new Material((Shader)null);
 		// True once m_material is this renderer's own copy (or was set through material); a clone makes its own.
 		[NonSerialized] bool m_instanced;
 
