@@ -181,7 +181,8 @@ public partial class Scene
 		SceneLoader.Set(Pursuer, "m_belowBaseTimeMultiplier", AnimationCurve.Linear(0f, 2f, 1f, 0f));
 		SceneLoader.Set(Pursuer, "m_aboveBaseTimeMultiplier", AnimationCurve.Linear(0f, 0f, 1f, -1f));
 		SceneLoader.Set(Pursuer, "m_speedOverRunTime", AnimationCurve.Linear(0f, 1f, 300f, 2f));
-		SceneLoader.Set(Pursuer, "m_stabilityOverRunTime", AnimationCurve.Constant(0f, 300f, 2f));
+		// A lock-on lasts 1.5 s; boosting for 1 s of it evades the laser.
+		SceneLoader.Set(Pursuer, "m_stabilityOverRunTime", AnimationCurve.Constant(0f, 300f, 1f));
 		SceneLoader.Set(Pursuer, "m_lockDurationOverRunTime", AnimationCurve.Constant(0f, 300f, 1.5f));
 		SceneLoader.Set(Game, "m_pursuer", Pursuer);
 
