@@ -19,6 +19,7 @@ public partial class Scene
 	public Pursuer Pursuer;
 	public UIController UI;
 	public PopupManager Popups;
+	UnityEngine.Events.UnityEvent m_sectionEnd;
 
 	public Scene(int seed)
 	{
@@ -37,13 +38,21 @@ public partial class Scene
 	partial void AddWorld();
 	partial void AddOnline();
 	partial void AfterLoad();
-	// Lines the other parts print each second, after the run's line.
+	// Lines the other parts print each second, after the run's line, and as a screen opens, after its line.
 	partial void Report(List<string> lines);
+	partial void ReportScreen(string screen, List<string> lines);
 
 	public List<string> ReportLines()
 	{
 		var lines = new List<string>();
 		Report(lines);
+		return lines;
+	}
+
+	public List<string> ScreenLines()
+	{
+		var lines = new List<string>();
+		ReportScreen(TopScreen(), lines);
 		return lines;
 	}
 
@@ -57,11 +66,18 @@ public partial class Scene
 
 	void AddPersistentObjects(int seed)
 	{
+		// First, as the advertising manager's Awake reads whether the device is a TV.
+		m_loader.Add<TVDetector>("TVDetector");
 		var persistent = m_loader.Add("PersistentObjects", typeof(MapSeedManager), typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager),
 			typeof(OnlineState), typeof(LeaderboardManager), typeof(InboxManager), typeof(RemoteConfigManager), typeof(MelriLor.Core.CloudSaveManager),
 			typeof(ShipManager), typeof(PerkManager), typeof(DailyMissionManager), typeof(PurchaseManager),
-			typeof(AdvertisingManager), typeof(TapjoyManager), typeof(SaleManager),
+			typeof(AdvertisingManager), typeof(TapjoyManager), typeof(SaleManager), typeof(PremiumManager),
 			typeof(UnityEngine.EventSystems.EventSystem));
+		// The shard a tile's coin can be swapped for: a trigger the ship's collider enters.
+		var shard = SceneLoader.Prefab("PremiumPickUp", typeof(PremiumPickUp), typeof(BoxCollider));
+		shard.GetComponent<BoxCollider>().isTrigger = true;
+		shard.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
+		persistent.GetComponent<PremiumManager>().PremiumPickupPrefab = shard;
 		SceneLoader.Set(persistent.GetComponent<MapSeedManager>(), "m_seed", seed);
 		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_shipData", new List<ShipModelData>(Resources.LoadAll<ShipModelData>("Ships")));
 		SceneLoader.Set(persistent.GetComponent<ShipManager>(), "m_modManager", persistent.AddComponent<ShipModifierManager>());
@@ -114,7 +130,8 @@ public partial class Scene
 		endSection.GetComponent<BoxCollider>().isTrigger = true;
 		endSection.GetComponent<BoxCollider>().size = new Vector3(100000f, 1000f, 10f);
 		endSection.transform.position = new Vector3(0f, 0f, 1e6f);
-		SceneLoader.Wire((UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent"), Generator.SectionEnded);
+		m_sectionEnd = (UnityEngine.Events.UnityEvent)SceneLoader.Get(endSection.GetComponent<ShipTriggerRegion>(), "m_triggerEnterEvent");
+		SceneLoader.Wire(m_sectionEnd, Generator.SectionEnded);
 		SceneLoader.Set(Generator, "m_levelSchema", Resources.Load<LevelSchema>("Level/LevelSchema"));
 		SceneLoader.Set(Generator, "m_tileParent", tiles);
 		SceneLoader.Set(Generator, "m_tileWrapper", wrapper);
@@ -122,10 +139,13 @@ public partial class Scene
 		SceneLoader.Set(Generator, "m_doodadParent", m_loader.Add("Doodads"));
 		SceneLoader.Set(Game, "m_levelGenerator", Generator);
 
-		// The ship: input, movement, booster, transmission with its gears, effects and engine sounds; its
+		// The ship: input, movement, booster, transmission with its gears, effects, boost trail, engine sounds,
+		// animation event triggers and the floater (its rigidbody moved by the ship, as the collider's is); its
 		// collider is on the "Ship" layer.
 		var ship = m_loader.Add("Ship", typeof(Ship), typeof(ShipInput), typeof(ShipMovement), typeof(ShipBooster),
-			typeof(ShipTransmission), typeof(ShipEffects), typeof(ShipEngineSounds));
+			typeof(ShipTransmission), typeof(ShipEffects), typeof(BoostTrail), typeof(ShipEngineSounds), typeof(ShipEventTriggers), typeof(FloaterOffsetFromLayer));
+		ship.GetComponent<Rigidbody>().isKinematic = true;
+		SceneLoader.Set(ship.GetComponent<BoostTrail>(), "m_boostParticles", new[] { m_loader.Add<ParticleSystem>("BoostParticles", ship.transform) });
 		Ship = ship.GetComponent<Ship>();
 		SceneLoader.Set(Ship, "m_bodyTransform", ship.transform);
 		var boostGear = new ShipGear { MaxVelocityZ = 600f };
@@ -133,15 +153,18 @@ public partial class Scene
 		SceneLoader.Set(ship.GetComponent<ShipTransmission>(), "m_gears", new List<ShipGear> { new ShipGear { MaxVelocityZ = 200f }, new ShipGear { MaxVelocityZ = 400f }, boostGear });
 		ship.GetComponent<ShipTransmission>().m_cruisingGearIndex = 1;
 		SceneLoader.Set(ship.GetComponent<ShipEffects>(), "Slipstream", m_loader.Add<SlipstreamEffect>("Slipstream", ship.transform));
-		var collider = m_loader.Add("ShipCollider", ship.transform, typeof(BoxCollider), typeof(Rigidbody));
+		ship.GetComponent<ShipEffects>().LeftSparks = new[] { m_loader.Add<ParticleSystem>("LeftSparks", ship.transform) };
+		ship.GetComponent<ShipEffects>().RightSparks = new[] { m_loader.Add<ParticleSystem>("RightSparks", ship.transform) };
+		var collider = m_loader.Add("ShipCollider", ship.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(ShipCollider));
 		collider.layer = LayerMask.NameToLayer("Ship");
 		collider.tag = "PlayerCollider";
 		collider.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 6f);
 		collider.GetComponent<Rigidbody>().isKinematic = true;
 		SceneLoader.Set(Game, "m_ship", Ship);
 
-		// The chase camera with its overlays, after the ship (it follows the ship from Awake).
-		var camera = m_loader.Add("MainCamera", typeof(Camera), typeof(FRPostEffectsOverlays), typeof(CameraFlash), typeof(RunCamera));
+		// The chase camera with its overlays and its field of view following the speed, after the ship (it
+		// follows the ship from Awake).
+		var camera = m_loader.Add("MainCamera", typeof(Camera), typeof(FRPostEffectsOverlays), typeof(CameraFlash), typeof(RunCamera), typeof(CameraFOVMotion));
 		camera.tag = "MainCamera";
 		SceneLoader.Set(camera.GetComponent<RunCamera>(), "m_camera", camera.GetComponent<Camera>());
 		SceneLoader.Set(camera.GetComponent<RunCamera>(), "m_positionOffset", new Vector3(0f, 5f, -20f));
@@ -160,7 +183,8 @@ public partial class Scene
 		SceneLoader.Set(Pursuer, "m_belowBaseTimeMultiplier", AnimationCurve.Linear(0f, 2f, 1f, 0f));
 		SceneLoader.Set(Pursuer, "m_aboveBaseTimeMultiplier", AnimationCurve.Linear(0f, 0f, 1f, -1f));
 		SceneLoader.Set(Pursuer, "m_speedOverRunTime", AnimationCurve.Linear(0f, 1f, 300f, 2f));
-		SceneLoader.Set(Pursuer, "m_stabilityOverRunTime", AnimationCurve.Constant(0f, 300f, 2f));
+		// A lock-on lasts 1.5 s; boosting for 1 s of it evades the laser.
+		SceneLoader.Set(Pursuer, "m_stabilityOverRunTime", AnimationCurve.Constant(0f, 300f, 1f));
 		SceneLoader.Set(Pursuer, "m_lockDurationOverRunTime", AnimationCurve.Constant(0f, 300f, 1.5f));
 		SceneLoader.Set(Game, "m_pursuer", Pursuer);
 
@@ -181,6 +205,7 @@ public partial class Scene
 	void AddUI()
 	{
 		UI = m_loader.Add("UIRoot", typeof(UIController), typeof(UITransitioner), typeof(Animator)).GetComponent<UIController>();
+		UI.tag = "UIRoot";
 		SceneLoader.Set(UI, "m_transitioner", UI.GetComponent<UITransitioner>());
 
 		var runScreen = Screen<RunScreen>("RunScreen");
@@ -190,6 +215,9 @@ public partial class Scene
 		SceneLoader.Set(runScreen, "m_pauseCountdownAnimator", countdown.GetComponent<Animator>());
 		SceneLoader.Set(runScreen, "m_perkShelf", m_loader.Add("Perks", runScreen.transform, typeof(PerkShelf), typeof(Canvas)).GetComponent<PerkShelf>());
 		runScreen.m_pauseButton = Buttons(runScreen)["_OpenPauseScreen"];
+		// The end of a section also shows the between-zone banner and fades the HUD out.
+		SceneLoader.Wire(m_sectionEnd, runScreen.TriggerBetweenZones);
+		SceneLoader.Wire(m_sectionEnd, runScreen.FadeOutHUD);
 		SceneLoader.Set(UI, "m_runScreen", runScreen);
 
 		var results = Screen<ResultsScreen>("ResultsScreen", typeof(Animator), typeof(Canvas), typeof(ResultsScreenFlow));
@@ -213,7 +241,10 @@ public partial class Scene
 		SceneLoader.Set(hud, "m_currencyDisplay", m_loader.Add<UIGarageCurrencyDisplay>("Currency", hud.transform));
 		SceneLoader.Set(UI, "m_hud", hud);
 		var overlay = m_loader.Add<UIOverlay>("Overlay", UI.transform);
-		SceneLoader.Set(overlay, "m_betweenZoneDisplay", m_loader.Add("BetweenZones", overlay.transform, typeof(Animator), typeof(UIBetweenZoneDisplay)).GetComponent<UIBetweenZoneDisplay>());
+		var banner = m_loader.Add("BetweenZones", overlay.transform, typeof(Animator), typeof(UIBetweenZoneDisplay)).GetComponent<UIBetweenZoneDisplay>();
+		Parts(banner, banner.transform, "ZoneNumber", "ZoneTitle", "ZoneSubtitle", "CurrentDistance", "BestDistance", "m_distanceSlider", "m_bestDistanceInfo");
+		Parts(banner, m_loader.Add("Shards", banner.transform).transform, "ShardCounter");
+		SceneLoader.Set(overlay, "m_betweenZoneDisplay", banner);
 		SceneLoader.Set(UI, "m_overlay", overlay);
 
 		m_loader.Add<InputShield>("InputShield", UI.transform);
@@ -289,16 +320,16 @@ public partial class Scene
 		return component;
 	}
 
-	// What the game shows: its state, the run's distance, section and set, gear, boost, coins and the
-	// pursuer's timer, and the screen or popup on top.
+	// What the game shows: its state, the run's distance, section and set, gear, speed and the camera's field
+	// of view, boost, coins and the pursuer's timer, and the screen or popup on top.
 	public string Describe()
 	{
 		var set = Game.State == Game.GameState.Hangar ? null : Generator.ActiveSetMetaData;
 		return string.Format(CultureInfo.InvariantCulture,
-			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
+			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  fov {10:0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
 			Game.State, Tracker.DistanceTravelled, Generator.CurrentSection, set != null ? Data.Database.Instance.GetData<Data.StringTableData>().Translate(set.Name) : "-",
 			Ship.Transmission.GearIndex, Ship.Velocity.z, Ship.Booster.EnergyRatio * 100f,
-			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen());
+			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen(), Game.RunCamera.Camera.fieldOfView);
 	}
 
 	// The online state: the logged-in user, some of the settings applied from the remote config, and the
@@ -312,6 +343,13 @@ public partial class Scene
 			FRPCubedManager.Instance.LoggedIn && user != null ? "logged in as user " + user.PCubedID + " (" + user.PrimaryAuthService.Type + ")" : "not logged in",
 			settings.VideoAdRewardValue, settings.SoftValueComparedToHard, settings.MinPlayTimeBetweenInterstitialAds,
 			leaderboard.PlayersRank > 0 ? "#" + leaderboard.PlayersRank + " with " + leaderboard.PlayersScore + "m" : "-");
+	}
+
+	// The between-zone banner while it plays: its zone and title.
+	public string Banner()
+	{
+		var banner = UI.Overlay.BetweenZoneDisplay;
+		return banner.GetComponent<Animator>().GetBool("Play") ? banner.ZoneNumber.text + ": " + banner.ZoneTitle.text : null;
 	}
 
 	// The popup on top, or else the screen showing.

@@ -150,10 +150,15 @@ public class MarkerManager : MonoBehaviour
         {
             TryPlaceDeathRecordMarker();
         }
+        if (!m_placedOtherPlayerDistanceMarker)
+        {
+            TryPlaceOtherPlayerRecordMarker();
+        }
     }
 
     void OnRunRetry()
     {
+        Reset(true);
         OnEnteredSection(m_currentSectionLength);
     }
 

@@ -159,7 +159,7 @@ public class UIDailyMission : MonoBehaviour
     }
 
     /// <summary>
-    /// Perk packs show the perks icon. Any type not listed here only logs a warning and shows
+    /// Perk packs hide the currency icon. Any type not listed here only logs a warning and shows
     /// nothing.
     /// </summary>
     private void UpdateRewardIcon(UIDailyMissionRewardIcon rewardIcon, GameReward reward)
