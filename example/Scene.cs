@@ -273,9 +273,11 @@ public partial class Scene
 	}
 
 	// A currency icon as the game's prefab makes it: its 3D models, one per currency (blank art).
-	CurrencyIconModel Icon(Transform parent)
+	CurrencyIconModel Icon(Transform parent) { return Icon(m_loader, parent); }
+
+	public static CurrencyIconModel Icon(SceneLoader loader, Transform parent)
 	{
-		var icon = m_loader.Add<CurrencyIconModel>("CurrencyIcon", parent);
+		var icon = loader.Add<CurrencyIconModel>("CurrencyIcon", parent);
 		var models = SceneLoader.Prefab("CurrencyIconModels", typeof(CurrencyIconModels)).GetComponent<CurrencyIconModels>();
 		models.Coin = SceneLoader.Prefab("Coin");
 		models.Premium = SceneLoader.Prefab("Premium");

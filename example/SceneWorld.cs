@@ -19,15 +19,8 @@ public partial class Scene
 		settings.QualityText = m_loader.Add<Text>("QualityText", settings.transform);
 		SceneLoader.Wire(m_loader.Add<Button>("SettingsButton", settings.transform).onClick, settings.OnButtonPress);
 
-		// The device's Java side, which the TV detector (with the persistent objects) asks when the scene wakes:
-		// a phone, whose UI mode is normal (1), not television (4).
-		var uiModeService = new AndroidJavaObject("java.lang.String", "uimode");
-		AndroidJavaObject.RegisterStatic("com.unity3d.player.UnityPlayer", "currentActivity", new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity"));
-		AndroidJavaObject.RegisterStatic("android.content.Context", "UI_MODE_SERVICE", uiModeService);
-		AndroidJavaObject.RegisterStatic("android.content.res.Configuration", "UI_MODE_TYPE_TELEVISION", 4);
-		AndroidJavaObject.RegisterMethod("com.unity3d.player.UnityPlayerActivity", "getSystemService",
-			args => args[0] == uiModeService ? new AndroidJavaObject("android.app.UiModeManager") : null);
-		AndroidJavaObject.RegisterMethod("android.app.UiModeManager", "getCurrentModeType", args => 1);
+		// A phone, whose UI mode is normal (1), not television (4).
+		Device(() => 1);
 
 		m_lighting = m_loader.Add<LightingSelector>("LightingSelector");
 		SceneLoader.Set(m_lighting, "m_lightingSets", new List<LightingPreset>
@@ -40,6 +33,19 @@ public partial class Scene
 		m_sky = m_loader.Add<TOD_Sky>("Sky");
 		m_loader.Add<FRScattering>("Scattering").m_TOD_Sky = m_sky;
 		m_loader.Add("DeathCamera", typeof(Camera), typeof(FRPostEffectsOverlays));
+	}
+
+	// The device's Java side, which the TV detector (with the persistent objects) asks when the scene wakes:
+	// its UI mode as the function gives it (television is 4).
+	public static void Device(System.Func<int> uiMode)
+	{
+		var uiModeService = new AndroidJavaObject("java.lang.String", "uimode");
+		AndroidJavaObject.RegisterStatic("com.unity3d.player.UnityPlayer", "currentActivity", new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity"));
+		AndroidJavaObject.RegisterStatic("android.content.Context", "UI_MODE_SERVICE", uiModeService);
+		AndroidJavaObject.RegisterStatic("android.content.res.Configuration", "UI_MODE_TYPE_TELEVISION", 4);
+		AndroidJavaObject.RegisterMethod("com.unity3d.player.UnityPlayerActivity", "getSystemService",
+			args => args[0] == uiModeService ? new AndroidJavaObject("android.app.UiModeManager") : null);
+		AndroidJavaObject.RegisterMethod("android.app.UiModeManager", "getCurrentModeType", args => uiMode());
 	}
 
 	// Unity does nothing more for these objects once the scene is loaded.

@@ -134,8 +134,8 @@ public class AdTests : GameTest
 	{
 		var store = new StoreScene(Scene);
 		var retry = store.UI.Get<RetryScreen>();
-		SceneLoader.Set(retry, "m_currenyIcon", StoreScene.Icon(Scene, retry.transform));
-		SceneLoader.Set(retry, "m_currenyIconTV", StoreScene.Icon(Scene, retry.transform));
+		SceneLoader.Set(retry, "m_currenyIcon", global::Scene.Icon(Scene, retry.transform));
+		SceneLoader.Set(retry, "m_currenyIconTV", global::Scene.Icon(Scene, retry.transform));
 		store.Load(Scene);
 		AdvertisingManager.Instance.CacheVideo("game");
 		store.UI.Popups.OpenPopup<RetryScreen>(true);
@@ -192,8 +192,8 @@ public class AdTests : GameTest
 	{
 		var store = new StoreScene(Scene);
 		var gift = Scene.Add<FreeGiftPopup>("FreeGiftPopup", store.UI.Popups.transform);
-		gift.Coin = StoreScene.Icon(Scene, gift.transform);
-		gift.Shard = StoreScene.Icon(Scene, gift.transform);
+		gift.Coin = global::Scene.Icon(Scene, gift.transform);
+		gift.Shard = global::Scene.Icon(Scene, gift.transform);
 		store.Load(Scene);
 		var message = new GameMessage(null, new List<GameReward> { new GameReward(RewardType.SoftCurrency, 500), new GameReward(RewardType.HardCurrency, 10) });
 

@@ -34,13 +34,7 @@ public class QualityTests : GameTest
 	public void TvDetectionReadsTheDevicesUiMode()
 	{
 		int mode = 4;
-		var uiModeService = new AndroidJavaObject("java.lang.String", "uimode");
-		AndroidJavaObject.RegisterStatic("com.unity3d.player.UnityPlayer", "currentActivity", new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity"));
-		AndroidJavaObject.RegisterStatic("android.content.Context", "UI_MODE_SERVICE", uiModeService);
-		AndroidJavaObject.RegisterStatic("android.content.res.Configuration", "UI_MODE_TYPE_TELEVISION", 4);
-		AndroidJavaObject.RegisterMethod("com.unity3d.player.UnityPlayerActivity", "getSystemService",
-			args => args[0] == uiModeService ? new AndroidJavaObject("android.app.UiModeManager") : null);
-		AndroidJavaObject.RegisterMethod("android.app.UiModeManager", "getCurrentModeType", args => mode);
+		global::Scene.Device(() => mode);
 
 		Scene.Add<TVDetector>("TV");
 		Scene.Load();

@@ -30,24 +30,12 @@ public class StoreScene
 		Product(scene, "doubler", "m_doubler");
 		WatchVideo = scene.Add<Button>("WatchVideo", Store.transform);
 		SceneLoader.Set(Store, "m_watchVideoButtons", new[] { WatchVideo });
-		SceneLoader.Set(Store, "m_videoCurrencyIcons", new[] { Icon(scene, Store.transform) });
+		SceneLoader.Set(Store, "m_videoCurrencyIcons", new[] { global::Scene.Icon(scene, Store.transform) });
 		SceneLoader.Set(Store, "m_offerwallButtons", new Button[0]);
 		foreach (var type in new[] { typeof(UIThankYouPopUp), typeof(TokenInfoPopUp) })
 		{
 			scene.Inactive(scene.Add(type.Name, UI.Popups.transform, type));
 		}
-	}
-
-	// A currency icon wired as in the game's prefab: its icon models, one per currency.
-	public static CurrencyIconModel Icon(SceneLoader scene, Transform parent)
-	{
-		var icon = scene.Add<CurrencyIconModel>("CurrencyIcon", parent);
-		var models = SceneLoader.Prefab("CurrencyIconModels", typeof(CurrencyIconModels)).GetComponent<CurrencyIconModels>();
-		models.Coin = SceneLoader.Prefab("Coin");
-		models.Premium = SceneLoader.Prefab("Premium");
-		models.Token = SceneLoader.Prefab("Token");
-		SceneLoader.Set(icon, "m_currencyIconSpritesPrefab", models.gameObject);
-		return icon;
 	}
 
 	UIStoreProduct Product(SceneLoader scene, string id, string field)
