@@ -1,4 +1,5 @@
 using UnityEngine;
+using Tapjoy;
 using UnityEngine.UI;
 
 public class KiipToggle : MonoBehaviour
