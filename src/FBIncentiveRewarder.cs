@@ -63,5 +63,6 @@ public class FBIncentiveRewarder : MonoBehaviour
         // The flag is set even when CurrencyType matches no case, so no reward is given and none
         // can follow.
         Profile.PlayerProfile.GameSettings.FacebookIncentiveReceived = true;
+        Profile.PlayerProfile.Save();
     }
 }

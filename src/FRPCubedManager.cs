@@ -122,9 +122,20 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
         PopupManager.Instance.OpenPopup<UICloudConflictPopup>();
     }
 
-    private void OnCloudSaveConflictResolved()
+    /// <summary>
+    /// Another save's files replaced the device's: the game reads them again, as a start on them would.
+    /// </summary>
+    private void OnCloudSaveConflictResolved(MelriLor.Cloud.CloudSaveDataSource source)
     {
         PopupManager.Instance.ClosePopup<UICloudConflictPopup>(null);
+        if (source != MelriLor.Cloud.CloudSaveDataSource.Client)
+        {
+            Profile.PlayerProfile.Load();
+            Singleton<ShipManager>.Instance.LoadFromProfile();
+            Singleton<PerkManager>.Instance.LoadProgress();
+            PowerUpDatabase.Instance.LoadProgress();
+            Singleton<DailyMissionManager>.Instance.LoadTodaysMissionSet();
+        }
     }
 
 	public void RegisterForPushNotifications()

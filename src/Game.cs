@@ -61,7 +61,7 @@ public class Game : MonoBehaviour
 
 	private void Start()
 	{
-		GameEventManager.Instance.SectionReached += OnSectionReached;
+		GameEventManager.Instance.EnteredSection += OnEnteredSection;
 		m_startPosition = m_ship.BodyTransform.position;
 		m_lightingSelector = FindObjectOfType(typeof(LightingSelector)) as LightingSelector;
 		m_audio = FindObjectOfType(typeof(AudioManager)) as AudioManager;
@@ -196,6 +196,8 @@ public class Game : MonoBehaviour
 				popups.OpenPopup<FBUpsellPopup>();
 				break;
 			case AdvertisingManager.AdType.SaleUpsell:
+				Profile.PlayerProfile.GameSettings.LastTimeSaleUpsellWasSeen = Profile.PlayerProfile.GameStatistics.TotalPlayTime;
+				Profile.PlayerProfile.Save();
 				popups.OpenPopup<StoreUpsellPopUp>();
 				break;
 			case AdvertisingManager.AdType.SaleGiftUpsell:
@@ -217,9 +219,9 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A retry starts where the section was reached, in the middle column.
+	/// A retry starts where the section was entered, in the middle column.
 	/// </summary>
-	private void OnSectionReached(int section)
+	private void OnEnteredSection(float sectionLength)
 	{
 		m_sectionStartPosition = m_ship.BodyTransform.position;
 		m_sectionStartPosition.x = 0f;

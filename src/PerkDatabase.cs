@@ -34,20 +34,29 @@ public class PerkDatabase : Singleton<PerkDatabase>
 		return Perks.Find(perk => perk.ShortName == shortName);
 	}
 
+	/// <summary>
+	/// Each perk takes its asset's uses and unlock, over which the profile's count; again when
+	/// another save has replaced the profile.
+	/// </summary>
+	public void LoadProgress()
+	{
+		foreach (PerkData perk in Perks)
+		{
+			PerkData asset = Resources.Load<PerkData>(PerkData.ResourceDataPath + perk.ShortName);
+			int quantity;
+			perk.Quantity = PlayerProfile.PerkProgress.Quantities.TryGetValue(perk.ShortName, out quantity) ? quantity : asset.Quantity;
+			perk.IsUnlocked = asset.IsUnlocked || PlayerProfile.PerkProgress.UnlockedPerks.Contains(perk.ShortName);
+		}
+	}
+
 	private void Load()
 	{
 		m_perks = new List<PerkData>();
 		foreach (PerkData asset in Resources.LoadAll<PerkData>(PerkData.ResourceDataPath))
 		{
-			PerkData perk = Instantiate(asset);
-			int quantity;
-			if (PlayerProfile.PerkProgress.Quantities.TryGetValue(perk.ShortName, out quantity))
-			{
-				perk.Quantity = quantity;
-			}
-			perk.IsUnlocked |= PlayerProfile.PerkProgress.UnlockedPerks.Contains(perk.ShortName);
-			m_perks.Add(perk);
+			m_perks.Add(Instantiate(asset));
 		}
 		m_perks.Sort((a, b) => a.Type.CompareTo(b.Type));
+		LoadProgress();
 	}
 }

@@ -224,6 +224,20 @@ public class PerkManager : Singleton<PerkManager>
 		m_perksOnShip.Clear();
 	}
 
+	/// <summary>
+	/// Another save replaced the profile: the slots are emptied and relocked unless it bought them,
+	/// and the perks take its uses and unlocks.
+	/// </summary>
+	public void LoadProgress()
+	{
+		foreach (PerkSlot slot in PerkSlots)
+		{
+			slot.Reset();
+			slot.Unlocked |= PlayerProfile.PerkProgress.UnlockedSlots.Contains(slot.Number);
+		}
+		PerkDatabase.Instance.LoadProgress();
+	}
+
 	private void LoadSlots()
 	{
 		m_perkSlots = new List<PerkSlot>();

@@ -82,6 +82,26 @@ public class PowerUpDatabase : Singleton<PowerUpDatabase>
 		return next;
 	}
 
+	/// <summary>
+	/// Each power-up takes its asset's level, raised to the profile's; again when another save has
+	/// replaced the profile.
+	/// </summary>
+	public void LoadProgress()
+	{
+		m_shuffleBag.Clear();
+		foreach (WeightedPowerUpData entry in PowerUps)
+		{
+			PowerUpData asset = Resources.Load<PowerUpData>(AssetPath + entry.PowerUpData.ShortName);
+			entry.PowerUpData.CurrentLevel = asset.CurrentLevel;
+			entry.PowerUpData.Unlocked = asset.Unlocked;
+			int level;
+			if (PlayerProfile.PowerUpProgress.Levels.TryGetValue(entry.PowerUpData.ShortName, out level))
+			{
+				Singleton<PowerUpManager>.Instance.AwardPowerUp(entry.PowerUpData.ShortName, level, true);
+			}
+		}
+	}
+
 	private void Load()
 	{
 		m_powerUps = new List<WeightedPowerUpData>();
@@ -93,11 +113,7 @@ public class PowerUpDatabase : Singleton<PowerUpDatabase>
 			entry.PowerUpData = Instantiate(Resources.Load<PowerUpData>(AssetPath + tsv.GetString(row, 0)));
 			entry.Weight = tsv.GetInt(row, 1);
 			m_powerUps.Add(entry);
-			int level;
-			if (PlayerProfile.PowerUpProgress.Levels.TryGetValue(entry.PowerUpData.ShortName, out level))
-			{
-				Singleton<PowerUpManager>.Instance.AwardPowerUp(entry.PowerUpData.ShortName, level, true);
-			}
 		}
+		LoadProgress();
 	}
 }

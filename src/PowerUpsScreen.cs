@@ -15,6 +15,13 @@ public class PowerUpsScreen : UIScreen
         UIController.Transitioner.Transition(UITransitioner.TransitionType.Backward, this, UIController.GarageScreen);
     }
 
+    /// <summary>Once the screen is in, its items are made and the profile's selection shows.</summary>
+    public override void OnTransitionInFinished()
+    {
+        base.OnTransitionInFinished();
+        ResetItems();
+    }
+
     public void SelectPowerUpItem(UIPowerUpItem selected)
     {
         PowerUpData data = selected.Data;

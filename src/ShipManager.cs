@@ -84,6 +84,19 @@ public class ShipManager : Singleton<ShipManager>
         }
     }
 
+    /// <summary>
+    /// Another save replaced the profile: the ships are built afresh and take its ships and skins.
+    /// </summary>
+    public void LoadFromProfile()
+    {
+        string saved = Profile.PlayerProfile.ShipData;
+        Reset();
+        if (!string.IsNullOrEmpty(saved))
+        {
+            LoadFromJSON(saved);
+        }
+    }
+
     public void Reset()
     {
         // We should already be populated?

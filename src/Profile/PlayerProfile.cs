@@ -51,7 +51,8 @@ namespace Profile
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, new JsonSerializerOptions { WriteIndented = true }));
         }
 
-        private static void Load()
+        /// <summary>Reads the file again: on first use, when the folder changes, and when another save replaced it.</summary>
+        public static void Load()
         {
             s_loadedFrom = Application.persistentDataPath;
             s_data = null;

@@ -66,6 +66,8 @@ namespace MelriLor.Core.Storage
 			get { return Path.Combine(Application.persistentDataPath, "KeyValueStorage.json"); }
 		}
 
+		internal static void Reload() { s_values = null; }
+
 		public static bool TryGetKeyValue(string key, out DictionaryValue value)
 		{
 			object found;

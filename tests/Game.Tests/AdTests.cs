@@ -206,4 +206,41 @@ public class AdTests : GameTest
 		Assert.Equal(500, PlayerProfile.SoftCurrency.Current);
 		Assert.Equal(10, PlayerProfile.HardCurrency.Current);
 	}
+
+	// The start's scene: during a price-slash sale the sale upsell follows a run, and its seen time keeps it from the next.
+	[Fact]
+	public void TheSaleUpsellShowsAfterOneRunAndNotTheNext()
+	{
+		string path = System.IO.Path.Combine(Application.persistentDataPath, "catalogue.json");
+		System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+		System.IO.File.WriteAllText(path, "{\"products\": [{\"identifier\": \"best_deal\", \"price\": \"4.99\", \"sale\": {\"name\": \"sale\", \"priority\": 1, \"expires\": \""
+			+ System.DateTime.UtcNow.AddDays(1).ToString("o") + "\"}}]}");
+		string catalogue = MelriLor.Store.StoreManager.CataloguePath;
+		MelriLor.Store.StoreManager.CataloguePath = path;
+		try
+		{
+			var settings = PlayerProfile.GameSettings;
+			PlayerProfile.NUF.Completed = true;
+			settings.RateGameRated = settings.FacebookUpsellUsed = true;
+			PlayerProfile.GameStatistics.TotalPlayTime = 600f;
+			var start = new global::Scene(1);
+			start.Load();
+			Store.Instance.UpdateStore();
+			Run(0.5f);
+			var shown = new List<bool>();
+			for (int run = 0; run < 2; run++)
+			{
+				start.Game.SetState(Game.GameState.Crash);
+				start.Game.SetState(Game.GameState.Hangar);
+				shown.Add(start.Popups.TopPopUp is StoreUpsellPopUp);
+				start.Popups.ClosePopup(null);
+				Run(1f);
+			}
+			Assert.Equal(new[] { true, false }, shown);
+		}
+		finally
+		{
+			MelriLor.Store.StoreManager.CataloguePath = catalogue;
+		}
+	}
 }

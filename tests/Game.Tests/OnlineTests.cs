@@ -72,8 +72,12 @@ public class OnlineTests : GameTest
 		Run(0.1f);
 
 		Assert.True(manager.LoggedInWithFacebook);
-		Assert.Equal(10, Profile.PlayerProfile.HardCurrency.Current);
 		Assert.False(Profile.PlayerProfile.GameSettings.LaunchFacebookLogin);
+
+		// The next start reads the incentive back from the saved profile.
+		Profile.PlayerProfile.Load();
+		Assert.Equal(10, Profile.PlayerProfile.HardCurrency.Current);
+		Assert.True(Profile.PlayerProfile.GameSettings.FacebookIncentiveReceived);
 	}
 
 	[Fact]
@@ -201,23 +205,34 @@ public class OnlineTests : GameTest
 
 	[Theory]
 	[InlineData("_OnButtonClick_UseServer", CloudSaveDataSource.PCubed, 1)]
-	[InlineData("_OnButtonClick_UseCloud", CloudSaveDataSource.Cloud, 3)]
-	[InlineData("_OnButtonClick_UseLocal", CloudSaveDataSource.Client, 2)]
-	public void AConflictingSaveOpensThePopupWhoseChoiceResolvesIt(string button, CloudSaveDataSource source, int coins)
+	[InlineData("_OnButtonClick_UseCloud", CloudSaveDataSource.Cloud, 2)]
+	[InlineData("_OnButtonClick_UseLocal", CloudSaveDataSource.Client, 3)]
+	public void AConflictingSaveOpensThePopupAndTheGameGoesOnWithTheChosenSave(string button, CloudSaveDataSource source, int games)
 	{
 		var start = new global::Scene(1);
 		start.Load();
 		Run(0.1f);
-		// The server and the cloud both take 1; then, offline, only the cloud takes 3; this device has 2.
-		PlayerPrefs.SetInt("Coins", 1);
-		CloudSaveManager.Instance.Save(false);
-		Run(0.05f);
-		NetworkState.CurrentState = NetworkState.Status.Offline;
-		PlayerPrefs.SetInt("Coins", 3);
-		CloudSaveManager.Instance.Save(false);
-		Run(0.05f);
+		// The server and the cloud both take game 1; then, offline, only the cloud takes game 2; this device
+		// goes on to game 3, and is named Zed.
+		for (int game = 1; game <= 3; game++)
+		{
+			NetworkState.CurrentState = game == 1 ? NetworkState.Status.Online : NetworkState.Status.Offline;
+			Profile.PlayerProfile.GameStatistics.GameCount++;
+			Profile.PlayerProfile.SoftCurrency.Increase(100, Profile.ProfileCurrency.ChangeType.Awarded);
+			PerkManager.Instance.AwardPerk("Stealth", 1);
+			PowerUpManager.Instance.AwardPowerUp("CoinCache", game, false);
+			ShipManager.Instance.AwardShips(game == 2 ? "{\"Bulwark\": {\"U\": true}}" : "{}", 0);
+			DailyMissionManager.Instance.MissionSet.Missions[0].Progress = game;
+			DailyMissionManager.Instance.Save();
+			Profile.PlayerProfile.Save();
+			if (game < 3)
+			{
+				CloudSaveManager.Instance.Save(false);
+			}
+			Run(0.05f);
+		}
+		UserAlias.Instance.ChangeAlias("Zed");
 		NetworkState.CurrentState = NetworkState.Status.Online;
-		PlayerPrefs.SetInt("Coins", 2);
 		Run(0.1f);
 
 		Assert.Equal("UICloudConflictPopup", start.TopScreen());
@@ -227,7 +242,27 @@ public class OnlineTests : GameTest
 		Run(0.05f);
 
 		Assert.Equal("GarageScreen", start.TopScreen());
-		Assert.Equal(coins, PlayerPrefs.GetInt("Coins"));
+		Assert.Equal(games, Profile.PlayerProfile.GameStatistics.GameCount);
+		Assert.Equal(100 * games, Profile.PlayerProfile.SoftCurrency.Current);
+		Assert.Equal(games == 3 ? "Zed" : null, Profile.PlayerProfile.PCubed.Alias);
+		Assert.Equal(games, PerkDatabase.Instance.GetPerkByShortName("Stealth").Quantity);
+		Assert.Equal(games, PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.CoinCache).CurrentLevel);
+		Assert.Equal(games >= 2, ShipManager.Instance.GetShipByEnum(ShipType.Bulwark).Unlocked);
+		Assert.Equal(games, DailyMissionManager.Instance.MissionSet.Missions[0].Progress);
+		// The three places now hold the chosen save, so the next login finds no conflict; the next run's
+		// results are saved on it.
+		StandInServer.RaiseError(Error.ExpiredSession);
+		Run(0.1f);
+		Assert.Equal("GarageScreen", start.TopScreen());
+		SceneLoader.Press("_OnButtonClick_Play");
+		Run(3f);
+		start.Game.SetState(Game.GameState.Crash);
+		Run(4f);
+		SceneLoader.Press("_OnButtonClick_TransitionToResults");
+		Run(1f);
+		Profile.PlayerProfile.Load();
+		Assert.Equal(games + 1, Profile.PlayerProfile.GameStatistics.GameCount);
+		Assert.Equal(games == 3 ? "Zed" : null, Profile.PlayerProfile.PCubed.Alias);
 	}
 
 	[Fact]

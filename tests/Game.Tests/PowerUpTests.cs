@@ -115,6 +115,17 @@ public class PowerUpTests : GameTest
 	}
 
 	[Fact]
+	public void TheSavedSelectionShowsWhenTheScreenOpensAtTheNextStart()
+	{
+		PlayerProfile.PowerUpProgress.SelectedPowerUp = PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.Magnet);
+		PlayerProfile.Save();
+		PlayerLoop.Reset();
+		Application.persistentDataPath += System.IO.Path.DirectorySeparatorChar;
+		Open("_OnButtonClick_PowerUps");
+		Assert.True(Object.FindObjectOfType<UIPowerUpPopulator>().Items[0].GetComponent<Animator>().GetBool("Selected"));
+	}
+
+	[Fact]
 	public void AwardsUnlockAtLevelOneCapAtTheTopAndMarkNewUnlocksUnlessLoading()
 	{
 		var powerUps = Singleton<PowerUpManager>.Instance;

@@ -68,4 +68,27 @@ public class RetryTests : GameTest
 		Assert.True(m_ui.Results.gameObject.activeSelf);
 		Assert.False(m_ui.RunScreen.gameObject.activeSelf);
 	}
+
+	// The start's scene: each retry in a section brings the ship back where the section was entered.
+	[Fact]
+	public void RetriesInOneSectionBringTheShipBackAtTheSamePlace()
+	{
+		PlayerProfile.HardCurrency.Increase(10, ProfileCurrency.ChangeType.Awarded);
+		var start = new global::Scene(1);
+		start.Load();
+		var revived = new System.Collections.Generic.List<float>();
+		GameEventManager.Instance.RunRetry += () => revived.Add(Ship.Instance.BodyTransform.position.z);
+		Run(0.5f);
+		SceneLoader.Press("_OnButtonClick_Play");
+		for (int retry = 0; retry < 2; retry++)
+		{
+			Run(5f);
+			start.Game.SetState(Game.GameState.Crash);
+			Run(4f);
+			Assert.Equal(1, SceneLoader.Press("_OnButtonClick_RestartRun"));
+		}
+		Run(2f);
+		Assert.Equal(2, revived.Count);
+		Assert.Equal(revived[0], revived[1]);
+	}
 }

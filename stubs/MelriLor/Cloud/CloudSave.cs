@@ -55,8 +55,8 @@ namespace MelriLor.Core
 
 		// After a login the server's and the cloud's saves disagree: (server save, cloud save).
 		public event Action<ConflictedCloudSave, ConflictedCloudSave> ConflictFound;
-		// The conflict was resolved with the player's choice.
-		public event Action ConflictResolved;
+		// The conflict was resolved with the player's choice, whose files are now the device's.
+		public event Action<CloudSaveDataSource> ConflictResolved;
 
 		// Stand-in only: the folder that plays the cloud.
 		public static string CloudFolder
@@ -138,29 +138,26 @@ namespace MelriLor.Core
 		}
 
 		// Client: the device's save replaces the cloud's and the server's. Cloud: the cloud's files replace the
-		// device's at once. PCubed: the server's files replace the device's with the next frame's answers.
+		// device's at once. PCubed: the server's files replace the device's with the next frame's answers. The
+		// chosen save is then kept in all three places, and ConflictResolved is raised.
 		public void ResolveConflictWith(CloudSaveDataSource source)
 		{
 			switch (source)
 			{
 			case CloudSaveDataSource.Client:
-				Save(true);
+				Resolve(source, CloudSaveHelper.GenerateClientConflictInfo());
 				break;
 			case CloudSaveDataSource.Cloud:
-				Restore(source, LoadCloudSave());
+				Resolve(source, LoadCloudSave());
 				break;
 			default:
 				User user = CurrentUser;
-				CoreObjectManager.ServerConnection.Send(() => Restore(source, StandInServer.FetchSave(user)));
+				CoreObjectManager.ServerConnection.Send(() => Resolve(source, StandInServer.FetchSave(user)));
 				break;
-			}
-			if (ConflictResolved != null)
-			{
-				ConflictResolved();
 			}
 		}
 
-		static void Restore(CloudSaveDataSource source, ConflictedCloudSave save)
+		void Resolve(CloudSaveDataSource source, ConflictedCloudSave save)
 		{
 			if (save == null)
 			{
@@ -171,8 +168,14 @@ namespace MelriLor.Core
 			{
 				File.WriteAllText(Path.Combine(Application.persistentDataPath, file.Key), file.Value);
 			}
-			// Setting the path again makes PlayerPrefs read its restored file.
-			Application.persistentDataPath = Application.persistentDataPath;
+			// The framework's stores read their restored files again.
+			PlayerPrefs.Reload();
+			Storage.KeyValueStorage.Reload();
+			Save(true);
+			if (ConflictResolved != null)
+			{
+				ConflictResolved(source);
+			}
 		}
 	}
 }
