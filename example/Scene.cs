@@ -195,6 +195,15 @@ public partial class Scene
 		SceneLoader.Set(loader, "m_fadeInDuration", 0.5f);
 		SceneLoader.Set(loader, "m_fadeOutDuration", 0.5f);
 
+		// The pursuer disable zone that each section's tiles hold, from just ahead of where the ship begins a
+		// section (or a retry) to past where it reappears after a section's end; it follows the ship sideways.
+		// The ship's collider leaving it turns the pursuer's following back on and fades the HUD in.
+		var disable = m_loader.Add("PursuerDisableZone", tiles.transform, typeof(BoxCollider), typeof(FollowTarget), typeof(PursuerDisable));
+		disable.GetComponent<BoxCollider>().isTrigger = true;
+		disable.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 800f);
+		disable.transform.position = new Vector3(0f, 0f, 500f);
+		SceneLoader.Set(disable.GetComponent<FollowTarget>(), "m_followZ", false);
+
 		var markers = m_loader.Add<MarkerManager>("MarkerManager");
 		markers.m_sectionEndMarkerPrefab = SceneLoader.Prefab("SectionEndMarker", typeof(SectionEndMarker));
 		markers.m_greatestDistanceTraveledMarkerPrefab = SceneLoader.Prefab("BestDistanceMarker", typeof(BestDistanceMarker));
@@ -323,15 +332,17 @@ public partial class Scene
 	}
 
 	// What the game shows: its state, the run's distance, section and set, gear, speed and the camera's field
-	// of view, boost, coins and the pursuer's timer, and the screen or popup on top.
+	// of view, boost, coins and the pursuer's timer, the screen or popup on top, the letterbox and the
+	// pursuer HUD's alpha.
 	public string Describe()
 	{
 		var set = Game.State == Game.GameState.Hangar ? null : Generator.ActiveSetMetaData;
 		return string.Format(CultureInfo.InvariantCulture,
-			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  fov {10:0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}",
+			"{0,-15} distance {1,6}m  section {2} ({3})  gear {4}  speed {5,5:0.0}  fov {10:0}  boost {6,3:0}%  coins {7}  pursuer {8,3:0}%  screen {9}  letterbox {11}  pursuer HUD {12,3:0}%",
 			Game.State, Tracker.DistanceTravelled, Generator.CurrentSection, set != null ? Data.Database.Instance.GetData<Data.StringTableData>().Translate(set.Name) : "-",
 			Ship.Transmission.GearIndex, Ship.Velocity.z, Ship.Booster.EnergyRatio * 100f,
-			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen(), Game.RunCamera.Camera.fieldOfView);
+			(int)Tracker.SoftCurrencyAccumulated, Pursuer.TimeRatio * 100f, TopScreen(), Game.RunCamera.Camera.fieldOfView,
+			CinematicLetterbox.Instance.IsLetterBoxOn ? "on" : "off", UI.RunScreen.PursuerHUD.Alpha * 100f);
 	}
 
 	// The online state: the logged-in user, some of the settings applied from the remote config, and the

@@ -19,12 +19,15 @@ public class StartTests : GameTest
 		float distance = start.Tracker.DistanceTravelled;
 		Run(2f);
 		Assert.True(start.Tracker.DistanceTravelled > distance);
+		Assert.True(start.UI.RunScreen.Perks.GetComponent<Canvas>().enabled);
 
 		Boost();
 		Run(10f);
 		Boost();
 		Run(15f);
 		Assert.Equal(2, start.Generator.CurrentSection);
+		Assert.False(CinematicLetterbox.Instance.IsLetterBoxOn);
+		Assert.True(start.UI.RunScreen.PursuerHUD.Alpha > 0.5f);
 
 		Run(60f);
 		Assert.Equal(Game.GameState.Crash, start.Game.State);
