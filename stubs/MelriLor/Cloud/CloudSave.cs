@@ -145,19 +145,19 @@ namespace MelriLor.Core
 			switch (source)
 			{
 			case CloudSaveDataSource.Client:
-				Resolve(source, CloudSaveHelper.GenerateClientConflictInfo());
+				Resolved(source);
 				break;
 			case CloudSaveDataSource.Cloud:
-				Resolve(source, LoadCloudSave());
+				Restore(source, LoadCloudSave());
 				break;
 			default:
 				User user = CurrentUser;
-				CoreObjectManager.ServerConnection.Send(() => Resolve(source, StandInServer.FetchSave(user)));
+				CoreObjectManager.ServerConnection.Send(() => Restore(source, StandInServer.FetchSave(user)));
 				break;
 			}
 		}
 
-		void Resolve(CloudSaveDataSource source, ConflictedCloudSave save)
+		void Restore(CloudSaveDataSource source, ConflictedCloudSave save)
 		{
 			if (save == null)
 			{
@@ -171,6 +171,12 @@ namespace MelriLor.Core
 			// The framework's stores read their restored files again.
 			PlayerPrefs.Reload();
 			Storage.KeyValueStorage.Reload();
+			Resolved(source);
+		}
+
+		// The device's save, now the chosen one, is kept in the cloud and on the server too.
+		void Resolved(CloudSaveDataSource source)
+		{
 			Save(true);
 			if (ConflictResolved != null)
 			{
