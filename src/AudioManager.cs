@@ -312,6 +312,7 @@ public class AudioManager : Singleton<AudioManager>
 					m_managedSoundEvents.Add(name, (AudioPlayingEvent)ple);
 					return m_managedSoundEvents[name];
 				}
+				return null;
 			}
 			else
 			{
@@ -517,6 +518,7 @@ public class AudioManager : Singleton<AudioManager>
 					}
 					return m_managedMusicEvents[name];
 				}
+				return null;
 			}
 			else
 			{
@@ -532,7 +534,7 @@ public class AudioManager : Singleton<AudioManager>
 		}
 		else
 		{
-			var ple = PlayMusicWithParameter(name, param, true, false);
+			var ple = PlayMusicWithParameter(name, param, stopOther, stopImmediate);
 			if(ple != null)
 			{
 				m_managedMusicEvents.Add(name, (AudioPlayingEvent)ple);

@@ -52,11 +52,12 @@ public class CameraFlash : MonoBehaviour {
         // A zero or negative duration leaves the component disabled, so no flash runs and no
         // settings are saved.
         if (m_lifespan > 0f) {
-            enabled = true;
             m_postOverlays = Camera.main.GetComponent<FRPostEffectsOverlays>();
             // A copy saved before the blend mode changes so the original overlay can be restored
-            // afterwards.
-            m_preSettings = m_postOverlays.m_screenOverlay.Copy();
+            // afterwards; a flash still fading keeps the copy saved before it.
+            if (!enabled)
+                m_preSettings = m_postOverlays.m_screenOverlay.Copy();
+            enabled = true;
             m_postOverlays.m_screenOverlay.blendMode = FRScreenOverlaySettings.OverlayBlendMode.Additive;
         }
     }

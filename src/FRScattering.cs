@@ -76,7 +76,7 @@ public class FRScattering : MonoBehaviour {
 	void SetConstants()
 	{
 		Vector3 phaseR1 = m_vBetaRay * m_betaRayMultiplier;//has 1/4*PI
-		Vector3 phaseR2 = m_vBetaRay * m_betaRayMultiplier;//has 1/4*PI
+		Vector3 phaseR2 = m_vBetaDashRay * m_betaRayMultiplier;//has 1/4*PI
 
 		Vector3 phaseM1 = m_vBetaMie * m_betaMieMultiplier;//has 1/4*PI
 		Vector3 phaseM2 = m_vBetaDashMie * m_betaMieMultiplier;//has 1/4*PI

@@ -67,18 +67,16 @@ public class FollowTarget : MonoBehaviour
 			return;
 		}
 
-		// Axes not followed keep this object's own value, but the offset still applies on every
-		// axis.
+		// Axes not followed keep this object's own value; the offset applies on the followed axes.
 		Vector3 target	 = transform.position;
 		
 		if(m_followX)
-			target.x = Target.position.x;
+			target.x = Target.position.x + PositionOffset.x;
 		if(m_followY)
-			target.y = Target.position.y;
+			target.y = Target.position.y + PositionOffset.y;
 		if(m_followZ)
-			target.z = Target.position.z;
+			target.z = Target.position.z + PositionOffset.z;
 
-		// The offset is added after axis selection, so it shifts unfollowed axes every call.
-		transform.position	 = target + PositionOffset;	
+		transform.position	 = target;	
 	}
 }

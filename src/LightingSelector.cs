@@ -117,18 +117,18 @@ public class LightingSelector : MonoBehaviour
     {
         if (!PlayerPrefs.HasKey("Date"))
         {
-            // Only the day of the month is stored, so the same day number in a later month counts
-            // as the same day.
-            PlayerPrefs.SetInt("Date", System.DateTime.Now.Day);
+            // The date is stored as a count of days, so the same day number in a later month is a
+            // new day.
+            PlayerPrefs.SetInt("Date", (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay));
             return true;
         }
-        if (PlayerPrefs.GetInt("Date") == System.DateTime.Now.Day)
+        if (PlayerPrefs.GetInt("Date") == (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay))
         {
             return false;
         }
         else
         {
-            PlayerPrefs.SetInt("Date", System.DateTime.Now.Day);
+            PlayerPrefs.SetInt("Date", (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay));
             return true;
         }
     }

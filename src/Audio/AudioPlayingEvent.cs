@@ -296,9 +296,8 @@ namespace Audio
 				ChannelClipPair pair = m_playingClips[i];
 				if(pair.Channel.Event != this)
 				{
-					// Stops at the first channel taken by another event, so later clips are not
-					// updated on this pass.
-					return;
+					// A channel taken by another event is skipped; the later clips are still updated.
+					continue;
 				}
 				
 				pair.Channel.PlayTime = PlayTime;

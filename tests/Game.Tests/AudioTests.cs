@@ -73,6 +73,30 @@ public class AudioTests : GameTest
 		Assert.Equal("Diamond1", ChannelOf(manager, first).Source.clip.name);
 	}
 
+	[Fact]
+	public void AnEventWithAStolenChannelStillSetsTheVolumeOfItsOtherClips()
+	{
+		var manager = StartManager();
+		var sample = ScriptableObject.CreateInstance<AudioSample>();
+		for (int i = 0; i < 2; i++)
+		{
+			sample.Clips.Add(new AudioSample.SampleClip { Clip = AudioClip.Create(i.ToString(), 44100, 1, 44100, false), Loop = true });
+		}
+		var audioEvent = ScriptableObject.CreateInstance<AudioEvent>();
+		audioEvent.Samples.Add(new AudioEvent.EventSample { Sample = sample });
+		var pair = audioEvent.Play();
+		Run(0.1f);
+		audioEvent.Play();
+		var thief = MakeEvent(AudioEvent.PlayModeType.Simple, 1);
+		thief.Samples[0].Sample.Clips[0].ChannelSelection = ChannelSelection.StealOldest;
+		thief.Play();
+		Assert.Single(manager.SFXChannels, c => c.Event == pair);
+
+		pair.Volume = 0.5f;
+
+		Assert.Equal(0.5f, manager.SFXChannels.Single(c => c.Event == pair).Source.volume);
+	}
+
 	static AudioEvent MakeEvent(AudioEvent.PlayModeType mode, params int[] parameters)
 	{
 		var audioEvent = ScriptableObject.CreateInstance<AudioEvent>();

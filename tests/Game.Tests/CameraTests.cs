@@ -54,10 +54,28 @@ public class CameraTests : GameTest
 		Assert.Equal(crashView, m_runCamera.transform.position);
 		Assert.Equal(FRScreenOverlaySettings.OverlayBlendMode.Additive, m_overlays.m_screenOverlay.blendMode);
 		Assert.InRange(m_overlays.m_screenOverlay.intensity, 0.1f, 2f);
+		GameEventManager.Instance.CameraFlash(0.2f, 1f);
 
 		Run(0.4f);
 
 		Assert.Equal(0f, m_overlays.m_screenOverlay.intensity);
 		Assert.Equal(FRScreenOverlaySettings.OverlayBlendMode.AlphaBlend, m_overlays.m_screenOverlay.blendMode);
+	}
+
+	[Fact]
+	public void FollowTargetOffsetsOnlyTheAxesItFollows()
+	{
+		var target = Scene.Add("Target");
+		var follower = Scene.Add<FollowTarget>("Follower");
+		follower.Target = target.transform;
+		follower.PositionOffset = new Vector3(0f, 2f, 5f);
+		SceneLoader.Set(follower, "m_followZ", false);
+		follower.transform.position = new Vector3(0f, 0f, 40f);
+		Scene.Load();
+		target.transform.position = new Vector3(3f, 1f, 100f);
+
+		Run(0.1f);
+
+		Assert.Equal(new Vector3(3f, 3f, 40f), follower.transform.position);
 	}
 }

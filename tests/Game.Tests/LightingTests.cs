@@ -15,7 +15,7 @@ public class LightingTests : GameTest
 		Resources.Load<LightingPreset>("Lighting/Dusk")
 	};
 
-	// A selector woken on a later day (the saved day of the month is not today's) or the same day.
+	// A selector woken on a later day (the saved day is not today) or the same day.
 	static LightingPreset Day(bool newDay)
 	{
 		if (newDay)
@@ -54,6 +54,7 @@ public class LightingTests : GameTest
 	{
 		var sun = Scene.Add<Light>("Sun");
 		var sky = Scene.Add<TOD_Sky>("Sky");
+		Scene.Add<FRScattering>("Scattering");
 		var cam = Scene.Add("Main Camera", typeof(Camera), typeof(FRPostEffectsOverlays));
 		cam.tag = "MainCamera";
 		var death = Scene.Add<Camera>("DeathCamera");
@@ -83,5 +84,7 @@ public class LightingTests : GameTest
 		Run(0.02f);
 		Assert.False(dust);
 		Assert.Equal(0f, cam.GetComponent<FRPostEffectsOverlays>().m_chromatica.Blend);
+		// The scattering's Rayleigh terms: the dash coefficient is 3/(16π) of the full one.
+		Assert.Equal(Shader.GetGlobalVector("FRBetaRay").x * 3f / (16f * Mathf.PI), Shader.GetGlobalVector("FRBetaDashRay").x, 12);
 	}
 }
