@@ -43,7 +43,8 @@ public class InboxScreen : UIScreen
         NativeAdManager.CampaignReady += UpdateNativeAds;
         NativeAdManager.CampaignExpired += UpdateNativeAds;
 
-        if (!GetComponentInChildren<ButtonGroupReselector>().ValidChild)
+        ButtonGroupReselector reselector = GetComponentInChildren<ButtonGroupReselector>();
+        if (reselector == null || !reselector.ValidChild)
             SelectDefaultObject();
     }
 

@@ -160,9 +160,8 @@ public class ResultsScreen : UIScreen
         InitialiseCurrencyShardCounter();
         InitialiseDistanceCounter();
 
-        // RecordScore may overwrite GreatestDistance. The high-score checks below compare against
-        // GreatestDistance, so once it has been raised they read false. Moving this call below
-        // them would change the "NewBest" flag and the highscore moment.
+        // RecordScore raises the profile's greatest distance. The high-score checks below compare
+        // against the run's GreatestDistance, read when the run began, so they still see a new best.
         RecordScore();
         
         if (Game.Instance.RunStatTracker.BestDistanceThisPlayThrough > Game.Instance.RunStatTracker.GreatestDistance)

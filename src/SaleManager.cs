@@ -59,15 +59,16 @@ public class SaleManager : Singleton<SaleManager>
 	
 	private void Update()
 	{
+		bool wasOnSale = IsOnSale;
 		UpdateSales();
 		
-		// A sale that is still listed when the timer has expired is cleared here, but UpdateSales
-		// on the next frame can set it again.
+		// A sale that is still listed when the timer has expired is cleared here; UpdateSales sets
+		// it again each frame, so SaleEnded is raised only on the frame that ends it.
 		if (IsOnSale && !Timer.IsActive)
 		{
 			m_activeSale = SaleType.None;
 
-			if (SaleEnded != null)
+			if (wasOnSale && SaleEnded != null)
 			{
 				SaleEnded();
 			}

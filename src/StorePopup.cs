@@ -125,13 +125,15 @@ public class StorePopup : UIPopup
 
 	/// <summary>
 	/// May run more than once per showing (OnEnable and OnTransitionInFinished). The video-finished
-	/// hook is guarded by a flag, but the ready and placement handlers are added each time and
-	/// removed only once in OnDisable.
+	/// hook is guarded by a flag, and the ready and placement handlers are removed before they are
+	/// added, so each is hooked once until OnDisable removes it.
 	/// </summary>
 	private void Initialise()
 	{
 		HookUpWatchVideoEvent();
+		AdvertisingManager.VideoAdvertReadyEvent -= RefreshUI;
 		AdvertisingManager.VideoAdvertReadyEvent += RefreshUI;
+		TapjoyManager.PlacementReadyEvent -= OnTapjoyContentReady;
 		TapjoyManager.PlacementReadyEvent += OnTapjoyContentReady;
 		// Asks for offerwall content so that OnTapjoyContentReady can later enable the offerwall
 		// buttons.
@@ -196,9 +198,15 @@ public class StorePopup : UIPopup
 	
 	void OnDestroy ()
 	{
-		// Only StoreManager.StoreUpdated is removed here. The Store and SaleManager handlers added
-		// in HookupEvents stay attached.
+		// The Store and SaleManager handlers added in HookupEvents go with the popup.
 		StoreManager.StoreUpdated -= OnStoreUpdated;
+		Store.PurchaseSucceededEvent -= OnPurchaseSucceeded;
+		Store.PurchaseFailedEvent -= OnPurchaseFailed;
+		Store.PurchaseCancelledEvent -= OnPurchaseCancelled;
+		Store.PurchaseFinishedEvent -= OnPurchaseFinished;
+		Store.RestorePurchasesFinishedEvent -= OnRestorePurchases;
+		Store.RestorePurchasesFailedEvent -= OnRestorePurchasesFailed;
+		SaleManager.SaleEnded -= OnSaleEnded;
 	}
 
 	#endregion

@@ -50,11 +50,7 @@ public class UIBetweenZoneDisplay : MonoBehaviour
         GameEventManager.Instance.StateChanged += OnGameStateChanged;
     }
 
-    /// <summary>
-    /// Named Destroy, not OnDestroy, so Unity never calls it and the StateChanged handler is not
-    /// removed by it.
-    /// </summary>
-    private void Destroy()
+    private void OnDestroy()
     {
         GameEventManager.Instance.StateChanged -= OnGameStateChanged;
     }

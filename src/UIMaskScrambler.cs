@@ -35,6 +35,11 @@ public class UIMaskScrambler : MonoBehaviour
     /// </summary>
     private void Start()
     {
+        // An Enable or Disable before Unity's own Start has already run this setup.
+        if (mask_image != null)
+        {
+            return;
+        }
         mask_image = GetComponent<Image>();
         mask_object = GetComponent<Mask>();
         sprites = new List<Sprite>();
@@ -50,15 +55,15 @@ public class UIMaskScrambler : MonoBehaviour
             Rect textureRect = mask_image.sprite.rect;
             Vector2 spritePivot = mask_image.sprite.pivot;
             // This is the sprite's width in pixels, not a coordinate; the random edges below are
-            // measured from zero.
+            // measured from the sprite's own edges in the texture.
             float xMax = (mask_image.sprite.rect.xMax - mask_image.sprite.rect.xMin);
-            textureRect.xMin = Random.Range(0.0f, xMax * m_maxSpritePixelOffsetX);                  //the lower limit of the x pixels
-            // The upper edge is chosen between (1 - offset) of the width and the original xMax, so
-            // a sprite 100 pixels wide gives a value between 70 and 100.
-            textureRect.xMax = Random.Range(xMax * (1.0f - m_maxSpritePixelOffsetX), textureRect.xMax);	//the upper limit of the x pixels
+            textureRect.xMin += Random.Range(0.0f, xMax * m_maxSpritePixelOffsetX);                  //the lower limit of the x pixels
+            // The upper edge is chosen between (1 - offset) of the width past the left edge and the
+            // original xMax, so a sprite 100 pixels wide at x = 0 gives a value between 70 and 100.
+            textureRect.xMax = Random.Range(mask_image.sprite.rect.xMin + xMax * (1.0f - m_maxSpritePixelOffsetX), textureRect.xMax);	//the upper limit of the x pixels
             float yMax = (mask_image.sprite.rect.yMax - mask_image.sprite.rect.yMin);
-            textureRect.yMin = Random.Range(0.0f, yMax * m_maxSpritePixelOffsetY);
-            textureRect.yMax = Random.Range(yMax * (1.0f - m_maxSpritePixelOffsetY), textureRect.yMax);
+            textureRect.yMin += Random.Range(0.0f, yMax * m_maxSpritePixelOffsetY);
+            textureRect.yMax = Random.Range(mask_image.sprite.rect.yMin + yMax * (1.0f - m_maxSpritePixelOffsetY), textureRect.yMax);
             // All frames share the original pivot, so trimming the rect shifts the visible mask
             // rather than shrinking it around its centre.
             Sprite spriteFrame = Sprite.Create(texture, textureRect, spritePivot);
@@ -73,6 +78,14 @@ public class UIMaskScrambler : MonoBehaviour
     public void Reset()
     {
         Disable();
+    }
+
+    private void OnDestroy()
+    {
+        if (sprites != null)
+        {
+            sprites.ForEach(Destroy);
+        }
     }
 
 

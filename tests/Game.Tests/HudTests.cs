@@ -164,6 +164,19 @@ public class HudTests : GameTest
 	}
 
 	[Fact]
+	public void ADestroyedBetweenZoneBannerNoLongerFollowsTheGameState()
+	{
+		var banner = Scene.Add("BetweenZones", typeof(Animator), typeof(UIBetweenZoneDisplay));
+		Scene.Load();
+		Run(0.1f);
+		Assert.NotNull(GameEventManager.Instance.StateChanged);
+
+		Object.Destroy(banner);
+		Run(0.1f);
+		Assert.Null(GameEventManager.Instance.StateChanged);
+	}
+
+	[Fact]
 	public void DistanceIsShownWithThousandsAndUnit()
 	{
 		var builder = new System.Text.StringBuilder();

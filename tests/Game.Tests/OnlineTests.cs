@@ -290,6 +290,20 @@ public class OnlineTests : GameTest
 	}
 
 	[Fact]
+	public void AnInboxWithoutAReselectorSelectsItsDefaultButton()
+	{
+		Scene.Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
+		var inbox = Scene.Add<InboxScreen>("InboxScreen");
+		var back = Scene.Add<Button>("Back", inbox.transform);
+		SceneLoader.Set(inbox, "m_defaultSelection", back.gameObject);
+		Scene.Inactive(inbox.gameObject);
+		Scene.Load();
+
+		inbox.gameObject.SetActive(true);
+		Assert.Same(back.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+	}
+
+	[Fact]
 	public void SecurityScoreKeepsEveryFlagOnceRaised()
 	{
 		var security = Scene.Add<SecurityScore>("SecurityScore");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using MelriLor.Core;
 using MelriLor.Store;
 using Profile;
@@ -119,11 +120,37 @@ public class StoreTests : GameTest
 			Run(0.02f);
 			Assert.True(ended > 0);
 			Assert.False(SaleManager.Instance.IsOnSale);
+			// The sale is still listed for the rest of its last second, but it ends once.
+			Run(0.1f);
+			Assert.Equal(1, ended);
 		}
 		finally
 		{
 			SaleManager.SaleEnded -= count;
 		}
+	}
+
+	[Fact]
+	public void AClosedStoreStopsFollowingAdsAndADestroyedOneThePurchases()
+	{
+		var store = new StoreScene(Scene);
+		store.Load(Scene);
+		var ready = typeof(AdvertisingManager).GetField("VideoAdvertReadyEvent", BindingFlags.NonPublic | BindingFlags.Static);
+		object before = ready.GetValue(null);
+		for (int i = 0; i < 2; i++)
+		{
+			store.OpenStore();
+			store.Store._OnButtonClick_Back();
+			Run(0.5f);
+		}
+		Assert.Equal(before, ready.GetValue(null));
+
+		int restored = 0;
+		store.Store.PurchaseSuccessful += () => restored++;
+		UnityEngine.Object.Destroy(store.Store.gameObject);
+		Run(0.1f);
+		Singleton<Store>.Instance.RestorePurchases();
+		Assert.Equal(0, restored);
 	}
 
 	[Fact]

@@ -84,7 +84,8 @@ public class UiHelperTests : GameTest
 	{
 		var mask = Scene.Add("Mask", typeof(Image), typeof(Mask), typeof(UIMaskScrambler));
 		var image = mask.GetComponent<Image>();
-		image.sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f));
+		// A sprite of a sheet: its frames are cut from its own region of the texture.
+		image.sprite = Sprite.Create(new Texture2D(400, 400), new Rect(200f, 100f, 100f, 100f), new Vector2(0.5f, 0.5f));
 		var slant = Scene.Add<UISlantScrambler>("Slant", mask.transform);
 		var mirrored = Scene.Add<UISlantScrambler>("Mirrored", mask.transform);
 		mirrored.transform.localScale = new Vector3(-1f, 1f, 1f);
@@ -98,12 +99,26 @@ public class UiHelperTests : GameTest
 		Run(0.1f);
 		Rect frame = image.sprite.rect;
 		Assert.NotSame(original, image.sprite);
-		Assert.True(frame.xMin >= 0f && frame.xMin <= 30f && frame.xMax >= 70f && frame.xMax <= 100f);
+		Assert.True(frame.xMin >= 200f && frame.xMin <= 230f && frame.xMax >= 270f && frame.xMax <= 300f);
+		Assert.True(frame.yMin >= 100f && frame.yMin <= 130f && frame.yMax >= 170f && frame.yMax <= 200f);
 		Assert.InRange(slant.Slant, -0.01f, 0.01f);
 		Assert.Equal(-slant.Slant, mirrored.Slant);
 
 		scrambler.Disable();
 		Assert.Equal(0f, slant.Slant);
 		Assert.False(image.enabled || slant.enabled);
+	}
+
+	[Fact]
+	public void AMaskScramblerEnabledBeforeItStartsStaysOn()
+	{
+		var mask = Scene.Add("Mask", typeof(Image), typeof(Mask), typeof(UIMaskScrambler));
+		var image = mask.GetComponent<Image>();
+		image.sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f));
+		Scene.Load();
+
+		mask.GetComponent<UIMaskScrambler>().Enable();
+		Run(0.1f);
+		Assert.True(image.enabled && mask.GetComponent<Mask>().enabled);
 	}
 }
