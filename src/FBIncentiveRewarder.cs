@@ -13,10 +13,14 @@ public class FBIncentiveRewarder : MonoBehaviour
 
     void Awake()
     {
-        // Handlers are added and never removed here, so each instance stays subscribed to these
-        // static events.
         FRPCubedManager.PCubedLoggedInEvent += OnLoggedIn;
         FRPCubedManager.PCubedLoginFailedEvent += OnLoginFailed;
+    }
+
+    void OnDestroy()
+    {
+        FRPCubedManager.PCubedLoggedInEvent -= OnLoggedIn;
+        FRPCubedManager.PCubedLoginFailedEvent -= OnLoginFailed;
     }
 
     public void Connect()

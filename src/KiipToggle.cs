@@ -61,11 +61,13 @@ public class KiipToggle : MonoBehaviour
     public void ToggleOn()
     {
         Profile.PlayerProfile.GameSettings.KiipDisabled = false;
+        Refresh();
     }
 
     public void ToggleOff()
     {
         Profile.PlayerProfile.GameSettings.KiipDisabled = true;
+        Refresh();
     }
 
 }

@@ -202,6 +202,7 @@ public class RetryScreen : UIPopup
         if (NetworkState.CurrentState == NetworkState.Status.Offline || greatestDistance == 0)
         {
             num2 = 0;
+            this.m_beatHighscore = false;
         }
         else if (distanceTravelled >= greatestDistance)
         {

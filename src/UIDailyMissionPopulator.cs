@@ -82,13 +82,13 @@ public class UIDailyMissionPopulator : MonoBehaviour
             entryGo.transform.SetParent(transform, false);
             entryGo.transform.SetAsLastSibling();
             m_missionEntries.Add(entryGo.GetComponent<UIDailyMission>());
+            selectableEntries.Add(m_missionEntries[i].CollectButton);
         }
 
         var importerAnimationToggle = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
 
         if (importerAnimationToggle != null)
         {
-            // selectableEntries is never filled, so the toggler always receives an empty list.
             importerAnimationToggle.SetPopulatedSelectables(selectableEntries);
             importerAnimationToggle.Refresh();
         }

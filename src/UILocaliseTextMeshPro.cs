@@ -17,7 +17,7 @@ public class UILocaliseTextMeshPro : UILocalise
 
                 if (textField != null)
                 {
-                    textField.text = value;
+                    textField.text = ForceUpper ? value.ToUpper() : value;
                 }
             }
 

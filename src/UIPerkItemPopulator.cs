@@ -52,6 +52,7 @@ public class UIPerkItemPopulator : MonoBehaviour
             uiPerkItem.ResetState(isUsingFreeMod);
 
             m_perksItems.Add(uiPerkItem);
+            populatedSelectables.Add(uiPerk.GetComponent<Selectable>());
         }
 
         // The template stays in the scene but is hidden.
@@ -60,8 +61,6 @@ public class UIPerkItemPopulator : MonoBehaviour
         PopulatedSelectableAnimationTriggerToggler animationTriggerToggler = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
         if (animationTriggerToggler != null)
         {
-            // populatedSelectables is never filled in this method, so the toggler always receives
-            // an empty list here.
             animationTriggerToggler.SetPopulatedSelectables(populatedSelectables);
             animationTriggerToggler.Refresh();
         }
