@@ -48,9 +48,7 @@ public class BoostChargeEffect : MonoBehaviour {
         while (m_superChargelinePool.Count < m_superChargeBoltCount) {
             var newLine = Instantiate(m_superChargeLineEffectOriginal.gameObject);
             newLine.transform.parent = transform;
-            // Supercharge clones are placed at the position of the normal original, not the
-            // supercharge one.
-            newLine.transform.localPosition = m_lineEffectOriginal.transform.localPosition;
+            newLine.transform.localPosition = m_superChargeLineEffectOriginal.transform.localPosition;
             var lineEffect = newLine.GetComponent<LightningLineEffect>();
             m_superChargelinePool.Add(lineEffect);
         }

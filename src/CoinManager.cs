@@ -19,7 +19,7 @@ public class CoinManager : MonoBehaviour
 		get
 		{
 			// A failed lookup sets unavailable, and that flag is static. After that, Instance
-			// returns null without searching again, even if a CoinManager is created later.
+			// returns null without searching again, until a CoinManager is created.
 			if (s_instance == null && unavailable == false)
 			{
 				CoinManager instance = GameObject.FindObjectOfType(typeof(CoinManager)) as CoinManager;
@@ -36,6 +36,11 @@ public class CoinManager : MonoBehaviour
 		}
 	}
 
+
+	void Awake()
+	{
+		unavailable = false;
+	}
 
 	public void Reset()
 	{
@@ -64,7 +69,7 @@ public class CoinManager : MonoBehaviour
 	void Update()
 	{
 
-		if(Game.Instance.Ship.gameObject != null) // Check gameobject, our reference might be valid, but marked as destroyed by unity
+		if(Game.Instance.Ship != null) // Unity's == : our reference might be valid, but marked as destroyed by unity
 		{
 			for( int i = 0; i < m_coinList.Count; i++ )
 			{

@@ -76,6 +76,7 @@ public class DiamondFormation : MonoBehaviour {
 		foreach (Diamond d in existing_diamonds) {
 			DestroyImmediate(d.gameObject);
 		}
+		RefreshDiamondList();
 	}
 
 	public void ClearDiamonds() {
@@ -156,6 +157,7 @@ public class DiamondFormation : MonoBehaviour {
 					diamond.transform.localPosition = diamond.m_targetPosition;
 					diamond.State = Diamond.DiamondState.Dropping;
 					diamond.StateTimer = 0.0f;
+					diamond.drop_velocity = 0.0f;
 				}
 				else {
 					diamond.transform.localPosition = Vector3.Lerp (diamond.m_startPosition, diamond.m_targetPosition, diamond.StateTimer / Diamond.TransitionTime);

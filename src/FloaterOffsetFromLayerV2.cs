@@ -79,10 +79,10 @@ public class FloaterOffsetFromLayerV2 : MonoBehaviour
 					return;
 				}
 				Vector3 force = Vector3.up * (m_waterLevel - distance);
-				// Dividing by deltaTime as an impulse gives a velocity change that moves the ship
-				// by the whole height error in one step; the second force cancels gravity.
-				m_rigidBody.AddForce(force / Time.deltaTime, ForceMode.Impulse);
-				m_rigidBody.AddForce(-Physics.gravity);
+				// Dividing by deltaTime as a velocity change moves the ship by the whole height
+				// error in one step, whatever its mass; the second force cancels gravity.
+				m_rigidBody.AddForce(force / Time.deltaTime, ForceMode.VelocityChange);
+				m_rigidBody.AddForce(-Physics.gravity, ForceMode.Acceleration);
 			}
 			else if (m_rigidBody.velocity.y > 5f)
 			{
@@ -95,8 +95,8 @@ public class FloaterOffsetFromLayerV2 : MonoBehaviour
 				if (hasHit)
 				{
 					Vector3 force = Vector3.up * (m_waterLevel - distance) * 0.3f;
-					m_rigidBody.AddForce(force / Time.deltaTime, ForceMode.Impulse);
-					m_rigidBody.AddForce(-Physics.gravity);
+					m_rigidBody.AddForce(force / Time.deltaTime, ForceMode.VelocityChange);
+					m_rigidBody.AddForce(-Physics.gravity, ForceMode.Acceleration);
 				}
 			}
 			

@@ -122,7 +122,7 @@ public class ForceTouchManager : Singleton<ForceTouchManager>
 	}
 
 		
-	private void Destroy()
+	private void OnDestroy()
 	{
 		GameEventManager.Instance.StateChanged -= OnGameStateChanged;
 	}

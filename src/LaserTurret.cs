@@ -15,17 +15,21 @@ public class LaserTurret : MonoBehaviour {
 	
 	/// <summary>
 	/// Counts ship colliders inside the trigger. The coroutine starts only on 0 to 1, so
-	/// overlapping colliders never start a second one.
+	/// overlapping colliders never start a second one, and replaces one still waiting after a leave.
 	/// </summary>
 	private int m_triggerCount = 0;
 	private bool m_isEnabled = true;
+	private Coroutine m_unload;
 	
 	private void OnTriggerEnter(Collider col) {
 		if (col.gameObject.layer == LayerMask.NameToLayer("Ship")) {
 			m_triggerCount++;
 			
 			if (m_triggerCount == 1) {
-				StartCoroutine(Unload());
+				if (m_unload != null) {
+					StopCoroutine(m_unload);
+				}
+				m_unload = StartCoroutine(Unload());
 			}
 		}
 	}

@@ -184,6 +184,8 @@ public class Pursuer : MonoBehaviour
         m_retryTime = m_timeAccumulated;
         m_boostTimeRequired = 0;
         m_boostTimeAccumulated = 0;
+        StopFiring();
+        m_isInDangerZone = false;
     }
 
     public void ResetForRetry()
@@ -192,6 +194,8 @@ public class Pursuer : MonoBehaviour
         m_timeAccumulated = m_retryTime - m_retryBonus;
         m_boostTimeRequired = 0;
         m_boostTimeAccumulated = 0;
+        StopFiring();
+        m_isInDangerZone = false;
     }
 
     private bool m_follow = true;
@@ -243,7 +247,8 @@ public class Pursuer : MonoBehaviour
 
         // While locked on, accumulated time is frozen. The player escapes only by meeting
         // m_boostTimeRequired in one unbroken stretch, and any frame that breaks it resets the
-        // count to 0.
+        // count to 0. Escaping winds the timer back by m_boostTimeRequired, so the next frame does
+        // not lock on again.
         if (m_boostTimeRequired > 0)
         {
             if (m_resetBoostTimerAfterRelease)
@@ -260,6 +265,7 @@ public class Pursuer : MonoBehaviour
                 //Evaded!
                 if (m_boostTimeAccumulated >= m_boostTimeRequired)
                 {
+                    AddTime(-m_boostTimeRequired);
                     ToggleDangerZoneEvents(false);
                 }
             }
@@ -278,6 +284,7 @@ public class Pursuer : MonoBehaviour
                 //Evaded!
                 if (m_boostTimeAccumulated >= m_boostTimeRequired)
                 {
+                    AddTime(-m_boostTimeRequired);
                     ToggleDangerZoneEvents(false);
                 }
             }

@@ -16,6 +16,11 @@ public class PursuerDisable : MonoBehaviour
 
 		GameEventManager.Instance.SectionEndZoneEntered += OnSectionEndZoneEntered;
 	}
+
+	void OnDestroy ()
+	{
+		GameEventManager.Instance.SectionEndZoneEntered -= OnSectionEndZoneEntered;
+	}
 	
 	private void OnTriggerEnter( Collider other )
 	{

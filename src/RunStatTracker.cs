@@ -246,6 +246,7 @@ public class RunStatTracker : MonoBehaviour
 		// Tile Count
 		tileCount = 0;
 		currentTileZ = -1;
+		retryTileCount = 0;
 
 		m_currentRunTime = 0;
 		m_timeAtStartOfSection = 0;
@@ -378,7 +379,7 @@ public class RunStatTracker : MonoBehaviour
 
 		// Snapshot used by ResetForRetry to rewind run time and booster charge to this section's
 		// start.
-		m_timeAtStartOfSection = RunDuration;
+		m_timeAtStartOfSection = AccumRunDuration;
 		m_boostChargeAtStartOfSection = Game.Instance.Ship.Booster.Energy;
 	}
 	

@@ -67,8 +67,8 @@ public class TileWrapper : MonoBehaviour
 
 	private int Normalise(int column)
 	{
-		// Add 256 as this means it'll always be positive and the shuffle will work
-		return (column + 256) % NUMBER_COLUMNS;
+		// The remainder is made positive, so an offset however far left gives a column from 0 to 3
+		return ((column % NUMBER_COLUMNS) + NUMBER_COLUMNS) % NUMBER_COLUMNS;
 	}
 
 }

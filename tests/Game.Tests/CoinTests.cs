@@ -49,6 +49,9 @@ public class CoinTests : GameTest
 	[Fact]
 	public void MagnetPullsOnlyCoinsInRangeAndACachedCoinComesFromAnywhere()
 	{
+		// A coin that wakes before any coin manager finds none; the run's manager is still found later.
+		AddPickUp<CoinPickUp>("Early", 5000f);
+		Scene.Load();
 		AddRun();
 		var near = AddPickUp<CoinPickUp>("Near", 200f);
 		var far = AddPickUp<CoinPickUp>("Far", 1000f);

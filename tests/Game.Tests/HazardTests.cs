@@ -100,7 +100,12 @@ public class HazardTests : GameTest
 		Scene.Load();
 		game.enabled = false;
 
-		Run(0.44f);
+		// Leaving and coming back while the turret waits to fire still gives one burst.
+		Run(0.02f);
+		ship.transform.position = new Vector3(0f, 0f, 5000f);
+		Run(0.02f);
+		ship.transform.position = Vector3.zero;
+		Run(0.4f);
 		Assert.Equal(3, Object.FindObjectsOfType<LaserProjectile>().Length);
 
 		ship.transform.position = new Vector3(0f, 0f, 5000f);

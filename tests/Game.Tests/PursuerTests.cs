@@ -71,6 +71,21 @@ public class PursuerTests : GameTest
 	}
 
 	[Fact]
+	public void FlyingFastThroughALockOnEvadesItOnce()
+	{
+		Chase(0, 3f);
+		// Slow flight fills the timer three times as fast, so the lock-on starts a little past its limit.
+		SceneLoader.Set(m_pursuer, "m_belowBaseTimeMultiplier", AnimationCurve.Constant(0f, 1f, 3f));
+		Run(1f);
+		Assert.True(m_pursuer.Weapon.IsFiring);
+
+		m_ship.Transmission.ForceMaxGearOverTime(4f);
+		Run(2.5f);
+		Assert.False(m_pursuer.Weapon.IsFiring);
+		Assert.Equal(1, m_tracker.PursuerEvadedCount);
+	}
+
+	[Fact]
 	public void FastFlightAndSectionEndsWindTheTimerBackButNotBelowZero()
 	{
 		Chase(2, 0.5f);

@@ -67,9 +67,10 @@ public class RunStatTests : GameTest
 	}
 
 	[Fact]
-	public void SectionEndsCountZonesPerfectOnlyWithoutHitsAndRetryRewindsEnergy()
+	public void SectionEndsCountZonesPerfectOnlyWithoutHitsAndRetryRewindsEnergyAndRunTime()
 	{
 		Track();
+		m_tracker.OnGameStateChange(Game.GameState.Run);
 		m_ship.Booster.Energy = 30f;
 		GameEventManager.Instance.EndSection.Invoke();
 		m_tracker.UpdateObstaclesHitCount();
@@ -82,6 +83,16 @@ public class RunStatTests : GameTest
 		m_ship.Booster.Energy = 10f;
 		m_tracker.ResetForRetry();
 		Assert.Equal(90f, m_ship.Booster.Energy);
+
+		// A retry restarts the play time, not the run time that a later section starts at.
+		Run(1f);
+		GameEventManager.Instance.EndSection.Invoke();
+		Run(1f);
+		m_tracker.ResetForRetry();
+		Run(1f);
+		GameEventManager.Instance.EndSection.Invoke();
+		m_tracker.ResetForRetry();
+		Assert.Equal(2f, m_tracker.AccumRunDuration, 1);
 	}
 
 	[Fact]

@@ -77,6 +77,36 @@ public class ShipTests : GameTest
 	}
 
 	[Fact]
+	public void TheMaxGearPowerUpEntersTheTopGearFromTheLowest()
+	{
+		Fly();
+		Run(0.5f);
+		var entered = new List<int>();
+		for (int i = 0; i < 3; i++)
+		{
+			int gear = i;
+			m_ship.Transmission.Gears[i].OnGearEnable.AddListener(() => entered.Add(gear));
+		}
+		m_ship.Transmission.ForceMaxGearOverTime(1f);
+		Run(0.04f);
+		Assert.Equal(new[] { 2 }, entered);
+	}
+
+	// The animation's shake event goes to the noisy shake, and to nothing while that has no listener.
+	[Fact]
+	public void TheShakeTriggerShakesTheCameraNoisily()
+	{
+		var triggers = Scene.Add<ShipEventTriggers>("Ship");
+		Scene.Load();
+		float shaken = 0f;
+		GameEventManager.Instance.CameraShake = (power, intensity) => shaken = -1f;
+		triggers._Camera_Shake(0.5f);
+		GameEventManager.Instance.CameraShakeNoisy = (power, intensity) => shaken = intensity;
+		triggers._Camera_Shake(0.5f);
+		Assert.Equal(0.5f, shaken);
+	}
+
+	[Fact]
 	public void SlipstreamAddsCruisingSpeedOnFullEnergyUntilACollision()
 	{
 		Fly();
@@ -101,7 +131,7 @@ public class ShipTests : GameTest
 	}
 
 	[Fact]
-	public void FloaterHoversOverGroundAtItsWaterLevel()
+	public void FloatersHoverOverGroundAtTheirWaterLevel()
 	{
 		var ground = Scene.Add<BoxCollider>("Ground");
 		ground.size = new Vector3(100f, 1f, 100f);
@@ -113,11 +143,20 @@ public class ShipTests : GameTest
 		floater.m_layerMask = 1;
 		floater.transform.position = new Vector3(0f, 4f, 0f);
 		floater.m_detectorPosition = floater.transform;
+		// The single-ray floater holds a ship of any mass.
+		var light = Scene.Add<FloaterOffsetFromLayerV2>("LightShip");
+		light.m_waterLevel = 2f;
+		light.m_groundedLevel = 10f;
+		light.m_layerMask = 1;
+		light.GetComponent<Rigidbody>().mass = 0.25f;
+		light.transform.position = new Vector3(30f, 2f, 0f);
 		Scene.Load();
 
 		Run(5f);
 		Assert.True(floater.GetComponent<ShipMovement>().IsGrounded);
 		Assert.Equal(2f, floater.transform.position.y, 0);
+		Assert.True(light.GetComponent<ShipMovement>().IsGrounded);
+		Assert.Equal(2f, light.transform.position.y, 1);
 
 		ground.gameObject.SetActive(false);
 		Run(0.1f);
