@@ -115,20 +115,21 @@ public class LightingSelector : MonoBehaviour
 
     private bool IsNewDay()
     {
+        // The date is stored as a count of days, so the same day number in a later month is a new
+        // day.
+        int today = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
         if (!PlayerPrefs.HasKey("Date"))
         {
-            // The date is stored as a count of days, so the same day number in a later month is a
-            // new day.
-            PlayerPrefs.SetInt("Date", (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay));
+            PlayerPrefs.SetInt("Date", today);
             return true;
         }
-        if (PlayerPrefs.GetInt("Date") == (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay))
+        if (PlayerPrefs.GetInt("Date") == today)
         {
             return false;
         }
         else
         {
-            PlayerPrefs.SetInt("Date", (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay));
+            PlayerPrefs.SetInt("Date", today);
             return true;
         }
     }
