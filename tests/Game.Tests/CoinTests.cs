@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J4: coins and shards in the tiles are collected by the ship's collider and counted for the run.
+// Coins and shards in the tiles are collected by the ship's collider and counted for the run.
 public class CoinTests : GameTest
 {
 	Ship m_ship;

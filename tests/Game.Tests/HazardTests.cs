@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J5: hazards fire when the ship enters their triggers: diamond drops, tunnel doors, laser turrets.
+// Hazards fire when the ship enters their triggers: diamond drops, tunnel doors, laser turrets.
 public class HazardTests : GameTest
 {
 	// The ship's collider as the physics sees it: tagged, on the Ship layer, moved kinematically.

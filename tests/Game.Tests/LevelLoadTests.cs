@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J2: a section end fades the screen out, activates the pending tiles while it is covered, loads the
+// A section end fades the screen out, activates the pending tiles while it is covered, loads the
 // next section and fades back in with the overlay as it was before.
 public class LevelLoadTests : GameTest
 {

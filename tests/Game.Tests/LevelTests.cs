@@ -5,7 +5,7 @@ using MelriLor.Core;
 using UnityEngine;
 using Xunit;
 
-// J1: the seeded set tracker picks the sets, the generator lays out the rows and the tile manager
+// The seeded set tracker picks the sets, the generator lays out the rows and the tile manager
 // streams them in; the wrapper shifts columns sideways.
 public class LevelTests : GameTest
 {

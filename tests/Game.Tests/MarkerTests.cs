@@ -3,7 +3,7 @@ using Profile;
 using UnityEngine;
 using Xunit;
 
-// J8: each section places its end marker and the record markers that fall inside it; a marker is
+// Each section places its end marker and the record markers that fall inside it; a marker is
 // announced as the ship nears it and once more when the ship passes it.
 public class MarkerTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// J6: the pursuer's timer grows while the ship flies below its base gear's speed; past its limit the
+// The pursuer's timer grows while the ship flies below its base gear's speed; past its limit the
 // laser locks on and, once charged, ends the run.
 public class PursuerTests : GameTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J7: the run's statistics.
+// The run's statistics.
 public class RunStatTests : GameTest
 {
 	RunStatTracker m_tracker;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J3: the ship flies from its input, at its transmission's gear speed.
+// The ship flies from its input, at its transmission's gear speed.
 public class ShipTests : GameTest
 {
 	Ship m_ship;
