@@ -149,7 +149,7 @@ public class FloaterOffsetFromLayerV2 : MonoBehaviour
 		{
 			RaycastHit hit;
 			// Reach is m_groundedLevel + 3 to cover HEIGHT_OFFSET added at the ray origin.
-			var hasHit = Physics.Raycast (ray, out hit, m_groundedLevel + 3f, m_layerMask);
+			var hasHit = Physics.Raycast (ray, out hit, m_groundedLevel + HEIGHT_OFFSET, m_layerMask);
 			if (hasHit  && hit.distance < closestHitInfo.distance)
 			{
 				closestHitInfo = hit;

@@ -74,7 +74,7 @@ public class RunStatTracker : MonoBehaviour
 	{
 		// Example: with 3 tiles counted this gives 3 * 2000 - 1000 = 5000, which is posted with
 		// the score as part of the map string.
-		return (tileCount * 2000f) + -1000f;
+		return (tileCount * LevelGenerator.TILE_SIZE) + -1000f;
 	}
 	
 	public int DistanceTravelled

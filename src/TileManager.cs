@@ -286,7 +286,7 @@ public class TileManager
 
 					// Each ground prefab goes one tile further along z; with tiles 2000 units
 					// long, the third prefab sits at z = 4000.
-					offset.z += 2000f;
+					offset.z += LevelGenerator.TILE_SIZE;
 				}
 			}
 
@@ -411,7 +411,7 @@ public class TileManager
 		Vector3 position = m_pendingSet.Root.transform.position;
 		// The pending set starts right after the last loaded row of the active set; FreeRow 10
 		// gives z = 20000.
-		position.z = 2000f * m_activeSet.FreeRow;
+		position.z = LevelGenerator.TILE_SIZE * m_activeSet.FreeRow;
 
 		m_pendingSet.Root.transform.position = position;
 	}
@@ -510,8 +510,8 @@ public class TileManager
 		const float LENGTH_OFFSET = 1000;
 
         // Find which tile we are in.
-        float x = (shipPos.x + WIDTH_OFFSET) / 2000; // get the width in terms of tile positions
-        float z = (shipPos.z + LENGTH_OFFSET) / 2000; // get the length in terms of tile positions
+        float x = (shipPos.x + WIDTH_OFFSET) / LevelGenerator.TILE_SIZE; // get the width in terms of tile positions
+        float z = (shipPos.z + LENGTH_OFFSET) / LevelGenerator.TILE_SIZE; // get the length in terms of tile positions
         // C# % keeps the sign, so negative positions give negative columns, brought back into 0..3
         // below.
         int ix = Mathf.FloorToInt(x) % 4;

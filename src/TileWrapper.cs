@@ -39,7 +39,7 @@ public class TileWrapper : MonoBehaviour
 		ColumnOffset += value;
 
 		// Each column step moves the wrapper by one 2000-unit tile width.
-		transform.position = Vector3.right * ColumnOffset * 2000f;
+		transform.position = Vector3.right * ColumnOffset * LevelGenerator.TILE_SIZE;
 	}
 
 	public void WrapTiles(TileWrapTrigger.WrapSide side)
@@ -50,7 +50,7 @@ public class TileWrapper : MonoBehaviour
 			// leftmost.
 			int columnIndex = Normalise(ColumnOffset + NUMBER_COLUMNS - 1);
 
-			transform.Translate(Vector3.left * 2000f);
+			transform.Translate(Vector3.left * LevelGenerator.TILE_SIZE);
 
 			m_levelGenerator.ShiftColumn(columnIndex, -1);
 			--ColumnOffset;
@@ -58,7 +58,7 @@ public class TileWrapper : MonoBehaviour
 		else
 		{
 			int columnIndex = Normalise(ColumnOffset);
-			transform.Translate(Vector3.right * 2000f);
+			transform.Translate(Vector3.right * LevelGenerator.TILE_SIZE);
 
 			m_levelGenerator.ShiftColumn(columnIndex, 1);
 			++ColumnOffset;
