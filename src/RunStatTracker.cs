@@ -74,7 +74,7 @@ public class RunStatTracker : MonoBehaviour
 	{
 		// Example: with 3 tiles counted this gives 3 * 2000 - 1000 = 5000, which is posted with
 		// the score as part of the map string.
-		return (tileCount * LevelGenerator.TILE_SIZE) + -1000f;
+		return (tileCount * LevelGenerator.TILE_SIZE) - 1000f;
 	}
 	
 	public int DistanceTravelled
@@ -227,8 +227,8 @@ public class RunStatTracker : MonoBehaviour
 		// distance is used only when the leaderboard gives nothing nonzero.
 		int leaderboardScore = LeaderboardManager.Instance.PlayersScore;
 		int score = leaderboardScore == -1 ? 0 : leaderboardScore;
-		leaderboardScore = Profile.PlayerProfile.GameStatistics.GreatestDistance;
-		GreatestDistance = score != 0 ? score : leaderboardScore;
+		int profileDistance = Profile.PlayerProfile.GameStatistics.GreatestDistance;
+		GreatestDistance = score != 0 ? score : profileDistance;
 		
 		m_bestDistanceThisPlayThrough = 0;
 		m_totalPlayTime = 0;
