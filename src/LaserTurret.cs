@@ -62,7 +62,7 @@ public class LaserTurret : MonoBehaviour {
 				yield return new WaitForSeconds(ShotInterval);
 			}
 
-			MelriLor.Core.Singleton<AudioManager>.Instance.PlayManagedSFX(MelriLor.Core.Singleton<FRAudioLibrary>.Instance.LaserShot, false);
+			AudioManager.Instance.PlayManagedSFX(FRAudioLibrary.Instance.LaserShot, false);
 			yield return new WaitForSeconds(BurstCooldown);
 		}
 		
