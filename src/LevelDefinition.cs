@@ -74,7 +74,7 @@ public class LevelDefinition
 		{
 			LevelTile t = new LevelTile();
 			t.x = i % width;
-			t.y = i / width;;
+			t.y = i / width;
 			m_tiles.Add(t);
 		}
 		
