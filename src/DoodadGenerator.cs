@@ -104,13 +104,13 @@ public static class DoodadGenerator
 
     private static GameObject CreateObjectAtPosition(DoodadData data, Vector3 position, GameRandom random)
     {
-        Vector3 rat = Vector3.zero;
-		rat.x = random.Range(data.RotationMin.x, data.RotationMax.x);
-		rat.y = random.Range(data.RotationMin.y, data.RotationMax.y);
-		rat.z = random.Range(data.RotationMin.z, data.RotationMax.z);
+        Vector3 eulerAngles = Vector3.zero;
+		eulerAngles.x = random.Range(data.RotationMin.x, data.RotationMax.x);
+		eulerAngles.y = random.Range(data.RotationMin.y, data.RotationMax.y);
+		eulerAngles.z = random.Range(data.RotationMin.z, data.RotationMax.z);
 
         // Create the doodad at given transform
-        Quaternion r = Quaternion.Euler(rat);
+        Quaternion r = Quaternion.Euler(eulerAngles);
         GameObject obj = Object.Instantiate(data.DoodadPrefab, position, r) as GameObject;
 
         return obj;
