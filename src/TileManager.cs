@@ -662,8 +662,8 @@ public class TileManager
 			Object.Destroy(loc);
 
             // Set the same number on the opposite track
-            Tile getTile = m_activeSet.GetTile(tile.m_X + 2, tile.m_Y);
-			locations = getTile.GetRoot().GetComponentsInChildren<CoinPickUp>(true);
+            Tile oppositeTile = m_activeSet.GetTile(tile.m_X + 2, tile.m_Y);
+			locations = oppositeTile.GetRoot().GetComponentsInChildren<CoinPickUp>(true);
 			if (locations.Length == 0)
 			{
 				continue;
