@@ -202,27 +202,27 @@ public class Diamond : MonoBehaviour {
 			return;
 		}
 
-		GameObject m_currentLineObject = null;
+		GameObject line_object = null;
 
 		// The first extension reuses the template; each later one is a clone under the same parent
 		// and is tracked for ClearCollisionExtensions.
 		if (ExtensionCollisionObject.activeSelf) {
 			// make a clone, activate that
-			m_currentLineObject = Instantiate<GameObject>(ExtensionCollisionObject);
-			m_currentLineObject.transform.SetParent(ExtensionCollisionObject.transform.parent);
+			line_object = Instantiate<GameObject>(ExtensionCollisionObject);
+			line_object.transform.SetParent(ExtensionCollisionObject.transform.parent);
 
-			m_currentLineObject.transform.localPosition = ExtensionCollisionObject.transform.localPosition;
+			line_object.transform.localPosition = ExtensionCollisionObject.transform.localPosition;
 
 			if (m_extensionCollisionObjects == null) {
 				m_extensionCollisionObjects = new List<GameObject>();
 			}
 
-			m_extensionCollisionObjects.Add(m_currentLineObject);
+			m_extensionCollisionObjects.Add(line_object);
 		}
 		else {
 			// use template, activate that
-			m_currentLineObject = ExtensionCollisionObject;
-			m_currentLineObject.SetActive(true);
+			line_object = ExtensionCollisionObject;
+			line_object.SetActive(true);
 		}
 
 		adjacency_direction.Normalize();
@@ -231,10 +231,10 @@ public class Diamond : MonoBehaviour {
 		// gives 90, dot 1, yaw -90.
 		float angle = Vector3.Angle(new Vector3(0.0f, 0.0f, 1.0f), adjacency_direction);
 		if (Vector3.Dot (adjacency_direction, new Vector3(-1.0f, 0.0f, 0.0f)) > 0.0f) {
-			m_currentLineObject.transform.rotation = Quaternion.Euler(0.0f, -angle, 0.0f);
+			line_object.transform.rotation = Quaternion.Euler(0.0f, -angle, 0.0f);
 		}
 		else {
-			m_currentLineObject.transform.rotation = Quaternion.Euler(0.0f, angle, 0.0f);
+			line_object.transform.rotation = Quaternion.Euler(0.0f, angle, 0.0f);
 		}
 	}
 
