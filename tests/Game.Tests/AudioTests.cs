@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// J29: events of the shipped library play by path on AudioManager's channels; play modes, settings and
+// Events of the shipped library play by path on AudioManager's channels; play modes, settings and
 // the beat-synced music switch.
 public class AudioTests : GameTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J9: the chase camera follows and looks at the ship; the death camera stops and flashes the screen.
+// The chase camera follows and looks at the ship; the death camera stops and flashes the screen.
 public class CameraTests : GameTest
 {
 	Ship m_ship;

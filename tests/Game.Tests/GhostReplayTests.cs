@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J10: a ghost records timed positions with the map seed, is resampled and condensed to fit, and
+// A ghost records timed positions with the map seed, is resampled and condensed to fit, and
 // goes to disk and back.
 public class GhostReplayTests : GameTest
 {

@@ -5,7 +5,7 @@ using Profile;
 using UnityEngine;
 using Xunit;
 
-// J11: the day's lighting preset, applied to the scene.
+// The day's lighting preset, applied to the scene.
 public class LightingTests : GameTest
 {
 	static readonly List<LightingPreset> Presets = new List<LightingPreset>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J11: scenery props turn at their rates and pick their random looks once, at Start.
+// Scenery props turn at their rates and pick their random looks once, at Start.
 public class PropsTests : GameTest
 {
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
-// J31: device quality and its settings toggle, TV detection.
+// Device quality and its settings toggle, TV detection.
 public class QualityTests : GameTest
 {
 	[Fact]
