@@ -4,11 +4,10 @@ public class ContainerRand : MonoBehaviour
 {
 	private void Start()
 	{
-		float tileX = (float)Random.Range(0, 2) * 0.5f; // Values can be only 0, or 0.5
-		float tileY = (float)Random.Range(0, 2) * 0.5f; // Values can be only 0, or 0.5
-		Renderer[] array = base.GetComponentsInChildren<Renderer>();
-		Renderer[] array2 = array;
-		foreach (Renderer renderer in array2)
+		float tileX = Random.Range(0, 2) * 0.5f; // Values can be only 0, or 0.5
+		float tileY = Random.Range(0, 2) * 0.5f; // Values can be only 0, or 0.5
+		Renderer[] renderers = base.GetComponentsInChildren<Renderer>();
+		foreach (Renderer renderer in renderers)
 		{
 			// Accessing material copies it per renderer, so other containers keep their own tile.
 			renderer.material.SetTextureOffset("_MainTex", new Vector2(tileX, tileY)); // Uses X and Y in 2d space

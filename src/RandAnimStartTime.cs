@@ -12,7 +12,7 @@ public class RandAnimStartTime : MonoBehaviour {
 		// Each clip starts at its own random offset inside its length, so copies drift out of
 		// sync.
 		foreach(AnimationState animState in anim){
-			animState.time = (float)Random.Range(0.0f,animState.length);
+			animState.time = Random.Range(0.0f,animState.length);
 		}
 
 	}
