@@ -81,8 +81,8 @@ public class FRScattering : MonoBehaviour {
 		Vector3 phaseM1 = m_vBetaMie * m_betaMieMultiplier;//has 1/4*PI
 		Vector3 phaseM2 = m_vBetaDashMie * m_betaMieMultiplier;//has 1/4*PI
 
-		Vector3 time = phaseR1 + phaseM1;
-		Vector4 vBetaRM = new Vector4(time[0],time[1],time[2],0.0f);
+		Vector3 betaRM = phaseR1 + phaseM1;
+		Vector4 vBetaRM = new Vector4(betaRM[0],betaRM[1],betaRM[2],0.0f);
 		// Divides by each channel, so a zero Rayleigh or Mie multiplier with zero coefficients
 		// would give infinities in the shader.
 		Vector4 vOneOverBetaRM = new Vector4(1.0f/vBetaRM[0], 1.0f/vBetaRM[1], 1.0f/vBetaRM[2], 0.0f);
