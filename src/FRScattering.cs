@@ -62,7 +62,7 @@ public class FRScattering : MonoBehaviour {
 
 			// The constant turns the sky's sun zenith from degrees into radians for the
 			// attenuation calculation.
-			float fZenith = 0.017453292f*m_TOD_Sky.SunZenith;
+			float fZenith = Mathf.Deg2Rad*m_TOD_Sky.SunZenith;
 
 			CalculateSunAttenuation(fZenith, m_Turbidity);
 
@@ -176,7 +176,7 @@ public class FRScattering : MonoBehaviour {
 		float fBeta = 0.04608366f*nTurbidity - 0.04586026f;
 		// Relative optical air mass for the sun at zenith angle fTheta in radians. The correction
 		// term takes the angle in degrees.
-		float m = 1.0f/(Mathf.Cos(fTheta) + 0.15f*Mathf.Pow(93.885f - fTheta/3.1415927f*180.0f, -1.253f));
+		float m = 1.0f/(Mathf.Cos(fTheta) + 0.15f*Mathf.Pow(93.885f - fTheta/Mathf.PI*180.0f, -1.253f));
 
 		float[] eLambda = new float[3];
 		float[] lambda = {0.65f, 0.57f, 0.475f};
