@@ -124,9 +124,9 @@ public class FollowShip : MonoBehaviour {
 	
 	private bool IsGoingUp(Vector3 targetsVelocity)
 	{
-		bool playerG  = Ship.Instance.Movement.IsGrounded;
+		bool isGrounded  = Ship.Instance.Movement.IsGrounded;
 		// An airborne ship counts as going up even with no vertical motion.
-		return (Mathf.Abs (targetsVelocity.y) > 0.1f && targetsVelocity.y > 0 || !playerG);
+		return (Mathf.Abs (targetsVelocity.y) > 0.1f && targetsVelocity.y > 0 || !isGrounded);
 	}
 	
 	private bool IsGoingDown(Vector3 targetsVelocity)

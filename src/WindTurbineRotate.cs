@@ -4,11 +4,11 @@ public class WindTurbineRotate : MonoBehaviour {
 	public float speed = 10;
 
 	void Start() {
-		Vector3 get = transform.eulerAngles;
+		Vector3 euler = transform.eulerAngles;
 		// A random starting roll keeps turbines out of phase; they then spin about local Z at
 		// speed degrees per second.
-		get.z = Random.Range(0.0f, 360.0f);
-		transform.eulerAngles = get;
+		euler.z = Random.Range(0.0f, 360.0f);
+		transform.eulerAngles = euler;
 	}
 
 	void Update() {
