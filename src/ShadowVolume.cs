@@ -241,7 +241,7 @@ public class ShadowVolume : MonoBehaviour
         int numFaces = data.faces.Count;
         int numVertices = mesh.vertices.Length;
 
-        int iteration = 0;
+        int openFaceIndex = 0;
         bool invalidEdges = true;
         // The loop adds faces and edges to edgeNeighbours while enumerating it. The break after
         // each change restarts the foreach, because continuing the enumeration after the
@@ -253,7 +253,7 @@ public class ShadowVolume : MonoBehaviour
             {
                 if (kv.Value.Count == 1)
                 {
-                    iteration = kv.Value[0];
+                    openFaceIndex = kv.Value[0];
                     Face face = data.faces[kv.Value[0]];
                     int index = face.indices[0];
                     int index2 = face.indices[1];
@@ -301,11 +301,11 @@ public class ShadowVolume : MonoBehaviour
                     AddNeighbour(ref data.edgeNeighbours, edge1, data.faces.Count - 1);
                     AddNeighbour(ref data.edgeNeighbours, edge2, data.faces.Count - 1);
                     AddNeighbour(ref data.edgeNeighbours, edge3, data.faces.Count - 1);
-                    // The copied edges are linked to the open face at index iteration, and the
+                    // The copied edges are linked to the open face at index openFaceIndex, and the
                     // original edges to the new face. That gives each of them a second neighbour.
-                    AddNeighbour(ref data.edgeNeighbours, newEdge1, iteration);
-                    AddNeighbour(ref data.edgeNeighbours, newEdge2, iteration);
-                    AddNeighbour(ref data.edgeNeighbours, newEdge3, iteration);
+                    AddNeighbour(ref data.edgeNeighbours, newEdge1, openFaceIndex);
+                    AddNeighbour(ref data.edgeNeighbours, newEdge2, openFaceIndex);
+                    AddNeighbour(ref data.edgeNeighbours, newEdge3, openFaceIndex);
 
                     newIndices.Add(newFace.indices[0]);
                     newIndices.Add(newFace.indices[1]);
