@@ -19,7 +19,7 @@ public class MusicSwitcher : MonoBehaviour {
     /// -1 means no section change is waiting.
     /// </summary>
     private int m_nextSubTrack = -1;
-    private int m_currentSong = -1;
+    private int m_currentSubTrack = -1;
 
     public bool ShowDebugCube = false;
     private string m_musicPath = string.Empty;
@@ -45,7 +45,7 @@ public class MusicSwitcher : MonoBehaviour {
             // start on the very next matching beat.
             if (m_nextSubTrack != -1 && m_beatCount >= 4) {
                 AudioManager.Instance.PlayManagedMusicWithParameter(m_musicPath, m_nextSubTrack, true, false);
-                m_currentSong = m_nextSubTrack;
+                m_currentSubTrack = m_nextSubTrack;
                 m_nextSubTrack = -1;
                 m_beatCount = 0;
 
@@ -62,7 +62,7 @@ public class MusicSwitcher : MonoBehaviour {
 
     public void QueueTrackChange(MusicTrackSelector.MusicTrack track) {
         m_musicPath = track.Path;
-        m_currentSong = -1;
+        m_currentSubTrack = -1;
 
         // The beat tempo is taken from the track so beat detection follows the new song.
         var syncer = GetComponentInChildren<BeatSynchronizer>();
@@ -77,7 +77,7 @@ public class MusicSwitcher : MonoBehaviour {
         // The very first request plays at once, because there is no earlier music to line up with.
         if (m_isFirstTrack) {
             m_isFirstTrack = false;
-            m_currentSong = param;
+            m_currentSubTrack = param;
             AudioManager.Instance.PlayManagedMusicWithParameter(m_musicPath, param, true, false);
         } else {
             m_nextSubTrack = param;
