@@ -38,11 +38,11 @@ public class DeviceQualityManager : Singleton<DeviceQualityManager>
 	public DeviceQualityManager.QualitySetting CurrentQualitySetting
 	{
 		get {
-			if(DeviceQuality.CurrentQualitySetting.UnityQualitySetting == "Fantastic")
+			if(DeviceQuality.CurrentQualitySetting.UnityQualitySetting == DeviceQuality.HighResQuality)
 			{
 				return DeviceQualityManager.QualitySetting.High;
 			}
-			else if(DeviceQuality.CurrentQualitySetting.UnityQualitySetting == "Beautiful")
+			else if(DeviceQuality.CurrentQualitySetting.UnityQualitySetting == DeviceQuality.MediumResQuality)
 			{
 				return DeviceQualityManager.QualitySetting.Medium;
 			}
