@@ -1,13 +1,7 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class DeviceQualityiOS : DeviceQuality
 {
-	/// <summary>
-	/// Static map that nothing in this class reads or writes.
-	/// </summary>
-	static Dictionary<string, int> sk;
-	
 	public override void QualitySettingsChanged()
 	{
 		// Names outside the three known levels get no post-effect setup.
