@@ -39,7 +39,7 @@ public class GhostReplay
 	public void Start(float sample_period)
 	{
 		// Start time in UTC ticks; SaveToDisk writes it and LoadFromDisk reads it back.
-		m_timeStamp = Convert.ToInt64(DateTime.UtcNow.Ticks);
+		m_timeStamp = DateTime.UtcNow.Ticks;
 		m_samplePeriod = sample_period;
 		m_mapSeed = Singleton<MapSeedManager>.Instance.Seed;
 		m_replayEntries = new List<ReplayEntry>(PreallocatedEntries);
