@@ -66,7 +66,7 @@ public class AudioManager : Singleton<AudioManager>
 				obj.name = string.Format("Music Channel {0}", i);
 				
 				MusicChannels[i] = new AudioChannel();
-				MusicChannels[i].Source = obj.AddComponent<AudioSource>();;
+				MusicChannels[i].Source = obj.AddComponent<AudioSource>();
 			}
 		}
 			
