@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using AdType = AdvertisingManager.AdType;
 
-// J17: adverts and upsells.
+// Adverts and upsells.
 public class AdTests : GameTest
 {
 	[Fact]

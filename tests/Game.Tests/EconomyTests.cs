@@ -1,7 +1,7 @@
 using Profile;
 using Xunit;
 
-// J15: paying with the player's currencies.
+// Paying with the player's currencies.
 public class EconomyTests : GameTest
 {
 	PurchaseManager.Result? m_result;

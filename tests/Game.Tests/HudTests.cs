@@ -113,7 +113,7 @@ public class UIScene
 	}
 }
 
-// J12: the run's HUD.
+// The run's HUD.
 public class HudTests : GameTest
 {
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J26: a leaderboard row shows the rank, the prize tier's icon and the distance of a score posted to the
+// A leaderboard row shows the rank, the prize tier's icon and the distance of a score posted to the
 // server's current leaderboard; the leaderboard screen shows a row for each score and the prize-tier line.
 public class LeaderboardTests : GameTest
 {

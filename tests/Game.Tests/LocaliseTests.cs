@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J30: localised text.
+// Localised text.
 public class LocaliseTests : GameTest
 {
 	[Fact]

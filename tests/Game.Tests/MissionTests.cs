@@ -4,7 +4,7 @@ using Profile;
 using UnityEngine;
 using Xunit;
 
-// J20: daily missions and the loyalty track.
+// Daily missions and the loyalty track.
 public class MissionTests : GameTest
 {
 	RunStatTracker m_tracker;

@@ -7,8 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J23 log in (offline at first, after a bad session, refused to an old app) and server errors, J25 alias, J27
-// cloud save conflict, J28 inbox; then the rules they rest on: security score bits and the public user state.
+// Log in (offline at first, after a bad session, refused to an old app) and server errors, alias, cloud save
+// conflict, inbox; then the rules they rest on: security score bits and the public user state.
 public class OnlineTests : GameTest
 {
 	public OnlineTests()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J21: perks, perk slots, and perks on the ship during a run.
+// Perks, perk slots, and perks on the ship during a run.
 public class PerkTests : GameTest
 {
 	Ship m_ship;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J22: power-up levels and unlocks, and the power-ups screen showing them.
+// Power-up levels and unlocks, and the power-ups screen showing them.
 public class PowerUpTests : GameTest
 {
 	GameObject Child(GameObject parent, string name, params System.Type[] components)

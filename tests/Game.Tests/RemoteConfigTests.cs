@@ -4,7 +4,7 @@ using RemoteConfig;
 using UnityEngine;
 using Xunit;
 
-// J24: the settings served after login overwrite the defaults, unless the player's settings ignore them;
+// The settings served after login overwrite the defaults, unless the player's settings ignore them;
 // then the refresh intervals after a failed and after a successful fetch.
 public class RemoteConfigTests : GameTest
 {

@@ -4,7 +4,7 @@ using Profile;
 using UnityEngine;
 using Xunit;
 
-// J14: the results after a run, and the levelling they rest on.
+// The results after a run, and the levelling they rest on.
 public class ResultsTests : GameTest
 {
 	UIScene m_ui;

@@ -3,7 +3,7 @@ using Profile;
 using UnityEngine;
 using Xunit;
 
-// J13: the retry popup after a crash.
+// The retry popup after a crash.
 public class RetryTests : GameTest
 {
 	UIScene m_ui;

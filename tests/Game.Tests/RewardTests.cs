@@ -5,7 +5,7 @@ using Profile;
 using UnityEngine;
 using Xunit;
 
-// J18: rewards reach the player.
+// Rewards reach the player.
 public class RewardTests : GameTest
 {
 	[Fact]

@@ -3,7 +3,7 @@ using MelriLor.Core;
 using UnityEngine;
 using Xunit;
 
-// J19: ships and skins, as they ship with the game under Resources/Ships and Resources/Skins.
+// Ships and skins, as they ship with the game under Resources/Ships and Resources/Skins.
 public class ShipManagerTests : GameTest
 {
 	internal static ShipManager AddShipManager(SceneLoader scene)

@@ -60,7 +60,7 @@ public class StoreScene
 	}
 }
 
-// J16: the store.
+// The store.
 public class StoreTests : GameTest
 {
 	public override void Dispose()

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J32: small UI helpers.
+// Small UI helpers.
 public class UiHelperTests : GameTest
 {
 	static Button[] Rows(ButtonGroupReselector group, int count)
