@@ -24,15 +24,15 @@ public class UIKadingtonAd : MonoBehaviour
     {
         // A release reported once by remote config is saved to the profile, so the buy text stays
         // even if the config changes later.
-        bool releaseGround = Profile.PlayerProfile.GameSettings.IsKadingtonReleased;
+        bool released = Profile.PlayerProfile.GameSettings.IsKadingtonReleased;
 
-        if (!releaseGround)
+        if (!released)
         {
             RemoteConfig.FRRemoteConfigSettings config = MelriLor.Core.Singleton<RemoteConfigManager>.Instance.Settings;
-            releaseGround = config.IsKadingtonReleased;
+            released = config.IsKadingtonReleased;
         }
 
-        if (releaseGround)
+        if (released)
         {
             //buy
             Label.text = UILocalise.GetLocalizedString(BuyKey);
@@ -51,7 +51,7 @@ public class UIKadingtonAd : MonoBehaviour
         m_button = GetComponentInChildren<Button>();
         if (m_button != null)
         {
-            m_button.onClick.AddListener(HookupButton);
+            m_button.onClick.AddListener(OnButtonClicked);
         }
     }
 
@@ -59,11 +59,11 @@ public class UIKadingtonAd : MonoBehaviour
     {
         if (m_button != null)
         {
-            m_button.onClick.RemoveListener(HookupButton);
+            m_button.onClick.RemoveListener(OnButtonClicked);
         }
     }
 
-    void HookupButton()
+    void OnButtonClicked()
     {
         AnalyticEvent analyticEvent = MelriLor.Analytics.Analytics.Event("KadingtonLinkPressed");
         if (analyticEvent != null)
