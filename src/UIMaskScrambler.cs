@@ -56,14 +56,14 @@ public class UIMaskScrambler : MonoBehaviour
             Vector2 spritePivot = mask_image.sprite.pivot;
             // This is the sprite's width in pixels, not a coordinate; the random edges below are
             // measured from the sprite's own edges in the texture.
-            float xMax = (mask_image.sprite.rect.xMax - mask_image.sprite.rect.xMin);
-            textureRect.xMin += Random.Range(0.0f, xMax * m_maxSpritePixelOffsetX);                  //the lower limit of the x pixels
+            float width = (mask_image.sprite.rect.xMax - mask_image.sprite.rect.xMin);
+            textureRect.xMin += Random.Range(0.0f, width * m_maxSpritePixelOffsetX);                  //the lower limit of the x pixels
             // The upper edge is chosen between (1 - offset) of the width past the left edge and the
             // original xMax, so a sprite 100 pixels wide at x = 0 gives a value between 70 and 100.
-            textureRect.xMax = Random.Range(mask_image.sprite.rect.xMin + xMax * (1.0f - m_maxSpritePixelOffsetX), textureRect.xMax);	//the upper limit of the x pixels
-            float yMax = (mask_image.sprite.rect.yMax - mask_image.sprite.rect.yMin);
-            textureRect.yMin += Random.Range(0.0f, yMax * m_maxSpritePixelOffsetY);
-            textureRect.yMax = Random.Range(mask_image.sprite.rect.yMin + yMax * (1.0f - m_maxSpritePixelOffsetY), textureRect.yMax);
+            textureRect.xMax = Random.Range(mask_image.sprite.rect.xMin + width * (1.0f - m_maxSpritePixelOffsetX), textureRect.xMax);	//the upper limit of the x pixels
+            float height = (mask_image.sprite.rect.yMax - mask_image.sprite.rect.yMin);
+            textureRect.yMin += Random.Range(0.0f, height * m_maxSpritePixelOffsetY);
+            textureRect.yMax = Random.Range(mask_image.sprite.rect.yMin + height * (1.0f - m_maxSpritePixelOffsetY), textureRect.yMax);
             // All frames share the original pivot, so trimming the rect shifts the visible mask
             // rather than shrinking it around its centre.
             Sprite spriteFrame = Sprite.Create(texture, textureRect, spritePivot);
