@@ -190,23 +190,23 @@ public class RetryScreen : UIPopup
         int distanceTravelled = Game.Instance.RunStatTracker.DistanceTravelled;
         // Gap to the best score; when it is below m_soCloseDistance (default 10000) the "so close"
         // result is chosen instead of "ages away".
-        int num = greatestDistance - distanceTravelled;
+        int gapToBest = greatestDistance - distanceTravelled;
         // Fraction of the best reached, e.g. 5000 of 20000 gives 0.25. When the best is zero this
         // is infinity or NaN, so the slider target below is clamped with Mathf.Min.
-        float value = (float)distanceTravelled / (float)greatestDistance;
+        float fractionOfBest = (float)distanceTravelled / (float)greatestDistance;
         this.BestDistance = Utilities.FormatDistanceWithMeasurement(greatestDistance);
         this.DistanceTravelled = Utilities.FormatDistanceWithMeasurement(0);
-        int num2 = 0;
+        int resultType = 0;
         // Result types fed to the animator: 0 first score or offline, 1 far from the best, 2 close
         // to the best, 3 new best. SnapToFinalAnimationFrame uses the same numbers.
         if (NetworkState.CurrentState == NetworkState.Status.Offline || greatestDistance == 0)
         {
-            num2 = 0;
+            resultType = 0;
             this.m_beatHighscore = false;
         }
         else if (distanceTravelled >= greatestDistance)
         {
-            num2 = 3;
+            resultType = 3;
             this.m_previousBestText.text = UILocalise.GetLocalizedString(this.PreviousBestKey);
             this.m_beatHighscore = true;
             // The new best is written to the profile only on a fresh run while online, so
@@ -219,13 +219,13 @@ public class RetryScreen : UIPopup
         }
         else
         {
-            if (num < this.m_soCloseDistance)
+            if (gapToBest < this.m_soCloseDistance)
             {
-                num2 = 2;
+                resultType = 2;
             }
             else
             {
-                num2 = 1;
+                resultType = 1;
             }
             this.m_previousBestText.text = UILocalise.GetLocalizedString(this.BestKey);
             this.m_beatHighscore = false;
@@ -234,30 +234,30 @@ public class RetryScreen : UIPopup
                 Profile.PlayerProfile.GameStatistics.HighScoreSet(false);
             }
         }
-        this.m_animator.SetInteger("ResultType", num2);
+        this.m_animator.SetInteger("ResultType", resultType);
         // After a store visit the popup is re-entered, so the counting animation is skipped and
         // the final state is shown at once.
         if (this.m_isComingFromStore)
         {
-            this.SnapToFinalAnimationFrame(num2);
-            this.m_distanceSlider.value = value;
+            this.SnapToFinalAnimationFrame(resultType);
+            this.m_distanceSlider.value = fractionOfBest;
             this.DistanceTravelled = Utilities.FormatDistanceWithMeasurement(distanceTravelled);
         }
         else
         {
             // The count lasts between 1 and 1.5 seconds, scaled by how near the best the run came;
             // at 0.25 it lasts 1.125 seconds.
-            float seconds = Mathf.Lerp(1f, 1.5f, value);
+            float seconds = Mathf.Lerp(1f, 1.5f, fractionOfBest);
             this.m_distanceSlider.value = 0f;
-            SmoothingUtilities.Smoother smoother = SmoothingUtilities.FloatLerp(this, 0f, Mathf.Min(1f, value), seconds, new Action<float>(this.OnCountingChanged));
-            smoother.Delay = 1f;
-            smoother.OnFinished += new Action<SmoothingUtilities.Smoother>(this.OnCountingFinished);
-            smoother.Play();
+            SmoothingUtilities.Smoother sliderSmoother = SmoothingUtilities.FloatLerp(this, 0f, Mathf.Min(1f, fractionOfBest), seconds, new Action<float>(this.OnCountingChanged));
+            sliderSmoother.Delay = 1f;
+            sliderSmoother.OnFinished += new Action<SmoothingUtilities.Smoother>(this.OnCountingFinished);
+            sliderSmoother.Play();
             // The label counts up in real distance units while the slider counts up in the 0..1
             // fraction; both use the same duration and delay so they finish together.
-            SmoothingUtilities.Smoother smoother2 = SmoothingUtilities.FloatLerp(this, 0f, (float)distanceTravelled, seconds, new Action<float>(this.OnDistanceChanged));
-            smoother2.Delay = 1f;
-            smoother2.Play();
+            SmoothingUtilities.Smoother distanceSmoother = SmoothingUtilities.FloatLerp(this, 0f, (float)distanceTravelled, seconds, new Action<float>(this.OnDistanceChanged));
+            distanceSmoother.Delay = 1f;
+            distanceSmoother.Play();
             this.m_playSound = true;
         }
     }
