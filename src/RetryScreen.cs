@@ -62,11 +62,9 @@ public class RetryScreen : UIPopup
         }
         set
         {
-            Text[] array = this.m_bestDistanceTexts;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < this.m_bestDistanceTexts.Length; i++)
             {
-                Text text = array[i];
-                text.text = value;
+                this.m_bestDistanceTexts[i].text = value;
             }
         }
     }
@@ -170,7 +168,7 @@ public class RetryScreen : UIPopup
             this.m_videoEventHooked = true;
             // The flag guards against adding the handler twice, which would start two retries for
             // one advert.
-            AdvertisingManager.VideoAdvertFinishedEvent += new Action<bool>(this.OnVideoAdvertFinished);
+            AdvertisingManager.VideoAdvertFinishedEvent += this.OnVideoAdvertFinished;
         }
     }
 
@@ -179,7 +177,7 @@ public class RetryScreen : UIPopup
         if (this.m_videoEventHooked)
         {
             this.m_videoEventHooked = false;
-            AdvertisingManager.VideoAdvertFinishedEvent -= new Action<bool>(this.OnVideoAdvertFinished);
+            AdvertisingManager.VideoAdvertFinishedEvent -= this.OnVideoAdvertFinished;
         }
     }
 
@@ -249,13 +247,13 @@ public class RetryScreen : UIPopup
             // at 0.25 it lasts 1.125 seconds.
             float seconds = Mathf.Lerp(1f, 1.5f, fractionOfBest);
             this.m_distanceSlider.value = 0f;
-            SmoothingUtilities.Smoother sliderSmoother = SmoothingUtilities.FloatLerp(this, 0f, Mathf.Min(1f, fractionOfBest), seconds, new Action<float>(this.OnCountingChanged));
+            SmoothingUtilities.Smoother sliderSmoother = SmoothingUtilities.FloatLerp(this, 0f, Mathf.Min(1f, fractionOfBest), seconds, this.OnCountingChanged);
             sliderSmoother.Delay = 1f;
-            sliderSmoother.OnFinished += new Action<SmoothingUtilities.Smoother>(this.OnCountingFinished);
+            sliderSmoother.OnFinished += this.OnCountingFinished;
             sliderSmoother.Play();
             // The label counts up in real distance units while the slider counts up in the 0..1
             // fraction; both use the same duration and delay so they finish together.
-            SmoothingUtilities.Smoother distanceSmoother = SmoothingUtilities.FloatLerp(this, 0f, (float)distanceTravelled, seconds, new Action<float>(this.OnDistanceChanged));
+            SmoothingUtilities.Smoother distanceSmoother = SmoothingUtilities.FloatLerp(this, 0f, distanceTravelled, seconds, this.OnDistanceChanged);
             distanceSmoother.Delay = 1f;
             distanceSmoother.Play();
             this.m_playSound = true;
@@ -269,10 +267,7 @@ public class RetryScreen : UIPopup
         {
             for (int i = 0; i < this.m_fromZoneText.Length; i++)
             {
-                this.m_fromZoneText[i].text = UILocalise.GetLocalizedString(this.FromZoneKey, new object[]
-                {
-                    zoneReached
-                });
+                this.m_fromZoneText[i].text = UILocalise.GetLocalizedString(this.FromZoneKey, zoneReached);
             }
         }
     }
@@ -319,7 +314,7 @@ public class RetryScreen : UIPopup
             this.m_particleEffect.gameObject.SetActive(true);
         }
         // The handler is detached so a replayed smoother does not fire it again.
-        smoother.OnFinished -= new Action<SmoothingUtilities.Smoother>(this.OnCountingFinished);
+        smoother.OnFinished -= this.OnCountingFinished;
         Singleton<AudioManager>.Instance.StopManagedSFX(Singleton<FRAudioLibrary>.Instance.DistanceCounting, false);
         this.m_enableButtonsTimer = this.TimeUntilButtonsEnabled;
     }
@@ -415,7 +410,7 @@ public class RetryScreen : UIPopup
 
     public void _OnButtonClick_RestartRun()
     {
-        PurchaseManager.Instance.PurchaseItem(this.m_retryPrice.CostAmount, PurchaseManager.CostTypeToCurrency(this.m_retryPrice.Type), new PurchaseManager.PurchaseCompleteHandler(this.OnPurchaseComplete));
+        PurchaseManager.Instance.PurchaseItem(this.m_retryPrice.CostAmount, PurchaseManager.CostTypeToCurrency(this.m_retryPrice.Type), this.OnPurchaseComplete);
         this.m_playSound = false;
     }
 

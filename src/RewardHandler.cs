@@ -39,7 +39,7 @@ public class RewardHandler : Singleton<RewardHandler>
         {
             Singleton<PopupManager>.Instance.OpenPopup<LoadingPopup>(true);
             m_currentRewardMessage = gameMessage;
-            this.pcubedOperation = CoreObjectManager.ServiceManager.GetService<RewardService>().ClaimReward(rewardsGUID, new Action<RequestStatus, Reward>(this.OnLTERewardClaimed));
+            this.pcubedOperation = CoreObjectManager.ServiceManager.GetService<RewardService>().ClaimReward(rewardsGUID, this.OnLTERewardClaimed);
         }
         else
         {
