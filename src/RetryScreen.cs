@@ -8,7 +8,7 @@ public class RetryScreen : UIPopup
 {
     [SerializeField]
     private PowerUpData.PowerUpUpgradeCost m_retryPrice;
-    [HeaderAttribute("Labels")]
+    [Header("Labels")]
     [SerializeField]
     private Text m_distanceTravelledText;
     [SerializeField]
@@ -18,7 +18,7 @@ public class RetryScreen : UIPopup
     [SerializeField]
     private Text m_previousBestText;
     [SerializeField]
-    [HeaderAttribute("Other")]
+    [Header("Other")]
     private CurrencyIconModel m_currenyIcon;
     [SerializeField]
     private CurrencyIconModel m_currenyIconTV;
@@ -38,7 +38,7 @@ public class RetryScreen : UIPopup
     private Animator m_animator;
     [SerializeField]
     private GameObject m_particleEffect;
-    [HeaderAttribute("Localisation")]
+    [Header("Localisation")]
     public string FromZoneKey;
     public string PreviousBestKey;
     public string BestKey;
