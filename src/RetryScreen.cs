@@ -78,7 +78,6 @@ public class RetryScreen : UIPopup
         set
         {
             this.m_distanceTravelledText.text = value;
-            this.m_distanceTravelledText.text = value;
         }
     }
 
