@@ -145,7 +145,7 @@ public class RemoteConfigManager : Singleton<RemoteConfigManager>
             return;
         }
 
-        m_remoteConfigService.AppVersionForConfigs = 0;
+        m_remoteConfigService.AppVersionForConfigs = RemoteConfigAppVersion;
         m_pcubedRequestOperation = m_remoteConfigService.RequestLatestConfig(false, ReceivedConfigs);
     }
 
