@@ -72,10 +72,10 @@ public class UIDailyMissionPopulator : MonoBehaviour
     {
         List<Selectable> selectableEntries = new List<Selectable>();
 
-        m_missionEntries = new List<UIDailyMission>(3);
+        m_missionEntries = new List<UIDailyMission>(DailyMissionManager.MissionsPerSet);
 
         // The number of entries is fixed at three, whatever the size of the mission set.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < DailyMissionManager.MissionsPerSet; i++)
         {
             var entryGo = Instantiate(DailyMissionPrefab.gameObject) as GameObject;
             entryGo.gameObject.SetActive(true);

@@ -11,7 +11,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
     public UILoyaltyReward LoyaltyRewardTemplate;
     public UILoyaltyReward FinalReward;
 
-    private UILoyaltyReward[] m_rewards = new UILoyaltyReward[7];
+    private UILoyaltyReward[] m_rewards = new UILoyaltyReward[DailyMissionManager.LoyaltyDays];
     private bool m_initialised = false;
     private bool m_qeuedHardRefresh = false;
 
@@ -90,7 +90,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
 
         // Needs at least seven loyalty rewards. Calling SetAsLastSibling in index order puts the
         // tiles in day order.
-        for (int i = 0; i < 7; ++i)
+        for (int i = 0; i < DailyMissionManager.LoyaltyDays; ++i)
         {
             m_rewards[i].transform.SetAsLastSibling();
             m_rewards[i].SetDayIndex(i+1);
@@ -121,10 +121,10 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         m_rewards[dayIndex].SetAsCurrentDay(true);
 
         //if we arent currently on reward 7
-        if (dayIndex + 1 < 7)
+        if (dayIndex + 1 < DailyMissionManager.LoyaltyDays)
         {
             //set any remaining missions as not complete
-            for (int i = dayIndex + 1; i < 7; ++i)
+            for (int i = dayIndex + 1; i < DailyMissionManager.LoyaltyDays; ++i)
             {
                 m_rewards[i].SetState(UILoyaltyReward.State.Incomplete);
                 m_rewards[i].SetAsCurrentDay(false);
