@@ -73,14 +73,14 @@ public class ButtonGroupReselector : MonoBehaviour
 
             if (m_lastSelectedChild >= 0 && m_lastSelectedChild < childCount)
             {
-                Transform bestUnlockedChild = childTransforms[m_lastSelectedChild];
-                if (bestUnlockedChild != null)
+                Transform childToSelect = childTransforms[m_lastSelectedChild];
+                if (childToSelect != null)
                 {
                     EventSystem eventSystem = EventSystem.current;
                     if (eventSystem != null)
                     {
                         // Inactive buttons are included, and the first one found is chosen.
-                        Button[] buttons = bestUnlockedChild.GetComponentsInChildren<Button>(true);
+                        Button[] buttons = childToSelect.GetComponentsInChildren<Button>(true);
                         if (buttons != null && buttons.Length > 0)
                         {
                             // Clearing first makes the EventSystem raise select events even when

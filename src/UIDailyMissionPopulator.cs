@@ -85,12 +85,12 @@ public class UIDailyMissionPopulator : MonoBehaviour
             selectableEntries.Add(m_missionEntries[i].CollectButton);
         }
 
-        var importerAnimationToggle = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
+        var animationTriggerToggler = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
 
-        if (importerAnimationToggle != null)
+        if (animationTriggerToggler != null)
         {
-            importerAnimationToggle.SetPopulatedSelectables(selectableEntries);
-            importerAnimationToggle.Refresh();
+            animationTriggerToggler.SetPopulatedSelectables(selectableEntries);
+            animationTriggerToggler.Refresh();
         }
 
         var reselector = GetComponent<DailyMissionReselector>();
