@@ -569,7 +569,7 @@ public class ShipManager : Singleton<ShipManager>
         }
 
         // Turn to JSON file.
-        object newShipData = JSON.Deserialise((string)jsonData);
+        object newShipData = JSON.Deserialise(jsonData);
         if (newShipData == null)
         {
             Log.Warning("Cannot award ship from JSON! Unable to deserialise JSON! json:" + jsonData);
