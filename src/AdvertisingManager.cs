@@ -402,7 +402,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 
 		// Now that we know we have remoteConfigs set, we can start evaluating
 		int iTotalGameCount = Profile.PlayerProfile.GameStatistics.GameCount;
-		int iReplayKitUpsellShownAtGameCount = Profile.PlayerProfile.GameSettings.ReplayKitUpsellShownAtGame;;
+		int iReplayKitUpsellShownAtGameCount = Profile.PlayerProfile.GameSettings.ReplayKitUpsellShownAtGame;
 		
 		// The first showing compares against the absolute game count. The second and third compare
 		// against the game count saved at the last showing. If the last showing was at game 10 and

@@ -87,7 +87,7 @@ public class UILocalise : MonoBehaviour
     public static string GetLocalizedString(string key)
     {
         StringTableData stringTable = Database.Instance.GetData<StringTableData>();
-        return !string.IsNullOrEmpty(key) ? stringTable.Translate(key) : string.Empty; ;
+        return !string.IsNullOrEmpty(key) ? stringTable.Translate(key) : string.Empty;
     }
 
     public static string GetLocalizedString(string key, params object[] parameters)
