@@ -102,7 +102,7 @@ public class TapjoyManager : Singleton<TapjoyManager>
 		{
 			placement.RequestContent();
 			m_placements.Add("store", placement);
-		};
+		}
 
 		// The balance response spends any positive Shards balance, converting currency earned
 		// before this connect.
@@ -139,7 +139,7 @@ public class TapjoyManager : Singleton<TapjoyManager>
 		if (placement.IsContentReady() && PlacementReadyEvent != null)
 		{
 			PlacementReadyEvent(placement.GetName());
-		};
+		}
 	}
 
 	public void HandlePlacementContentDismiss(TJPlacement placement)
