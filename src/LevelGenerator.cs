@@ -12,7 +12,7 @@ public class LevelGenerator : MonoBehaviour
     public const float TILE_SIZE = 2000f;
 	private const float LABEL_OFFSET = 20f;
 	private const float x_offset = 10f;
-	[HeaderAttribute( "Helpful Scene Pointers" )]
+	[Header( "Helpful Scene Pointers" )]
     [SerializeField]
 	private GameObject			m_endSectionTrigger;
 	[SerializeField]
@@ -21,17 +21,17 @@ public class LevelGenerator : MonoBehaviour
 	private TileWrapper			m_tileWrapper;
 	[SerializeField]
 	private GameObject			m_doodadParent;
-	[HeaderAttribute( "Generation Parameters" )]
+	[Header( "Generation Parameters" )]
     [SerializeField]
 	private LevelSchema			m_levelSchema;
 	[SerializeField]
 	private int					m_emptyTileNumber = 1;
 	[SerializeField]
 	private int 				m_seed;
-	[HeaderAttribute( "Debug" )]
-	[TooltipAttribute("Uses the local seed value specified below. Takes priority over random seed.")]
+	[Header( "Debug" )]
+	[Tooltip("Uses the local seed value specified below. Takes priority over random seed.")]
 	public bool UseLocalSeed;
-	[TooltipAttribute("Uses a random seed every run.")]
+	[Tooltip("Uses a random seed every run.")]
 	public bool UseRandomSeed;
 	[SerializeField]
 	private int					m_tilesPerPowerUp = 2;
